@@ -191,7 +191,7 @@ namespace pririvo.MainFunctions
                 // Duplicates are found by List.Contains, that is by ACSDefinition's equality. They
                 // are logged and dropped, but the parent reference has already been set to this
                 // collection by then.
-                Logger.Log(LogSeverities.Warning, LogCategories.VirtualizationMechanism, () => Warnings.DuplicateACSFileFound, new string[] 
+                Logger.Log(LogSeverities.Warning, LogCategories.Migration, () => Warnings.DuplicateACSFileFound, new string[] 
                 { 
                     oACSDefinition.m_sName, 
                     oACSDefinition.m_sProductVendor, 
@@ -285,7 +285,7 @@ namespace pririvo.MainFunctions
         /// <param name="sPath">The path to the directory, containing the ACSs.</param>
         public void LoadACSFromDir(string sPath)
         {
-            Logger.Log(LogSeverities.Information, LogCategories.VirtualizationMechanism, () => Information.LoadACSFromDirStart, new string[] 
+            Logger.Log(LogSeverities.Info, LogCategories.Migration, () => Information.LoadACSFromDirStart, new string[] 
             {
                     sPath
             });
@@ -310,7 +310,7 @@ namespace pririvo.MainFunctions
                     }
                     catch (Exception oException)
                     {
-                        Logger.Log(LogSeverities.Error, LogCategories.FileHandling, () => Errors.ACSFileLoadError, new string[]
+                        Logger.Log(LogSeverities.Error, LogCategories.FileSystem, () => Errors.ACSFileLoadError, new string[]
                         {
                             sPath + "\\" + sACSFile,
                             oException.TargetSite.ToString(),
@@ -320,7 +320,7 @@ namespace pririvo.MainFunctions
                 }
             }
 
-            Logger.Log(LogSeverities.Information, LogCategories.VirtualizationMechanism, () => Information.LoadACSFromDirStop, new string[] 
+            Logger.Log(LogSeverities.Info, LogCategories.Migration, () => Information.LoadACSFromDirStop, new string[] 
             {
                     sPath
             });
@@ -349,7 +349,7 @@ namespace pririvo.MainFunctions
                 throw new ArgumentNullException("sPath");
             }
 
-            Logger.Log(LogSeverities.Information, LogCategories.FileHandling, () => Information.ACSLoadStart, new string[] { sPath });
+            Logger.Log(LogSeverities.Info, LogCategories.FileSystem, () => Information.ACSLoadStart, new string[] { sPath });
 
             ACSDefinition oACSDefinition;
 
@@ -378,7 +378,7 @@ namespace pririvo.MainFunctions
                 this.AddACSDefinition(oACSDefinition);
             }
 
-            Logger.Log(LogSeverities.Information, LogCategories.FileHandling, () => Information.ACSLoadSuccess, new string[] 
+            Logger.Log(LogSeverities.Info, LogCategories.FileSystem, () => Information.ACSLoadSuccess, new string[] 
             { 
                         oACSDefinition.m_sName, 
                         oACSDefinition.m_sProductVendor, 
@@ -471,7 +471,7 @@ namespace pririvo.MainFunctions
                 // nothing to do -> exit the method 
                 return;
             }
-            Logger.Log(LogSeverities.Information, LogCategories.FileHandling, () => Information.ACSSaveStartEx, new string[]
+            Logger.Log(LogSeverities.Info, LogCategories.FileSystem, () => Information.ACSSaveStartEx, new string[]
                 {
                         this.m_loACSDefinitions[0].m_sName,
                         this.m_loACSDefinitions[0].m_sProductVendor,
@@ -526,7 +526,7 @@ namespace pririvo.MainFunctions
                 }
             }
 
-            Logger.Log(LogSeverities.Information, LogCategories.FileHandling, () => Information.ACSSaveSuccessEx, new string[]
+            Logger.Log(LogSeverities.Info, LogCategories.FileSystem, () => Information.ACSSaveSuccessEx, new string[]
                 {
                         this.m_loACSDefinitions[0].m_sName,
                         this.m_loACSDefinitions[0].m_sProductVendor,
@@ -597,7 +597,7 @@ namespace pririvo.MainFunctions
             // create the ACS path and name
             string sACSPathAndName = HelperFunctions.CombinePathAndName(ACSPath, GUID + ".acsx", "\\");
 
-            Logger.Log(LogSeverities.Information, LogCategories.FileHandling, () => Information.ACSSaveStart, new string[] 
+            Logger.Log(LogSeverities.Info, LogCategories.FileSystem, () => Information.ACSSaveStart, new string[] 
             {
                     GUID, sACSPathAndName
             });
@@ -646,7 +646,7 @@ namespace pririvo.MainFunctions
                 } 
                 catch (Exception e)
                 {
-                    Logger.Log(LogSeverities.Warning, LogCategories.FileHandling, () => Warnings.NetACSDownloadInvalid, new string[] 
+                    Logger.Log(LogSeverities.Warning, LogCategories.FileSystem, () => Warnings.NetACSDownloadInvalid, new string[] 
                     {
                             GUID, e.Message
                     });
@@ -682,7 +682,7 @@ namespace pririvo.MainFunctions
             }
             File.SetLastWriteTime(sACSPathAndName, oTimeStamp);
 
-            Logger.Log(LogSeverities.Information, LogCategories.FileHandling, () => Information.ACSSaveSuccess, new string[] 
+            Logger.Log(LogSeverities.Info, LogCategories.FileSystem, () => Information.ACSSaveSuccess, new string[] 
             {
                     GUID, sACSPathAndName
             });
@@ -707,7 +707,7 @@ namespace pririvo.MainFunctions
             // create the ACS path and name
             string sACSPathAndName = HelperFunctions.CombinePathAndName(ACSPath, acsDefinition.m_sGUID + ".acsx", "\\");
 
-            Logger.Log(LogSeverities.Information, LogCategories.FileHandling, () => Information.ACSSaveStartEx, new string[] 
+            Logger.Log(LogSeverities.Info, LogCategories.FileSystem, () => Information.ACSSaveStartEx, new string[] 
             {
                     acsDefinition.m_sName, acsDefinition.m_sProductVendor, acsDefinition.m_sGUID, sACSPathAndName
             });
@@ -762,7 +762,7 @@ namespace pririvo.MainFunctions
                 }
             }
 
-            Logger.Log(LogSeverities.Information, LogCategories.FileHandling, () => Information.ACSSaveSuccessEx, new string[] 
+            Logger.Log(LogSeverities.Info, LogCategories.FileSystem, () => Information.ACSSaveSuccessEx, new string[] 
             {
                 acsDefinition.m_sName, acsDefinition.m_sProductVendor, acsDefinition.m_sGUID, sACSPathAndName
             });
@@ -1222,7 +1222,7 @@ namespace pririvo.MainFunctions
                         case "Wallpaper":
                             {
                                 // wallpaper items are not supported; log a message
-                                Logger.Log(LogSeverities.Warning, LogCategories.FileHandling, () => Errors.ACSWallpaperNotImplemented, new string[] 
+                                Logger.Log(LogSeverities.Warning, LogCategories.FileSystem, () => Errors.ACSWallpaperNotImplemented, new string[] 
                                 {
                                         XmlFunctions.GetDocumentLocationFromNode(oObjectNode)
                                 });

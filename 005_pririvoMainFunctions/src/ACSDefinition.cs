@@ -221,7 +221,7 @@ namespace pririvo.MainFunctions
                 {
                     oLocalMigConfig.SrcVerNames.Remove(sCurrentName);
                     i--;
-                    Logger.Log(LogSeverities.Error, LogCategories.Core, delegate
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate
                     {
                         return Errors.ACSVerNameUnknown;
                     },
@@ -298,7 +298,7 @@ namespace pririvo.MainFunctions
                 // without an error.
                 if (oLocalMigConfig.SrcVerNames.Count == 0)
                 {
-                    Logger.Log(LogSeverities.Debug, LogCategories.Core, delegate
+                    Logger.Log(LogSeverities.Debug, LogCategories.General, delegate
                     {
                         return Information.ACSNoSrcVerFound;
                     },
@@ -321,8 +321,8 @@ namespace pririvo.MainFunctions
                     oLocalMigConfig.m_sTrgtVerName = sCurrentSrcVerName;
                 }
 
-                Logger.Log(LogSeverities.Information,
-                LogCategories.Core,
+                Logger.Log(LogSeverities.Info,
+                LogCategories.General,
                 delegate
                 {
                     return Information.MigrationCurrentACSVerStart;
@@ -334,7 +334,7 @@ namespace pririvo.MainFunctions
                 // they run before application objects.
                 foreach (ACSObject oCurrentObject in this.m_lACSObjects)
                 {
-                    Logger.Log(LogSeverities.Information, LogCategories.Core, delegate
+                    Logger.Log(LogSeverities.Info, LogCategories.General, delegate
                     {
                         return Information.MigrationCurrentObjectStart;
                     },
@@ -351,15 +351,15 @@ namespace pririvo.MainFunctions
 
                     oCurrentObject.Migrate(rSource, rTarget, oLocalMigConfig, eVirtFlag);
 
-                    Logger.Log(LogSeverities.Information, LogCategories.Core, delegate
+                    Logger.Log(LogSeverities.Info, LogCategories.General, delegate
                     {
                         return Information.MigrationCurrentObjectStop;
                     },
                     oCurrentObject.m_sName, oCurrentObject.m_sGUID);
                 }
 
-                Logger.Log(LogSeverities.Information,
-                LogCategories.Core,
+                Logger.Log(LogSeverities.Info,
+                LogCategories.General,
                 delegate
                 {
                     return Information.MigrationCurrentACSVerStop;
@@ -455,7 +455,7 @@ namespace pririvo.MainFunctions
                     }
                     catch (InvalidDataException)
                     {
-                        Logger.Log(LogSeverities.Debug, LogCategories.Core, delegate
+                        Logger.Log(LogSeverities.Debug, LogCategories.General, delegate
                         {
                             return Information.ACSPathResolvingFailed;
                         },
@@ -475,7 +475,7 @@ namespace pririvo.MainFunctions
                     }
                     catch (InvalidDataException)
                     {
-                        Logger.Log(LogSeverities.Debug, LogCategories.Core, delegate
+                        Logger.Log(LogSeverities.Debug, LogCategories.General, delegate
                         {
                             return Information.ACSPathResolvingFailed;
                         },

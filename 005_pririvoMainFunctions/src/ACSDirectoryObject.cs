@@ -41,7 +41,7 @@ namespace pririvo.MainFunctions
             ACSContainerVersionData oSource = GetVersionData(rSource.m_eVersion, rMigConfig.SrcVerNames[0]) as ACSContainerVersionData;
             if (oSource == null)
             {
-                Logger.Log(LogSeverities.Event, LogCategories.ACSApply,
+                Logger.Log(LogSeverities.Info, LogCategories.Migration,
                            () => Information.ACSVerNameNotFound, rMigConfig.SrcVerNames[0], m_sName, m_oParentRef.m_sName,
                            m_oParentRef.m_sProductVendor, m_oParentRef.m_sGUID);
                 return;
@@ -50,7 +50,7 @@ namespace pririvo.MainFunctions
             ACSContainerVersionData oTarget = GetVersionData(rTarget.m_eVersion, rMigConfig.m_sTrgtVerName) as ACSContainerVersionData;
             if (oTarget == null)
             {
-                Logger.Log(LogSeverities.Event, LogCategories.ACSApply,
+                Logger.Log(LogSeverities.Info, LogCategories.Migration,
                            () => Information.ACSVerNameNotFound, rMigConfig.m_sTrgtVerName, m_sName, m_oParentRef.m_sName,
                            m_oParentRef.m_sProductVendor, m_oParentRef.m_sGUID);
                 return;
@@ -66,7 +66,7 @@ namespace pririvo.MainFunctions
             }
             catch (System.IO.InvalidDataException)
             {
-                Logger.Log(LogSeverities.Warning, LogCategories.ACSApply,
+                Logger.Log(LogSeverities.Warning, LogCategories.Migration,
                            () => Resources.Information.ACSPathResolvingFailed, sSourcePath, m_oParentRef.m_sGUID);
                 return;
             }
@@ -78,7 +78,7 @@ namespace pririvo.MainFunctions
             }
             catch (System.IO.InvalidDataException)
             {
-                Logger.Log(LogSeverities.Warning, LogCategories.ACSApply,
+                Logger.Log(LogSeverities.Warning, LogCategories.Migration,
                            () => Resources.Information.ACSPathResolvingFailed, sTargetPath, m_oParentRef.m_sGUID);
                 return;
             }
@@ -94,7 +94,7 @@ namespace pririvo.MainFunctions
             // that case the target is also left untouched.
             if (FileSystemFunctions.DirExists(rSource.m_sPath + @"\" + sSourcePath) == false)
             {
-                Logger.Log(LogSeverities.Event, LogCategories.ACSApply,
+                Logger.Log(LogSeverities.Info, LogCategories.Migration,
                            () => Resources.Information.MigrationSrcObjectNotFound,
                            sSourcePath);
                 // No directory existing --> nothing to do

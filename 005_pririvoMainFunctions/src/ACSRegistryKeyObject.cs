@@ -39,7 +39,7 @@ namespace pririvo.MainFunctions
 			// If the ACSVerName for target version was not found we should exit the method.
 			if (oTrgtVerData == null)
 			{
-				Logger.Log(LogSeverities.Warning, LogCategories.MIGRATION, () => pririvo.Resources.Information.ACSVerNameNotFound,
+				Logger.Log(LogSeverities.Warning, LogCategories.Migration, () => pririvo.Resources.Information.ACSVerNameNotFound,
 					rMigConfig.SrcVerNames[0], m_sName, m_oParentRef.m_sName, m_oParentRef.m_sProductVendor, m_oParentRef.m_sGUID);
 				return;
 			}
@@ -62,7 +62,7 @@ namespace pririvo.MainFunctions
 				}
 				else
 				{
-					Logger.Log(LogSeverities.Warning, LogCategories.MIGRATION, () => pririvo.Resources.Information.ACSVerNameNotFound,
+					Logger.Log(LogSeverities.Warning, LogCategories.Migration, () => pririvo.Resources.Information.ACSVerNameNotFound,
 						rMigConfig.SrcVerNames[0], m_sName, m_oParentRef.m_sName, m_oParentRef.m_sProductVendor, m_oParentRef.m_sGUID);
 				}
 
@@ -92,7 +92,7 @@ namespace pririvo.MainFunctions
 					return;
 				}
 
-				Logger.Log(LogSeverities.Warning, LogCategories.MIGRATION, () => pririvo.Resources.Information.MigrationSrcObjectNotFound,
+				Logger.Log(LogSeverities.Warning, LogCategories.Migration, () => pririvo.Resources.Information.MigrationSrcObjectNotFound,
 					rSource.m_sPath + @"\" + sSrcObjectPath);
 
 				return;

@@ -65,7 +65,7 @@ namespace pririvo.MainFunctions
                 throw new ArgumentNullException("rTrgtVerData");
             }
 
-            Logger.Log(LogSeverities.Debug, LogCategories.FileSystemRoutines, () => Information.CopyDirStart, srcPath + "\\" + sRelSrcPath, trgtPath + "\\" + sRelTrgtPath);
+            Logger.Log(LogSeverities.Debug, LogCategories.FileSystem, () => Information.CopyDirStart, srcPath + "\\" + sRelSrcPath, trgtPath + "\\" + sRelTrgtPath);
 
             string sFullPathSrcDir = srcPath + "\\" + sRelSrcPath;
             string sFullPathTrgtDir = trgtPath + "\\" + sRelTrgtPath;
@@ -137,7 +137,7 @@ namespace pririvo.MainFunctions
 
             // This stop message is only logged when recursion is enabled; the early return above
             // leaves it out.
-            Logger.Log(LogSeverities.Debug, LogCategories.FileSystemRoutines, () => Information.CopyDirStop, srcPath + "\\" + sRelSrcPath, trgtPath + "\\" + sRelTrgtPath);
+            Logger.Log(LogSeverities.Debug, LogCategories.FileSystem, () => Information.CopyDirStop, srcPath + "\\" + sRelSrcPath, trgtPath + "\\" + sRelTrgtPath);
             return;
         }
 
@@ -150,7 +150,7 @@ namespace pririvo.MainFunctions
         /// <param name="bOverwrite">If set to true the target file will be overwritten. If false and a file of the same name already exists then the existing file remains unchanged and no exception will be thrown.</param>
         public static void CopyFile(string sSrcPath, string sTrgtPath, bool bOverwrite)
         {
-            Logger.Log(LogSeverities.Debug, LogCategories.FileSystemRoutines, () => Information.CopyFileStart, sSrcPath, sTrgtPath);
+            Logger.Log(LogSeverities.Debug, LogCategories.FileSystem, () => Information.CopyFileStart, sSrcPath, sTrgtPath);
             // The overwrite argument is ignored here and true is always passed, so existing target
             // files may be overwritten whatever the caller asked for.
             FileSystemFunctions.CopySingleFileEx(sSrcPath, sTrgtPath, true);

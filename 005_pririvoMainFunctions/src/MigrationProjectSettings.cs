@@ -44,7 +44,7 @@ namespace pririvo.MainFunctions
             if (String.IsNullOrEmpty(sPath) == true)
                 throw new ArgumentNullException("sPath");
 
-            Logger.Log(LogSeverities.Information, LogCategories.ProjectFile, () => Information.ProjectFileLoadStart, sPath);
+            Logger.Log(LogSeverities.Info, LogCategories.XML, () => Information.ProjectFileLoadStart, sPath);
 
             //Load xml
             XmlDoc = new XmlDocument();
@@ -57,7 +57,7 @@ namespace pririvo.MainFunctions
             ParseHeaderNode(XmlFunctions.GetChildNode(XmlDoc, "/ProjectFile/Header", false));
             ParseBodyNode(XmlFunctions.GetChildNode(XmlDoc, "/ProjectFile/Body", false));
 
-            Logger.Log(LogSeverities.Information, LogCategories.ProjectFile, () => Information.ProjectFileLoadSuccess, sPath);
+            Logger.Log(LogSeverities.Info, LogCategories.XML, () => Information.ProjectFileLoadSuccess, sPath);
         }
 
         /// <summary>
@@ -326,7 +326,7 @@ namespace pririvo.MainFunctions
             if (String.IsNullOrEmpty(sPath) == true)
                 throw new ArgumentNullException("sPath");
 
-            Logger.Log(LogSeverities.Information, LogCategories.ProjectFile, () => Information.ProjectFileSaveStart, sPath);
+            Logger.Log(LogSeverities.Info, LogCategories.XML, () => Information.ProjectFileSaveStart, sPath);
 
             //Create XML document
             XmlDoc = new XmlDocument();
@@ -340,7 +340,7 @@ namespace pririvo.MainFunctions
             //Save xml to disk
             XmlDoc.Save(sPath);
 
-            Logger.Log(LogSeverities.Information, LogCategories.ProjectFile, () => Information.ProjectFileSaveSuccess, sPath);
+            Logger.Log(LogSeverities.Info, LogCategories.XML, () => Information.ProjectFileSaveSuccess, sPath);
         }
 
         private void AddHeaderNode(XmlNode oRootNode)

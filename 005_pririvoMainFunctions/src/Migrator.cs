@@ -197,32 +197,32 @@ namespace pririvo.MainFunctions
             switch (ctrlType)
             {
                 case CtrlType.CTRL_C:
-                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.ExitCtrlC; });
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.ExitCtrlC; });
                     Console.WriteLine(Errors.ExitCtrlC);
                     break;
 
                 case CtrlType.CTRL_LOGOFF:
-                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.ExitLogoff; });
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.ExitLogoff; });
                     Console.WriteLine(Errors.ExitLogoff);
                     break;
 
                 case CtrlType.CTRL_SHUTDOWN:
-                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.ExitShutdown; });
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.ExitShutdown; });
                     Console.WriteLine(Errors.ExitShutdown);
                     break;
 
                 case CtrlType.CTRL_CLOSE:
-                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.ExitClose; });
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.ExitClose; });
                     Console.WriteLine(Errors.ExitClose);
                     break;
 
                 case CtrlType.CTRL_USERBREAK:
-                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.ExitUserBreak; });
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.ExitUserBreak; });
                     Console.WriteLine(Errors.ExitUserBreak);
                     break;
 
                 default:
-                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.ExitUnknown; });
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.ExitUnknown; });
                     Console.WriteLine(Errors.ExitUnknown);
                     break;
             }
@@ -246,7 +246,7 @@ namespace pririvo.MainFunctions
 
 
             List<ADUserWrapper> lRet = new List<ADUserWrapper>();
-            Logger.Log(LogSeverities.Info, LogCategories.Provider, delegate() { return Information.OUProfileExtractionStart; }, sLDAPPath);
+            Logger.Log(LogSeverities.Info, LogCategories.ActiveDirectory, delegate() { return Information.OUProfileExtractionStart; }, sLDAPPath);
             DirectoryEntry oDomEntry = new DirectoryEntry(sLDAPPath.ToUpper());
             DirectoryEntry oEntry = null;
             DirectorySearcher oSearcher = new DirectorySearcher(oDomEntry);
@@ -268,7 +268,7 @@ namespace pririvo.MainFunctions
                 sRDSProfilePath = ADFunctions.UPGetValue(oEntry, UserParametersKeys.TerminalServicesProfilePath);
                 if (!string.IsNullOrEmpty(sRDSProfilePath))
                 {
-                    Logger.Log(LogSeverities.Debug, LogCategories.Provider, delegate() { return Information.OURDSProfilePathFound; }, sRDSProfilePath, sUserName);
+                    Logger.Log(LogSeverities.Debug, LogCategories.ActiveDirectory, delegate() { return Information.OURDSProfilePathFound; }, sRDSProfilePath, sUserName);
                 }
 
                 if (oEntry.Properties.Contains(ConstActiveDirectory.sProfilePath))
@@ -276,7 +276,7 @@ namespace pririvo.MainFunctions
                     sProfilePath = oEntry.Properties[ConstActiveDirectory.sProfilePath].Value.ToString();
                     if (!string.IsNullOrEmpty(sProfilePath))
                     {
-                        Logger.Log(LogSeverities.Debug, LogCategories.Provider, delegate() { return Information.OUProfilePathFound; }, sProfilePath, sUserName);
+                        Logger.Log(LogSeverities.Debug, LogCategories.ActiveDirectory, delegate() { return Information.OUProfilePathFound; }, sProfilePath, sUserName);
                     }
                 }
 
@@ -285,7 +285,7 @@ namespace pririvo.MainFunctions
                 lRet.Add(new ADUserWrapper(sUserName, sUserDomain, sProfilePath, sRDSProfilePath));
             }
 
-            Logger.Log(LogSeverities.Info, LogCategories.Provider, delegate() { return Information.OUProfileExtractionStop; }, sLDAPPath);
+            Logger.Log(LogSeverities.Info, LogCategories.ActiveDirectory, delegate() { return Information.OUProfileExtractionStop; }, sLDAPPath);
             if (oDomEntry != null) oDomEntry.Close();
             return lRet;
         }
@@ -312,13 +312,13 @@ namespace pririvo.MainFunctions
             {
                 if (ex is CancelEventException)
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.ProcessingCanceled; });
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.ProcessingCanceled; });
                     Console.WriteLine(Errors.ProcessingCanceled);
                     return CommonFunctions.Category.processingCanceled;
                 }
                 else
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.GlobalExceptionHandler; }, ex.GetType().ToString(), ex.Message, ex.Source, ex.StackTrace, ex.TargetSite.ToString());
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.GlobalExceptionHandler; }, ex.GetType().ToString(), ex.Message, ex.Source, ex.StackTrace, ex.TargetSite.ToString());
                     Console.WriteLine(Errors.GlobalExceptionHandler, ex.GetType().ToString(), ex.Message, ex.Source, ex.StackTrace, ex.TargetSite);
                     return CommonFunctions.Category.unknown;
                 }
@@ -382,19 +382,19 @@ namespace pririvo.MainFunctions
                     if (ex is InvalidParameterException)
                     {
                         var exIPE = ex as InvalidParameterException;
-                        Logger.Log(LogSeverities.Error, LogCategories.CommandLineParameters, delegate() { return Errors.InvalidCommandLineArgument; }, exIPE.Message, exIPE.ParameterValue);
+                        Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.InvalidCommandLineArgument; }, exIPE.Message, exIPE.ParameterValue);
                         Console.WriteLine(Errors.InvalidCommandLineArgument, exIPE.Message, exIPE.ParameterValue);
                     }
 
                     if (ex is ArgumentException)
                     {
-                        Logger.Log(LogSeverities.Error, LogCategories.CommandLineParameters, delegate() { return Errors.CmdLineInvalidArgument; }, ex.Message);
+                        Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.CmdLineInvalidArgument; }, ex.Message);
                         Console.WriteLine(Errors.CmdLineInvalidArgument, ex.Message);
                     }
 
                     if (ex is ObjectAlreadyExistsException)
                     {
-                        Logger.Log(LogSeverities.Error, LogCategories.CommandLineParameters, delegate() { return Errors.CmdLineMultipleParamDefs; }, ex.Message);
+                        Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.CmdLineMultipleParamDefs; }, ex.Message);
                         Console.WriteLine(Errors.CmdLineMultipleParamDefs, ex.Message);
                     }
                     Console.WriteLine(Information.CommandLineHelpHint);
@@ -407,7 +407,7 @@ namespace pririvo.MainFunctions
                 }
             }
 
-            Logger.Log(LogSeverities.Info, LogCategories.CommandLineParameters, delegate() { return Information.CmdLineStop; });
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.CmdLineStop; });
 
             // A console cancel may have arrived during parsing.
             if (Instance._isCanceled)
@@ -427,20 +427,20 @@ namespace pririvo.MainFunctions
 
                 if (ex is ObjectNotFoundException)
                 {
-                    Logger.Log(LogSeverities.Warning, LogCategories.Command, delegate() { return Warnings.NoMigrationItems; });
+                    Logger.Log(LogSeverities.Warning, LogCategories.General, delegate() { return Warnings.NoMigrationItems; });
                     Console.WriteLine(ex.Message);
                     return;
                 }
 
                 if (ex is ArgumentException)
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.CommandLineParameters, delegate() { return Errors.CmdLineError; }, ex.Message);
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.CmdLineError; }, ex.Message);
                     Console.WriteLine(ex.Message);
                     Instance.SetErrorLevel(CommonFunctions.Category.paramError);
                     return;
                 }
 
-                Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.MigrationFailed; }, ex.GetType().ToString(), ex.Message, ex.Source, ex.StackTrace, ex.TargetSite.ToString());
+                Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.MigrationFailed; }, ex.GetType().ToString(), ex.Message, ex.Source, ex.StackTrace, ex.TargetSite.ToString());
                 Console.WriteLine(Errors.MigrationFailed, ex.GetType().ToString(), ex.Message, ex.Source, ex.StackTrace, ex.TargetSite);
                 Instance.SetErrorLevel(CommonFunctions.Category.unknown);
                 return;
@@ -460,7 +460,7 @@ namespace pririvo.MainFunctions
 
             ParseLogFileLocation(lsParams);
 
-            Logger.Log(LogSeverities.Info, LogCategories.CommandLineParameters, delegate() { return Information.StartUp; }, CommonFunctions.GetAppVersionString());
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.StartUp; }, CommonFunctions.GetAppVersionString());
 
             ParseMigProjectFile(lsParams);
 
@@ -484,7 +484,7 @@ namespace pririvo.MainFunctions
                 {
                     if (nCntProjectParam >= 1)
                     {
-                        Logger.Log(LogSeverities.Warning, LogCategories.Command, delegate() { return Warnings.CommandLineParameterIgnoreDuplicate; }, sParam, sValue);
+                        Logger.Log(LogSeverities.Warning, LogCategories.General, delegate() { return Warnings.CommandLineParameterIgnoreDuplicate; }, sParam, sValue);
                         Console.WriteLine(Warnings.CommandLineParameterIgnoreDuplicate, sParam, sValue);
                     }
                     nCntProjectParam++;
@@ -493,7 +493,7 @@ namespace pririvo.MainFunctions
                 {
                     if (nCntLogParam >= 1)
                     {
-                        Logger.Log(LogSeverities.Warning, LogCategories.Command, delegate() { return Warnings.CommandLineParameterIgnoreDuplicate; }, sParam, sValue);
+                        Logger.Log(LogSeverities.Warning, LogCategories.General, delegate() { return Warnings.CommandLineParameterIgnoreDuplicate; }, sParam, sValue);
                         Console.WriteLine(Warnings.CommandLineParameterIgnoreDuplicate, sParam, sValue);
                     }
                     nCntLogParam++;
@@ -709,7 +709,7 @@ namespace pririvo.MainFunctions
             }
 
             Console.WriteLine(HelperFunctions.FormatHelper(Errors.LogFileNameInvalid, sLogFile, Logger.GetLogFile()));
-            Logger.Log(LogSeverities.Error, LogCategories.CommandLineParameters, delegate() { return Errors.LogFileNameInvalid; }, sLogFile, Logger.GetLogFile());
+            Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.LogFileNameInvalid; }, sLogFile, Logger.GetLogFile());
         }
 
         /// <summary>
@@ -1050,12 +1050,12 @@ namespace pririvo.MainFunctions
             {
                 if (!ACSDefinitions.ContainsACSDefinition(m_loACSMigConfigs[i].m_sACSGUID))
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.ACSDefNotFound; }, m_loACSMigConfigs[i].m_sACSGUID);
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.ACSDefNotFound; }, m_loACSMigConfigs[i].m_sACSGUID);
                     m_loACSMigConfigs.RemoveAt(i);
                 }
                 else if (m_loACSMigConfigs[i].m_eTrgtBitness == Bitness.none)
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.ACSInstallPathNotSet; }, m_loACSMigConfigs[i].m_sACSGUID);
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.ACSInstallPathNotSet; }, m_loACSMigConfigs[i].m_sACSGUID);
                     m_loACSMigConfigs.RemoveAt(i);
                 }
             }
@@ -1063,7 +1063,7 @@ namespace pririvo.MainFunctions
 
         public void CreateMigItemsFromSources()
         {
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigItemCreationStart; });
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigItemCreationStart; });
             
             foreach (SourceItemWrapper oSource in m_loSourceItems)
             {
@@ -1075,7 +1075,7 @@ namespace pririvo.MainFunctions
                 }
             }
 
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigItemCreationStop; });
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigItemCreationStop; });
         }
 
         /// <summary>
@@ -1094,31 +1094,31 @@ namespace pririvo.MainFunctions
             {
                 if (ex is ObjectAlreadyExistsException)
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.Profiles, delegate() { return Errors.ProfilePathsConflict; }, oProfile.Path);
+                    Logger.Log(LogSeverities.Error, LogCategories.Profile, delegate() { return Errors.ProfilePathsConflict; }, oProfile.Path);
                     StatsFailed.Add(oProfile.Path, HelperFunctions.FormatHelper(Errors.ProfilePathsConflict, oProfile.Path));
                     SetErrorLevel(CommonFunctions.Category.migrationFailed);
                 }
                 else if (ex is DirectoryNotFoundException)
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.Profiles, delegate() { return Errors.ProfileNotFound; }, oProfile.Path);
+                    Logger.Log(LogSeverities.Error, LogCategories.Profile, delegate() { return Errors.ProfileNotFound; }, oProfile.Path);
                     StatsFailed.Add(oProfile.Path, HelperFunctions.FormatHelper(Errors.ProfileNotFound, oProfile.Path));
                     SetErrorLevel(CommonFunctions.Category.sourceProfileNotFound);
                 }
                 else if (ex is InvalidDataException)
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.Profiles, delegate() { return Errors.ProfileMigItemCreationFailed; }, oProfile.Path);
+                    Logger.Log(LogSeverities.Error, LogCategories.Profile, delegate() { return Errors.ProfileMigItemCreationFailed; }, oProfile.Path);
                     StatsFailed.Add(oProfile.Path, HelperFunctions.FormatHelper(Errors.ProfileMigItemCreationFailed, oProfile.Path));
                     SetErrorLevel(CommonFunctions.Category.migrationFailed);
                 }
                 else if (ex is OwnerNotDeterminedException)
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.ProfileOwnerDetectionFailed; }, oProfile.Path);
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.ProfileOwnerDetectionFailed; }, oProfile.Path);
                     StatsFailed.Add(oProfile.Path, HelperFunctions.FormatHelper(Errors.ProfileOwnerDetectionFailed, oProfile.Path));
                     SetErrorLevel(CommonFunctions.Category.migrationOwnerSIDNotDetermined);
                 }
                 else
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.ExceptionCaught; }, ex.TargetSite.ToString(), ex.Message);
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.ExceptionCaught; }, ex.TargetSite.ToString(), ex.Message);
                     StatsFailed.Add(oProfile.Path, HelperFunctions.FormatHelper(Errors.ExceptionCaught, ex.TargetSite.ToString(), ex.Message));
                     SetErrorLevel(CommonFunctions.Category.migrationFailed);
                 }
@@ -1143,7 +1143,7 @@ namespace pririvo.MainFunctions
 
             if (eType == ProfileType.mandatory)
             {
-                Logger.Log(LogSeverities.Debug, LogCategories.Command, delegate() { return Warnings.MandatatoryProfileNotAllowed; }, sSrcProfile);
+                Logger.Log(LogSeverities.Debug, LogCategories.General, delegate() { return Warnings.MandatatoryProfileNotAllowed; }, sSrcProfile);
                 return;
             }
 
@@ -1155,7 +1155,7 @@ namespace pririvo.MainFunctions
                 // Try to get user information from source user name
                 if (string.IsNullOrEmpty(TargetPath))
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.TargetPathNotSetAndOptionNotSpecified; });
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.TargetPathNotSetAndOptionNotSpecified; });
                     return;
                 }
                 // Trims the TargetPath property itself, not a copy. Later profiles and the
@@ -1220,7 +1220,7 @@ namespace pririvo.MainFunctions
                         }
                         catch (Exception ex)
                         {
-                            Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.MigTrgtProfileRenamingFailed; }, oMigItem.oSourceProfile.m_sPath, ex.Message);
+                            Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.MigTrgtProfileRenamingFailed; }, oMigItem.oSourceProfile.m_sPath, ex.Message);
                             StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.MigTrgtProfileRenamingFailed, oMigItem.oSourceProfile.m_sPath, ex.Message));
                             throw;
                         }
@@ -1243,7 +1243,7 @@ namespace pririvo.MainFunctions
                         }
                         catch (Exception ex)
                         {
-                            Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.MigTrgtProfileRenamingFailed; }, oMigItem.oSourceProfile.m_sPath, ex.Message);
+                            Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.MigTrgtProfileRenamingFailed; }, oMigItem.oSourceProfile.m_sPath, ex.Message);
                             StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.MigTrgtProfileRenamingFailed, oMigItem.oSourceProfile.m_sPath, ex.Message));
                             throw;
                         }
@@ -1263,7 +1263,7 @@ namespace pririvo.MainFunctions
             // MigrateSingleItem returns before any directory update for UPM1 targets.
             if (TargetUPM) oMigItem.oTargetProfile.m_eProfile = Profile.UPM1;
 
-            Logger.Log(LogSeverities.Debug, LogCategories.Command, delegate() { return Information.MigItemAdded; }, oMigItem.oSourceProfile.m_sUserName, oMigItem.oSourceProfile.m_sPath, oMigItem.oTargetProfile.m_sPath);
+            Logger.Log(LogSeverities.Debug, LogCategories.General, delegate() { return Information.MigItemAdded; }, oMigItem.oSourceProfile.m_sUserName, oMigItem.oSourceProfile.m_sPath, oMigItem.oTargetProfile.m_sPath);
         }
 
         /// <summary>
@@ -1276,7 +1276,7 @@ namespace pririvo.MainFunctions
             {
                 // clean previous migration and logon users
                 PMLicensingComponent.MigratedUsers.ClearMigratingUsers();
-                Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigStartHeader; });
+                Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigStartHeader; });
                 MigrateInternal(bConsoleSummary);
             }
             finally
@@ -1297,7 +1297,7 @@ namespace pririvo.MainFunctions
                     Instance.StatsWarnings.Count > 0 ||
                     Instance.StatsFailed.Count > 0)
                 {
-                    Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.SummaryHeader; });
+                    Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.SummaryHeader; });
                     // Counts entries, not profiles. A profile with a failed directory update is in
                     // both StatsSucceeded and StatsWarnings. Example: 5 succeeded, 1 warning, 2
                     // failed gives "of 8".
@@ -1305,46 +1305,46 @@ namespace pririvo.MainFunctions
 
                     if (Instance.StatsSucceeded.Count > 0)
                     {
-                        Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.SummarySucceededCount; }, Instance.StatsSucceeded.Count.ToString(), nMigSum.ToString());
+                        Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.SummarySucceededCount; }, Instance.StatsSucceeded.Count.ToString(), nMigSum.ToString());
                     }
 
                     if (Instance.StatsWarnings.Count > 0)
                     {
-                        Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.SummaryWarningsCount; }, Instance.StatsWarnings.Count.ToString(), nMigSum.ToString());
+                        Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.SummaryWarningsCount; }, Instance.StatsWarnings.Count.ToString(), nMigSum.ToString());
                     }
 
                     if (Instance.StatsFailed.Count > 0)
                     {
-                        Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.SummaryFailedCount; }, Instance.StatsFailed.Count.ToString(), nMigSum.ToString());
+                        Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.SummaryFailedCount; }, Instance.StatsFailed.Count.ToString(), nMigSum.ToString());
                     }
 
-                    Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.SummarySplitter; });
+                    Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.SummarySplitter; });
                 }
 
                 if (Instance.StatsSucceeded.Count > 0)
                 {
-                    Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.SummarySuccessHeader; });
+                    Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.SummarySuccessHeader; });
                     foreach (DictionaryEntry oEntry in Instance.StatsSucceeded)
                     {
-                        Logger.Log(LogSeverities.Info, LogCategories.Profiles, delegate() { return Information.SummaryEntry; }, oEntry.Key.ToString(), oEntry.Value.ToString());
+                        Logger.Log(LogSeverities.Info, LogCategories.Profile, delegate() { return Information.SummaryEntry; }, oEntry.Key.ToString(), oEntry.Value.ToString());
                     }
                 }
 
                 if (Instance.StatsWarnings.Count > 0)
                 {
-                    Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.SummaryWarningsHeader; });
+                    Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.SummaryWarningsHeader; });
                     foreach (DictionaryEntry oEntry in Instance.StatsWarnings)
                     {
-                        Logger.Log(LogSeverities.Info, LogCategories.Profiles, delegate() { return Information.SummaryEntry; }, oEntry.Key.ToString(), oEntry.Value.ToString());
+                        Logger.Log(LogSeverities.Info, LogCategories.Profile, delegate() { return Information.SummaryEntry; }, oEntry.Key.ToString(), oEntry.Value.ToString());
                     }
                 }
 
                 if (Instance.StatsFailed.Count > 0)
                 {
-                    Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.SummaryFailedHeader; });
+                    Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.SummaryFailedHeader; });
                     foreach (DictionaryEntry oEntry in Instance.StatsFailed)
                     {
-                        Logger.Log(LogSeverities.Info, LogCategories.Profiles, delegate() { return Information.SummaryEntry; }, oEntry.Key.ToString(), oEntry.Value.ToString());
+                        Logger.Log(LogSeverities.Info, LogCategories.Profile, delegate() { return Information.SummaryEntry; }, oEntry.Key.ToString(), oEntry.Value.ToString());
                     }
                 }
                 #endregion
@@ -1356,7 +1356,7 @@ namespace pririvo.MainFunctions
 
                 // clean logon users: logged on users are always success
                 PMLicensingComponent.MigratedUsers.ClearMigratingUsers();
-                Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigEndHeader; });
+                Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigEndHeader; });
             }
         }
     
@@ -1377,7 +1377,7 @@ namespace pririvo.MainFunctions
             }
             catch (Exception ex)
             {
-                Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.MigFailedMsg; }, ex.Message);
+                Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.MigFailedMsg; }, ex.Message);
                 throw;
             }
 
@@ -1392,7 +1392,7 @@ namespace pririvo.MainFunctions
             // LimitUsersToMigrateToLicense.
             if (PMLicensingComponent.Instance.HighestLicenseTypeAvailable < PMLicenseTypeEnum.PM_EvaluationCommand)
             {
-                Logger.Log(LogSeverities.Fatal, LogCategories.Command, delegate() { return Errors.EvaluationExpired; }, "Migrate");
+                Logger.Log(LogSeverities.Critical, LogCategories.General, delegate() { return Errors.EvaluationExpired; }, "Migrate");
                 if (bConsole) Console.WriteLine(Errors.EvaluationExpired);
                 SetErrorLevel(CommonFunctions.Category.expired);
                 return;
@@ -1402,13 +1402,13 @@ namespace pririvo.MainFunctions
             {
                 if (m_loMigItems.Count > PMLicensingConstants.NumberOfMigrationsInEvalualitionVersion)
                 {
-                    Logger.Log(LogSeverities.Warning, LogCategories.Command, delegate() { return Warnings.EvaluationToManyProfiles; }, "Migrate", PMLicensingConstants.NumberOfMigrationsInEvalualitionVersion.ToString());
+                    Logger.Log(LogSeverities.Warning, LogCategories.General, delegate() { return Warnings.EvaluationToManyProfiles; }, "Migrate", PMLicensingConstants.NumberOfMigrationsInEvalualitionVersion.ToString());
                     // Keeps the first items in list order. Example: a cap of 10 with 14 items
                     // removes indices 10-13 and records them in StatsFailed.
                     for (int i = (int)PMLicensingConstants.NumberOfMigrationsInEvalualitionVersion; i < m_loMigItems.Count; i++)
                     {
                         StatsFailed.Add(m_loMigItems[i].oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.EvaluationProfileRemoved, PMLicensingComponent.Instance.NumOfLicensedUsers));
-                        Logger.Log(LogSeverities.Warning, LogCategories.Command, delegate() { return Warnings.EvaluationRemovingProfile; }, m_loMigItems[i].oSourceProfile.m_sPath);
+                        Logger.Log(LogSeverities.Warning, LogCategories.General, delegate() { return Warnings.EvaluationRemovingProfile; }, m_loMigItems[i].oSourceProfile.m_sPath);
                     }
                     m_loMigItems.RemoveRange((int)PMLicensingConstants.NumberOfMigrationsInEvalualitionVersion, m_loMigItems.Count - (int)PMLicensingConstants.NumberOfMigrationsInEvalualitionVersion);
                     SetErrorLevel(CommonFunctions.Category.epmInvalid);
@@ -1441,7 +1441,7 @@ namespace pririvo.MainFunctions
                     m_nProgress = 1.0;
                     ProgressObserver(1.0, sMigrationSummary);
                 }
-                Logger.Log(LogSeverities.Warning, LogCategories.Command, delegate() { return Warnings.NoMigrationItems; });
+                Logger.Log(LogSeverities.Warning, LogCategories.General, delegate() { return Warnings.NoMigrationItems; });
                 Console.WriteLine(Warnings.NoMigrationItems);
                 SetErrorLevel(CommonFunctions.Category.noProfilesToProcess);
                 return;
@@ -1455,7 +1455,7 @@ namespace pririvo.MainFunctions
                 {
                     ProgressObserver(m_nProgress, Progress.NoACSConfigsFound);
                 }
-                Logger.Log(LogSeverities.Warning, LogCategories.Command, delegate() { return Warnings.NoACSMigrationConfigs; });
+                Logger.Log(LogSeverities.Warning, LogCategories.General, delegate() { return Warnings.NoACSMigrationConfigs; });
                 Console.WriteLine(Warnings.NoACSMigrationConfigs);
                 SetErrorLevel(CommonFunctions.Category.noACSMignConfigs);
                 return;
@@ -1471,7 +1471,7 @@ namespace pririvo.MainFunctions
                 ProgressObserver(m_nProgress, Progress.StartingMigration);
             }
 
-            Logger.Log(LogSeverities.Info, LogCategories.CommandLineParameters, delegate() { return Information.MigrationStart; });
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigrationStart; });
             
 
             // parallelized method start
@@ -1484,7 +1484,7 @@ namespace pririvo.MainFunctions
                 if (PMLicensingComponent.Instance.NumOfLicensedUsers != 0 && ((long)PMLicensingComponent.Instance.NumOfLicensedUsers - PMLicensingComponent.MigratedUsers.NumberofMigratedAndMigratingUsers) < 0 && !bPreventAddingUserToMigratingUsers)
                 {
                     SetErrorLevel(10);
-                    Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.DelayedMigration; }, oProfile.oSourceProfile.m_sPath);
+                    Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.DelayedMigration; }, oProfile.oSourceProfile.m_sPath);
                     // In interactive mode a null message tells the observer that the run is
                     // waiting for licences rather than reporting progress.
                     if (ProgressObserver != null && !bConsole)
@@ -1583,7 +1583,7 @@ namespace pririvo.MainFunctions
             }
 
             // after that we reach the last progressbar step.
-            Logger.Log(LogSeverities.Info, LogCategories.CommandLineParameters, delegate() { return Information.MigrationStop; });
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigrationStop; });
 
             // Clean UserCollections - in GUI this is done earlier
             PMLicensingComponent.MigratedUsers.ClearMigratingUsers();
@@ -1627,7 +1627,7 @@ namespace pririvo.MainFunctions
             sGUID = sGUID ?? string.Empty;
             if (! string.IsNullOrEmpty(sGUID) && PMLicensingComponent.Instance.IsLicenseKeyPresent(sGUID))
             {
-                Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.ProfileAlreadyMigrated; }, oMigItem.oSourceProfile.m_sUserName, oMigItem.oSourceProfile.m_sUserDomain, oMigItem.oSourceProfile.m_sPath);
+                Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.ProfileAlreadyMigrated; }, oMigItem.oSourceProfile.m_sUserName, oMigItem.oSourceProfile.m_sUserDomain, oMigItem.oSourceProfile.m_sPath);
                 return true;
             }
 
@@ -1680,7 +1680,7 @@ namespace pririvo.MainFunctions
                     if (oUserList.Count > (long)PMLicensingComponent.Instance.NumOfLicensedUsers)
                     {
                         StatsFailed.Add(m_loMigItems[i].oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.EvaluationProfileRemoved, PMLicensingComponent.Instance.NumOfLicensedUsers));
-                        Logger.Log(LogSeverities.Warning, LogCategories.Command, delegate() { return Warnings.EvaluationRemovingProfile; }, m_loMigItems[i].oSourceProfile.m_sPath);
+                        Logger.Log(LogSeverities.Warning, LogCategories.General, delegate() { return Warnings.EvaluationRemovingProfile; }, m_loMigItems[i].oSourceProfile.m_sPath);
                         m_loMigItems.RemoveAt(i);
                         SetErrorLevel(CommonFunctions.Category.underLicensed);
                         bLog = true;
@@ -1689,57 +1689,57 @@ namespace pririvo.MainFunctions
             }
             if (bLog)
             {
-                Logger.Log(LogSeverities.Warning, LogCategories.Command, delegate() { return Warnings.EvaluationToManyProfiles; }, "Migrate", PMLicensingComponent.Instance.NumOfLicensedUsers.ToString());
+                Logger.Log(LogSeverities.Warning, LogCategories.General, delegate() { return Warnings.EvaluationToManyProfiles; }, "Migrate", PMLicensingComponent.Instance.NumOfLicensedUsers.ToString());
             }
         }
 
         private void LogMigrationParameters()
         {
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummary; });
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummary; });
             foreach (SourceItemWrapper oSource in m_loSourceItems)
             {
-                Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummarySourceItem; }, oSource.Path, oSource.ItemType.ToString());
+                Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummarySourceItem; }, oSource.Path, oSource.ItemType.ToString());
                 foreach (ProfileWrapper oProfile in oSource.Profiles)
                 {
-                    Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummarySourceProfile; }, oProfile.Path, oProfile.UpdateMode.ToString());
+                    Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummarySourceProfile; }, oProfile.Path, oProfile.UpdateMode.ToString());
                 }
             }
 
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummaryDefaultProfile; }, DefaultProfile);
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummaryTargetArchitecture; }, TargetBitness.ToString());
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummaryDefaultProfile; }, DefaultProfile);
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummaryTargetArchitecture; }, TargetBitness.ToString());
             if (TargetVirtDirs.ContainsKey("Windows"))
             {
-                Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummaryTargetWindows; }, TargetVirtDirs["Windows"]);
+                Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummaryTargetWindows; }, TargetVirtDirs["Windows"]);
             }
             else
             {
-                Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummaryTargetWindows; }, "<automatic detection>");
+                Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummaryTargetWindows; }, "<automatic detection>");
             }
             if (TargetVirtDirs.ContainsKey("Program Files"))
             {
-                Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummaryTargetProgramFiles; }, TargetVirtDirs["Program Files"]);
+                Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummaryTargetProgramFiles; }, TargetVirtDirs["Program Files"]);
             }
             else
             {
-                Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummaryTargetProgramFiles; }, "<automatic detection>");
+                Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummaryTargetProgramFiles; }, "<automatic detection>");
             }
             if (TargetVirtDirs.ContainsKey("User Profiles"))
             {
-                Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummaryTargetUsers; }, TargetVirtDirs["User Profiles"]);
+                Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummaryTargetUsers; }, TargetVirtDirs["User Profiles"]);
             }
             else
             {
-                Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummaryTargetUsers; }, "<automatic detection>");
+                Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummaryTargetUsers; }, "<automatic detection>");
             }
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummarySamePath; }, UseSourcePath.ToString());
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummaryTargetPath; }, TargetPath);
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummaryUpdateUser; }, UpdateUser.ToString());
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummaryTargetCPM; }, TargetUPM.ToString());
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummaryConflictHandling; }, ConflictHandling.ToString());
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummarySamePath; }, UseSourcePath.ToString());
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummaryTargetPath; }, TargetPath);
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummaryUpdateUser; }, UpdateUser.ToString());
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummaryTargetCPM; }, TargetUPM.ToString());
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummaryConflictHandling; }, ConflictHandling.ToString());
 
             foreach (ProfileMigrationItem oMigItem in m_loMigItems)
             {
-                Logger.Log(LogSeverities.Info, LogCategories.Command, delegate()
+                Logger.Log(LogSeverities.Info, LogCategories.General, delegate()
                 {
                     return Information.MigParameterSummaryMigItem;
                 }, oMigItem.oSourceProfile.m_sPath, oMigItem.oTargetProfile.m_sPath, oMigItem.eUpdateUser.ToString());
@@ -1752,13 +1752,13 @@ namespace pririvo.MainFunctions
                     sVers += ", " + oACSMigConfig.SrcVerNames[i];
                 }
                 string sTrgtVers = ((oACSMigConfig.m_eTrgtVersion == ConstAppSettings.AppVersion.defined) ? oACSMigConfig.m_sTrgtVerName : "(same as source)");
-                Logger.Log(LogSeverities.Info, LogCategories.Command, delegate()
+                Logger.Log(LogSeverities.Info, LogCategories.General, delegate()
                 {
                     return Information.MigParameterSummaryACSMigConfig;
                 }, oACSMigConfig.m_sACSGUID, sVers, sTrgtVers, oACSMigConfig.m_eTrgtBitness.ToString());
             }
 
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigParameterSummaryEnd; });
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigParameterSummaryEnd; });
         }
 
 
@@ -1771,7 +1771,7 @@ namespace pririvo.MainFunctions
             }
             catch (CancelEventException)
             {
-                Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigrationCancelledByUser; });
+                Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigrationCancelledByUser; });
                 SetErrorLevel(CommonFunctions.Category.processingCanceled);
             }
 
@@ -1802,13 +1802,13 @@ namespace pririvo.MainFunctions
 
             if (oMigItem == null)
             {
-                Logger.Log(LogSeverities.Fatal, LogCategories.Command, delegate() { return Errors.MigrationThreadStartFailed; }, oMigItem.oSourceProfile.m_sPath);
+                Logger.Log(LogSeverities.Critical, LogCategories.General, delegate() { return Errors.MigrationThreadStartFailed; }, oMigItem.oSourceProfile.m_sPath);
                 return;
             }
 
             DateTime dtOldTimeOfDay = DateTime.Now;//to count migeration time per profile
 
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigSingleItemStart; }, oMigItem.oSourceProfile.m_sPath, oMigItem.oSourceProfile.m_sUserName, oMigItem.oSourceProfile.m_sUserDomain, oMigItem.oSourceProfile.m_sUserSID, oMigItem.oSourceProfile.m_sVersion, oMigItem.oSourceProfile.m_sType, oMigItem.oSourceProfile.m_sProfile, oMigItem.oSourceProfile.m_sBitness, oMigItem.oSourceProfile.m_sLanguage);
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigSingleItemStart; }, oMigItem.oSourceProfile.m_sPath, oMigItem.oSourceProfile.m_sUserName, oMigItem.oSourceProfile.m_sUserDomain, oMigItem.oSourceProfile.m_sUserSID, oMigItem.oSourceProfile.m_sVersion, oMigItem.oSourceProfile.m_sType, oMigItem.oSourceProfile.m_sProfile, oMigItem.oSourceProfile.m_sBitness, oMigItem.oSourceProfile.m_sLanguage);
 
             string sTargetPathRenamed = string.Empty;
 
@@ -1830,14 +1830,14 @@ namespace pririvo.MainFunctions
                             // logged.
                             if (sParameters.IndexOf("%PM_VAR_WKFTARGET_") >= 0)
                             {
-                                Logger.Log(LogSeverities.Warning, LogCategories.Command, delegate() { return Warnings.MigrationScriptInvalidUseOfWKFVariables; });
+                                Logger.Log(LogSeverities.Warning, LogCategories.General, delegate() { return Warnings.MigrationScriptInvalidUseOfWKFVariables; });
                             }
                             sParameters = ResolveScriptVariables(oMigItem, sParameters, false);
                         }
 
                         ProcessStartInfo processInfo = new ProcessStartInfo(sAppName, sParameters);
 
-                        Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigrationScript; }, "pre", sAppName, sParameters);
+                        Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigrationScript; }, "pre", sAppName, sParameters);
 
                         // Process.Start returns null when no new process is started; the exit code
                         // is then not checked and migration continues.
@@ -1851,7 +1851,7 @@ namespace pririvo.MainFunctions
 
                             if (preProcess.ExitCode != 0)
                             {
-                                Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.MigScriptFailed; }, "pre", PreScript, preProcess.ExitCode.ToString());
+                                Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.MigScriptFailed; }, "pre", PreScript, preProcess.ExitCode.ToString());
                                 StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.MigScriptFailed, "pre", PreScript, preProcess.ExitCode.ToString()));
                                 SetErrorLevel(CommonFunctions.Category.migrationScriptPreFailed);
                                 return;
@@ -1861,7 +1861,7 @@ namespace pririvo.MainFunctions
                 }
                 catch (Exception ex)
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.MigScriptFailed; }, "pre", PreScript, ex.Message);
+                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.MigScriptFailed; }, "pre", PreScript, ex.Message);
                     StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.MigScriptFailed, "pre", PreScript, ex.Message));
                     SetErrorLevel(CommonFunctions.Category.migrationScriptPreFailed);
                     return;
@@ -1871,7 +1871,7 @@ namespace pririvo.MainFunctions
             // Check if source profile still exists
             if (!oMigItem.oSourceProfile.IsProfileExistent(false))
             {
-                Logger.Log(LogSeverities.Warning, LogCategories.Command, delegate() { return Warnings.MigSrcProfileMissing; }, oMigItem.oSourceProfile.m_sPath);
+                Logger.Log(LogSeverities.Warning, LogCategories.General, delegate() { return Warnings.MigSrcProfileMissing; }, oMigItem.oSourceProfile.m_sPath);
                 SetErrorLevel(CommonFunctions.Category.sourceProfileNotFound);
                 return;
             }
@@ -1882,7 +1882,7 @@ namespace pririvo.MainFunctions
                 switch (ConflictHandling)
                 {
                     case ConflictHandling.skipTarget:
-                        Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Warnings.MigTrgtProfileExists; }, oMigItem.oTargetProfile.m_sPath, "skipping");
+                        Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Warnings.MigTrgtProfileExists; }, oMigItem.oTargetProfile.m_sPath, "skipping");
                         StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Warnings.MigTrgtProfileExists, oMigItem.oTargetProfile.m_sPath, "skipping"));
                         SetErrorLevel(CommonFunctions.Category.replacingExistingUserProfilesSkipped);
                         return;
@@ -1892,13 +1892,13 @@ namespace pririvo.MainFunctions
                             // generate Renamed folder
                             sTargetPathRenamed = oMigItem.oTargetProfile.m_sPath + "-Renamed" + HelperFunctions.GenerateAppendix(false);
                             while (FileSystemFunctions.DirExists(sTargetPathRenamed)) sTargetPathRenamed = oMigItem.oTargetProfile.m_sPath + "-Renamed" + HelperFunctions.GenerateAppendix(true);
-                            Logger.Log(LogSeverities.Warning, LogCategories.Command, delegate() { return Warnings.MigTrgtProfileExists; }, oMigItem.oTargetProfile.m_sPath, "renaming");
+                            Logger.Log(LogSeverities.Warning, LogCategories.General, delegate() { return Warnings.MigTrgtProfileExists; }, oMigItem.oTargetProfile.m_sPath, "renaming");
                             FileSystemFunctions.MoveFileOrDir(oMigItem.oTargetProfile.m_sPath, sTargetPathRenamed);
                             SetErrorLevel(CommonFunctions.Category.replacedExistingUserProfilesRenamed);
                         }
                         catch (Win32APICallFailedException ex)
                         {
-                            Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.MigTrgtProfileRenamingFailed; }, oMigItem.oTargetProfile.m_sPath, ex.Message);
+                            Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.MigTrgtProfileRenamingFailed; }, oMigItem.oTargetProfile.m_sPath, ex.Message);
                             StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.MigTrgtProfileRenamingFailed, oMigItem.oTargetProfile.m_sPath, ex.Message));
                             SetErrorLevel(CommonFunctions.Category.migrationFailed);
                             return;
@@ -1908,14 +1908,14 @@ namespace pririvo.MainFunctions
                         // generate Deleted folder
                         sTargetPathRenamed = oMigItem.oTargetProfile.m_sPath + "-Renamed" + HelperFunctions.GenerateAppendix(false);
                         while (FileSystemFunctions.DirExists(sTargetPathRenamed)) sTargetPathRenamed = oMigItem.oTargetProfile.m_sPath + "-Renamed" + HelperFunctions.GenerateAppendix(true);
-                        Logger.Log(LogSeverities.Warning, LogCategories.Command, delegate() { return Warnings.MigTrgtProfileExists; }, oMigItem.oTargetProfile.m_sPath, "deleting");
+                        Logger.Log(LogSeverities.Warning, LogCategories.General, delegate() { return Warnings.MigTrgtProfileExists; }, oMigItem.oTargetProfile.m_sPath, "deleting");
                         try
                         {
                             FileSystemFunctions.MoveFileOrDir(oMigItem.oTargetProfile.m_sPath, sTargetPathRenamed);
                         }
                         catch (Win32APICallFailedException ex)
                         {
-                            Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.MigTrgtProfileRenamingFailed; }, oMigItem.oTargetProfile.m_sPath, ex.Message);
+                            Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.MigTrgtProfileRenamingFailed; }, oMigItem.oTargetProfile.m_sPath, ex.Message);
                             StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.MigTrgtProfileRenamingFailed, oMigItem.oTargetProfile.m_sPath, ex.Message));
                             SetErrorLevel(CommonFunctions.Category.migrationFailed);
                             return;
@@ -1934,7 +1934,7 @@ namespace pririvo.MainFunctions
             catch (Exception ex)
             {
                 StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.ProfileMigrationFailed, oMigItem.oTargetProfile.m_sPath, ex.GetType().ToString(), ex.TargetSite.ToString(), ex.Message));
-                Logger.Log(LogSeverities.Error, LogCategories.Profiles, delegate() { return Errors.ProfileCreationFailed; }, oMigItem.oTargetProfile.m_sPath, ex.Message);
+                Logger.Log(LogSeverities.Error, LogCategories.Profile, delegate() { return Errors.ProfileCreationFailed; }, oMigItem.oTargetProfile.m_sPath, ex.Message);
                 // Removes a partly created target and restores a set-aside one. A cancel is
                 // rethrown, so StartMigrationThread logs it as a cancel.
                 MigrateSingleProfileRevertMigration(oMigItem, sTargetPathRenamed);
@@ -1964,7 +1964,7 @@ namespace pririvo.MainFunctions
                                 sParameters = ResolveScriptVariables(oMigItem, sParameters, true);
                             }
                             ProcessStartInfo processInfo = new ProcessStartInfo(sAppName, sParameters);
-                            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigrationScript; }, "post", sAppName, sParameters);
+                            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigrationScript; }, "post", sAppName, sParameters);
                             Process preProcess = Process.Start(processInfo);
 
                             if (preProcess != null)
@@ -1972,7 +1972,7 @@ namespace pririvo.MainFunctions
                                 preProcess.WaitForExit();
                                 if (preProcess.ExitCode != 0)
                                 {
-                                    Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.MigScriptFailed; }, "post", PostScript, preProcess.ExitCode.ToString());
+                                    Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.MigScriptFailed; }, "post", PostScript, preProcess.ExitCode.ToString());
                                     StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.MigScriptFailed, "post", PostScript, preProcess.ExitCode.ToString()));
                                     SetErrorLevel(CommonFunctions.Category.migrationScriptPostFailed);
 
@@ -1986,7 +1986,7 @@ namespace pririvo.MainFunctions
                     }
                     catch (Exception ex)
                     {
-                        Logger.Log(LogSeverities.Error, LogCategories.Command, delegate() { return Errors.MigScriptFailed; }, "post", PostScript, ex.Message);
+                        Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.MigScriptFailed; }, "post", PostScript, ex.Message);
                         StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.MigScriptFailed, "post", PostScript, ex.Message));
                         SetErrorLevel(CommonFunctions.Category.migrationScriptPostFailed);
 
@@ -2004,7 +2004,7 @@ namespace pririvo.MainFunctions
                 }
                 else
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.Profiles, delegate() { return Errors.ProfileMigrationFailed; }, oMigItem.oSourceProfile.m_sPath, ex.GetType().ToString(), ex.TargetSite.ToString(), ex.Message);
+                    Logger.Log(LogSeverities.Error, LogCategories.Profile, delegate() { return Errors.ProfileMigrationFailed; }, oMigItem.oSourceProfile.m_sPath, ex.GetType().ToString(), ex.TargetSite.ToString(), ex.Message);
                     StatsFailed[oMigItem.oSourceProfile.m_sPath] = HelperFunctions.FormatHelper(Errors.ProfileMigrationFailed, oMigItem.oTargetProfile.m_sPath, ex.GetType().ToString(), ex.TargetSite.ToString(), ex.Message);
                 }
 
@@ -2085,7 +2085,7 @@ namespace pririvo.MainFunctions
             // DateTime ticks are 100 ns each, so a 90-second migration adds 900,000,000.
             SuccessfulMigrationTickCounts.Add(DateTime.Now.Ticks - dtOldTimeOfDay.Ticks);//num of ticks consumed
             SuccessfulMigrationTickCountsMutex.ReleaseMutex();
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigSingleItemStop; }, oMigItem.oSourceProfile.m_sPath);
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigSingleItemStop; }, oMigItem.oSourceProfile.m_sPath);
         }
 
         /// <summary>
@@ -2104,7 +2104,7 @@ namespace pririvo.MainFunctions
             }
             catch (Exception ex)
             {
-                Logger.Log(LogSeverities.Error, LogCategories.Profiles, delegate() { return Errors.ProfileDeletionFailed; }, oMigItem.oTargetProfile.m_sPath, ex.GetType().ToString(), ex.TargetSite.ToString(), ex.Message);
+                Logger.Log(LogSeverities.Error, LogCategories.Profile, delegate() { return Errors.ProfileDeletionFailed; }, oMigItem.oTargetProfile.m_sPath, ex.GetType().ToString(), ex.TargetSite.ToString(), ex.Message);
                 StatsFailed[oMigItem.oSourceProfile.m_sPath] = HelperFunctions.FormatHelper(Errors.ProfileDeletionFailed, oMigItem.oTargetProfile.m_sPath, ex.GetType().ToString(), ex.TargetSite.ToString(), ex.Message);
                 SetErrorLevel(CommonFunctions.Category.migrationFailed);
             }
@@ -2122,7 +2122,7 @@ namespace pririvo.MainFunctions
                 }
                 catch (Exception ex)
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.Profiles, delegate() { return Errors.ProfileRenamingFailed; }, oMigItem.oSourceProfile.m_sPath, oMigItem.oSourceProfile.m_sOriginalPath, ex.GetType().ToString(), ex.TargetSite.ToString(), ex.Message);
+                    Logger.Log(LogSeverities.Error, LogCategories.Profile, delegate() { return Errors.ProfileRenamingFailed; }, oMigItem.oSourceProfile.m_sPath, oMigItem.oSourceProfile.m_sOriginalPath, ex.GetType().ToString(), ex.TargetSite.ToString(), ex.Message);
                     StatsFailed[oMigItem.oSourceProfile.m_sPath] = HelperFunctions.FormatHelper(Errors.ProfileRenamingFailed, oMigItem.oSourceProfile.m_sPath, oMigItem.oSourceProfile.m_sOriginalPath, ex.GetType().ToString(), ex.TargetSite.ToString(), ex.Message);
                     SetErrorLevel(CommonFunctions.Category.migrationFailed);
                 }
@@ -2136,7 +2136,7 @@ namespace pririvo.MainFunctions
                 }
                 catch (Exception ex)
                 {
-                    Logger.Log(LogSeverities.Error, LogCategories.Profiles, delegate() { return Errors.ProfileRenamingFailed; }, sNewPath, oMigItem.oTargetProfile.m_sPath, ex.GetType().ToString(), ex.TargetSite.ToString(), ex.Message);
+                    Logger.Log(LogSeverities.Error, LogCategories.Profile, delegate() { return Errors.ProfileRenamingFailed; }, sNewPath, oMigItem.oTargetProfile.m_sPath, ex.GetType().ToString(), ex.TargetSite.ToString(), ex.Message);
                     StatsFailed[oMigItem.oSourceProfile.m_sPath] = HelperFunctions.FormatHelper(Errors.ProfileRenamingFailed, sNewPath, oMigItem.oTargetProfile.m_sPath, ex.GetType().ToString(), ex.TargetSite.ToString(), ex.Message);
                     SetErrorLevel(CommonFunctions.Category.migrationFailed);
                 }
@@ -2179,7 +2179,7 @@ namespace pririvo.MainFunctions
                     int nLength = paraAsText.IndexOf("%", nPos + "%PM_VAR_AD_".Length);
                     if (nLength <= 0)
                     {
-                        Logger.Log(LogSeverities.Warning, LogCategories.Profiles, delegate() { return Warnings.MigrationScriptParsingError; }, Parameters);
+                        Logger.Log(LogSeverities.Warning, LogCategories.Profile, delegate() { return Warnings.MigrationScriptParsingError; }, Parameters);
                         break;
                     }
                     int nNewPos = nLength + 1;
@@ -2190,7 +2190,7 @@ namespace pririvo.MainFunctions
                         DirectoryEntry oEntry = oSearchResult.GetDirectoryEntry();
                         if (!oEntry.Properties.Contains(sAttrName))
                         {
-                            Logger.Log(LogSeverities.Warning, LogCategories.Profiles, delegate() { return Warnings.MigrationScriptADAttributeNotFound; }, sAttrName);
+                            Logger.Log(LogSeverities.Warning, LogCategories.Profile, delegate() { return Warnings.MigrationScriptADAttributeNotFound; }, sAttrName);
                             break;
                         }
                         // Regex.Replace replaces every occurrence of this attribute's placeholder
@@ -2389,9 +2389,9 @@ namespace pririvo.MainFunctions
                 {
                     if (this._isCanceled) throw new CancelEventException();
                     ACSDefinition oACSDefinition = ACSDefinitions.GetACSDefinition(oACSConfig.m_sACSGUID);
-                    Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigrationCurrentACSStart; }, oACSDefinition.m_sName, oACSDefinition.m_sProductVendor, oACSDefinition.m_sGUID);
+                    Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigrationCurrentACSStart; }, oACSDefinition.m_sName, oACSDefinition.m_sProductVendor, oACSDefinition.m_sGUID);
                     oACSDefinition.Migrate(oMigItem.oSourceProfile, oMigItem.oTargetProfile, oACSConfig);
-                    Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.MigrationCurrentACSStop; }, oACSDefinition.m_sName, oACSDefinition.m_sProductVendor, oACSDefinition.m_sGUID);
+                    Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigrationCurrentACSStop; }, oACSDefinition.m_sName, oACSDefinition.m_sProductVendor, oACSDefinition.m_sGUID);
                 }
 
                 if (oMigItem.oTargetProfile.m_eProfile == Profile.UPM1)
@@ -2422,7 +2422,7 @@ namespace pririvo.MainFunctions
                     {
                         // A failed directory update only warns. The profile is still reported as
                         // succeeded, so it appears in both StatsWarnings and StatsSucceeded.
-                        Logger.Log(LogSeverities.Warning, LogCategories.Provider, delegate() { return Warnings.UpdateProfilePathFailed; }, oMigItem.oTargetProfile.m_sPath, oMigItem.oTargetProfile.m_sUserName, ex.Message);
+                        Logger.Log(LogSeverities.Warning, LogCategories.ActiveDirectory, delegate() { return Warnings.UpdateProfilePathFailed; }, oMigItem.oTargetProfile.m_sPath, oMigItem.oTargetProfile.m_sUserName, ex.Message);
                         SetErrorLevel(CommonFunctions.Category.noErrorInfo);
                         lock (_repWarningsLock)
                         {
@@ -2461,7 +2461,7 @@ namespace pririvo.MainFunctions
                     if (!bRetVal || sRDSProfilePath == null)
                     {
                         SetErrorLevel(CommonFunctions.Category.noErrorInfo);
-                        Logger.Log(LogSeverities.Warning, LogCategories.Provider, delegate() { return Warnings.UpdateRDSProfilePathFailed; }, oMigItem.oTargetProfile.m_sPath, oMigItem.oTargetProfile.m_sUserName, HelperFunctions.GetLastErrorMessage(0));
+                        Logger.Log(LogSeverities.Warning, LogCategories.ActiveDirectory, delegate() { return Warnings.UpdateRDSProfilePathFailed; }, oMigItem.oTargetProfile.m_sPath, oMigItem.oTargetProfile.m_sUserName, HelperFunctions.GetLastErrorMessage(0));
                         lock (_repWarningsLock)
                         {
                             StatsWarnings.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Warnings.UpdateRDSProfilePathFailed, oMigItem.oTargetProfile.m_sPath, oMigItem.oTargetProfile.m_sUserName, HelperFunctions.GetLastErrorMessage(0)));
@@ -2486,7 +2486,7 @@ namespace pririvo.MainFunctions
             {
                 return;
             }
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.ACSDefaultMigConfigStart; });
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.ACSDefaultMigConfigStart; });
             ACSMigrationConfig oConfig;
             foreach (ACSDefinition oACSDef in ACSDefinitions.ACSDefinitionList)
             {
@@ -2502,9 +2502,9 @@ namespace pririvo.MainFunctions
                     return 0;
                 });
                 m_loACSMigConfigs.Add(oConfig);
-                Logger.Log(LogSeverities.Debug, LogCategories.Command, delegate() { return Information.ACSDefaultMigConfigAdded; }, oACSDef.m_sName, oACSDef.m_sProductVendor, oACSDef.m_sGUID, oConfig.SrcVerNames[0]);
+                Logger.Log(LogSeverities.Debug, LogCategories.General, delegate() { return Information.ACSDefaultMigConfigAdded; }, oACSDef.m_sName, oACSDef.m_sProductVendor, oACSDef.m_sGUID, oConfig.SrcVerNames[0]);
             }
-            Logger.Log(LogSeverities.Info, LogCategories.Command, delegate() { return Information.ACSDefaultMigConfigStop; });
+            Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.ACSDefaultMigConfigStop; });
         }
 
         /// <summary>
@@ -2523,13 +2523,13 @@ namespace pririvo.MainFunctions
                     // we want to keep only one of the found migration items, but whioch? just keep the first one
                     // remove it from result and start-loop     will not have any effect but:
                     SetErrorLevel(CommonFunctions.Category.duplicateSourceProfiles);
-                    Logger.Log(LogSeverities.Error, LogCategories.Profiles, delegate() { return Errors.ProfileDuplicateFound; }, m_loMigItems[i].oSourceProfile.m_sPath, m_loMigItems[i].oSourceProfile.m_sUserSID);
+                    Logger.Log(LogSeverities.Error, LogCategories.Profile, delegate() { return Errors.ProfileDuplicateFound; }, m_loMigItems[i].oSourceProfile.m_sPath, m_loMigItems[i].oSourceProfile.m_sUserSID);
                     lMigItems.Remove(m_loMigItems[i]);
                     m_loMigItems.RemoveAll(oMigRemove =>
                         {
                             if (lMigItems.Contains(oMigRemove))
                             {
-                                Logger.Log(LogSeverities.Error, LogCategories.Profiles, delegate() { return Errors.ProfileDuplicateRemoved; }, oMigRemove.oSourceProfile.m_sPath, oMigRemove.oSourceProfile.m_sUserSID);
+                                Logger.Log(LogSeverities.Error, LogCategories.Profile, delegate() { return Errors.ProfileDuplicateRemoved; }, oMigRemove.oSourceProfile.m_sPath, oMigRemove.oSourceProfile.m_sUserSID);
                                 // Uses the indexer, not Add, so a path already in StatsFailed is
                                 // overwritten instead of throwing.
                                 StatsFailed[oMigRemove.oSourceProfile.m_sPath] = HelperFunctions.FormatHelper(Errors.ProfileDuplicateRemoved, oMigRemove.oSourceProfile.m_sPath, oMigRemove.oSourceProfile.m_sUserSID);

@@ -48,7 +48,7 @@ namespace pririvo.MainFunctions
             if (rTarget == null) throw new ArgumentNullException("rTarget");
             if (rMigConfig == null) throw new ArgumentNullException("rMigConfig");
 
-            Logger.Log(LogSeverities.VerboseDebug, LogCategories.RegOperations, () => Information.CopyKeyStart, rSource.m_sRegRoot + "\\" + sRelSrcKey, rTarget.m_sRegRoot + "\\" + sRelTrgtKey);
+            Logger.Log(LogSeverities.Verbose, LogCategories.Registry, () => Information.CopyKeyStart, rSource.m_sRegRoot + "\\" + sRelSrcKey, rTarget.m_sRegRoot + "\\" + sRelTrgtKey);
             #endregion
             // The trailing backslash lets the Software\Classes test below match only that key and
             // its children, not a sibling such as "Software\ClassesX".
@@ -60,12 +60,12 @@ namespace pririvo.MainFunctions
             // and is copied.
             if (sRelSrcKey_bs.StartsWith(@"Software\Classes" + @"\"))
             {
-                Logger.Log(LogSeverities.VerboseDebug, LogCategories.RegOperations, () => Information.CopyKeyContainsSWClasses, rSource.m_sRegRoot + "\\" + sRelSrcKey);
+                Logger.Log(LogSeverities.Verbose, LogCategories.Registry, () => Information.CopyKeyContainsSWClasses, rSource.m_sRegRoot + "\\" + sRelSrcKey);
                 return;
             }
             if (sRelTrgtKey_bs.StartsWith(@"Software\Classes" + @"\"))
             {
-                Logger.Log(LogSeverities.VerboseDebug, LogCategories.RegOperations, () => Information.CopyKeyContainsSWClasses, rTarget.m_sRegRoot + "\\" + sRelTrgtKey);
+                Logger.Log(LogSeverities.Verbose, LogCategories.Registry, () => Information.CopyKeyContainsSWClasses, rTarget.m_sRegRoot + "\\" + sRelTrgtKey);
                 return;
             }
             #endregion
@@ -131,7 +131,7 @@ namespace pririvo.MainFunctions
             #endregion
             // The stop entry is not reached when recursion is off, because the method returns
             // earlier at the m_bRecurse check.
-            Logger.Log(LogSeverities.VerboseDebug, LogCategories.RegOperations, () => Information.CopyKeyStop, rSource.m_sRegRoot + "\\" + sRelSrcKey, rTarget.m_sRegRoot + "\\" + sRelTrgtKey);
+            Logger.Log(LogSeverities.Verbose, LogCategories.Registry, () => Information.CopyKeyStop, rSource.m_sRegRoot + "\\" + sRelSrcKey, rTarget.m_sRegRoot + "\\" + sRelTrgtKey);
         } //end of CopyKey
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace pririvo.MainFunctions
             // value.
             if (sSrcVal == null) throw new ArgumentNullException("sSrvVal");
             if (sTrgtVal == null) throw new ArgumentNullException("sTrgtVal");
-            Logger.Log(LogSeverities.VerboseDebug, LogCategories.RegOperations, () => Information.CopyValueStart, sSrcVal, sSrcKey, sTrgtVal, sTrgtKey);
+            Logger.Log(LogSeverities.Verbose, LogCategories.Registry, () => Information.CopyValueStart, sSrcVal, sSrcKey, sTrgtVal, sTrgtKey);
             #endregion
 
             #region Migration of SoftwareClasses is not supported by intention
@@ -172,12 +172,12 @@ namespace pririvo.MainFunctions
             // starts with Software\Classes itself.
             if (sSrcKey_bs.StartsWith(@"Software\Classes" + @"\"))
             {
-                Logger.Log(LogSeverities.VerboseDebug, LogCategories.RegOperations, () => Information.CopyKeyContainsSWClasses, rSrc.m_sRegRoot + "\\" + sSrcKey);
+                Logger.Log(LogSeverities.Verbose, LogCategories.Registry, () => Information.CopyKeyContainsSWClasses, rSrc.m_sRegRoot + "\\" + sSrcKey);
                 return;
             }
             if (sTrgtKey_bs.StartsWith(@"Software\Classes" + @"\"))
             {
-                Logger.Log(LogSeverities.VerboseDebug, LogCategories.RegOperations, () => Information.CopyKeyContainsSWClasses, rTrgt.m_sRegRoot + "\\" + sTrgtKey);
+                Logger.Log(LogSeverities.Verbose, LogCategories.Registry, () => Information.CopyKeyContainsSWClasses, rTrgt.m_sRegRoot + "\\" + sTrgtKey);
                 return;
             }
             #endregion

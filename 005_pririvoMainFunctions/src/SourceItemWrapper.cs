@@ -198,7 +198,7 @@ namespace pririvo.MainFunctions {
                     _countComplete = true;
                 }
                 catch (Exception ex) {
-                    Logger.Log(LogSeverities.Error, LogCategories.MigratorInit, GetLog_CountOUProfilesFailed, new string[] { Path, ex.Message });
+                    Logger.Log(LogSeverities.Error, LogCategories.General, GetLog_CountOUProfilesFailed, new string[] { Path, ex.Message });
                     // On failure the flag stays false, so the next count tries the directory
                     // again.
                     Profiles = new List<ProfileWrapper>();
@@ -246,11 +246,11 @@ namespace pririvo.MainFunctions {
                     // test if profile without suffix exists
                     if (ProfileFunctions.GetProfileType(sProfilePath, userObj.UserName) != ProfileType.Unknown) {
                         Profiles.Add(new ProfileWrapper(sProfilePath, eMode));
-                        Logger.Log(LogSeverities.Information, LogCategories.General, GetLog_CountFSProfilesFoundProfile, new string[] { sProfilePath });
+                        Logger.Log(LogSeverities.Info, LogCategories.General, GetLog_CountFSProfilesFoundProfile, new string[] { sProfilePath });
                     }
                     else if (ProfileFunctions.GetProfileType(sProfilePath + ".v2", userObj.UserName) != ProfileType.Unknown) {
                         Profiles.Add(new ProfileWrapper(sProfilePath + ".v2", eMode));
-                        Logger.Log(LogSeverities.Information, LogCategories.General, GetLog_CountFSProfilesFoundProfile, new string[] { sProfilePath + ".v2" });
+                        Logger.Log(LogSeverities.Info, LogCategories.General, GetLog_CountFSProfilesFoundProfile, new string[] { sProfilePath + ".v2" });
                     }
                     else {
                         // Thrown only to reach the shared handler below, which logs both tried
@@ -299,7 +299,7 @@ namespace pririvo.MainFunctions {
                     }
 
                     Profiles.Add(new ProfileWrapper(sPath, eUpdateUser));
-                    Logger.Log(LogSeverities.Information, LogCategories.General, GetLog_CountFSProfilesFoundProfile, new string[] { sPath });
+                    Logger.Log(LogSeverities.Info, LogCategories.General, GetLog_CountFSProfilesFoundProfile, new string[] { sPath });
                 }
                 else {
                     // no profile in the given dir -> go deeper

@@ -35,7 +35,7 @@ namespace pririvo.MainFunctions
             }
             else
             {
-                 Logger.Log(LogSeverities.Warning, LogCategories.SourceItems, () => Warnings.SourceItemAlreadyExists, oItem.Path);
+                 Logger.Log(LogSeverities.Warning, LogCategories.Scan, () => Warnings.SourceItemAlreadyExists, oItem.Path);
             }
         }
 

@@ -380,7 +380,7 @@ namespace pririvo.MainFunctions
             ACSFileVersionData oSrcFileVersionData = GetVersionData( rSource.m_eVersion, rMigConfig.SrcVerNames[ 0 ] ) as ACSFileVersionData;
             if ( oSrcFileVersionData == null )
             {
-                Logging.Logger.Log( Logging.LogSeverities.Error, Logging.LogCategories.FileMigrating,
+                Logging.Logger.Log( Logging.LogSeverities.Error, Logging.LogCategories.FileSystem,
                      new Logging.Logger.GetLogMsg( () => Resources.Information.ACSVerNameNotFound ), rMigConfig.SrcVerNames[ 0 ], this.m_sName, this.m_oParentRef.m_sName, this.m_oParentRef.m_sProductVendor, this.m_oParentRef.m_sGUID );
 
                 return;
@@ -392,7 +392,7 @@ namespace pririvo.MainFunctions
             ACSFileVersionData oTrgtFileVersionData = GetVersionData( rTarget.m_eVersion, rMigConfig.m_sTrgtVerName ) as ACSFileVersionData;
             if ( oTrgtFileVersionData == null )
             {
-                pririvo.Logging.Logger.Log( Logging.LogSeverities.Error, Logging.LogCategories.FileMigrating,
+                pririvo.Logging.Logger.Log( Logging.LogSeverities.Error, Logging.LogCategories.FileSystem,
                     new Logging.Logger.GetLogMsg( () => Resources.Information.ACSVerNameNotFound ), rMigConfig.SrcVerNames[ 0 ], this.m_sName, this.m_oParentRef.m_sName, this.m_oParentRef.m_sProductVendor, this.m_oParentRef.m_sGUID );
 
                 return;
@@ -420,7 +420,7 @@ namespace pririvo.MainFunctions
             }
             catch ( System.IO.InvalidDataException )
             {
-                pririvo.Logging.Logger.Log( Logging.LogSeverities.Warning, Logging.LogCategories.FileMigrating,
+                pririvo.Logging.Logger.Log( Logging.LogSeverities.Warning, Logging.LogCategories.FileSystem,
                     new Logging.Logger.GetLogMsg( () => Resources.Information.ACSPathResolvingFailed ), oSrcFileVersionData.m_sParent, this.m_oParentRef.m_sGUID );
 
                 // Migration can't be continued.
@@ -446,7 +446,7 @@ namespace pririvo.MainFunctions
             }
             catch ( System.IO.InvalidDataException )
             {
-                pririvo.Logging.Logger.Log( Logging.LogSeverities.Warning, Logging.LogCategories.FileMigrating,
+                pririvo.Logging.Logger.Log( Logging.LogSeverities.Warning, Logging.LogCategories.FileSystem,
                     new Logging.Logger.GetLogMsg( () => Resources.Information.ACSPathResolvingFailed ), oTrgtFileVersionData.m_sParent, this.m_oParentRef.m_sGUID );
 
                 // Migration can't be continued.
@@ -462,7 +462,7 @@ namespace pririvo.MainFunctions
             // Check if the file exists.
             if ( !pririvo.CoreFunctions.FileSystemFunctions.FileExists( sSourcePath ) )
             {
-                pririvo.Logging.Logger.Log( Logging.LogSeverities.Error, Logging.LogCategories.FileMigrating,
+                pririvo.Logging.Logger.Log( Logging.LogSeverities.Error, Logging.LogCategories.FileSystem,
                     new Logging.Logger.GetLogMsg( () => Resources.Information.MigrationSrcObjectNotFound ), sSourcePath );
 
                 return;

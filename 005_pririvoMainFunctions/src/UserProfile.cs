@@ -357,7 +357,7 @@ namespace pririvo.MainFunctions
                     // An unsupported installed UI language does not stop construction. The profile
                     // is marked LanguageUnknown, and GetResolvedPath and GetVariablizedPath then
                     // refuse V1 path conversion.
-                    Logger.Log( LogSeverities.Warning, LogCategories.DoNotLog,
+                    Logger.Log( LogSeverities.Warning, LogCategories.None,
                         () => { return Warnings.NotSupportedLanguage; }, nLCID.ToString(), e.Message);           
 
                     this.m_eLanguage = ConstProfiles.ProfileLanguage.LanguageUnknown;
@@ -466,12 +466,12 @@ namespace pririvo.MainFunctions
                     {
                         string sTemp = GetDefaultVirtDir( "Windows" );
                         this.m_dVirtDirs.Add( "Windows", sTemp );
-                        Logger.Log( LogSeverities.Warning, LogCategories.DoNotLog,
+                        Logger.Log( LogSeverities.Warning, LogCategories.None,
                             () => { return Warnings.SetDefaultVirtualizationPath; }, "Windows", sTemp );
                     }
                     catch ( Exception )
                     {
-                        Logger.Log( LogSeverities.Error, LogCategories.DoNotLog,
+                        Logger.Log( LogSeverities.Error, LogCategories.None,
                             () => { return Errors.PathDeterminationFailed; }, "Windows", e.Message );
                         bErrorOccured = true;
                     }
@@ -489,12 +489,12 @@ namespace pririvo.MainFunctions
                     {
                         string sTemp = GetDefaultVirtDir( "Program Files" );
                         this.m_dVirtDirs.Add( "Program Files", sTemp );
-                        Logger.Log( LogSeverities.Warning, LogCategories.DoNotLog,
+                        Logger.Log( LogSeverities.Warning, LogCategories.None,
                             () => { return Warnings.SetDefaultVirtualizationPath; }, "Program Files", sTemp );
                     }
                     catch ( Exception )
                     {
-                        Logger.Log( LogSeverities.Error, LogCategories.DoNotLog,
+                        Logger.Log( LogSeverities.Error, LogCategories.None,
                             () => { return Errors.PathDeterminationFailed; }, "Program Files", e.Message );
                         bErrorOccured = true;
                     }
@@ -512,12 +512,12 @@ namespace pririvo.MainFunctions
                     {
                         string sTemp = GetDefaultVirtDir( "User Profiles" );
                         this.m_dVirtDirs.Add( "User Profiles", sTemp );
-                        Logger.Log( LogSeverities.Warning, LogCategories.DoNotLog,
+                        Logger.Log( LogSeverities.Warning, LogCategories.None,
                             () => { return Warnings.SetDefaultVirtualizationPath; }, "User Profiles", sTemp );
                     }
                     catch ( Exception )
                     {
-                        Logger.Log( LogSeverities.Error, LogCategories.DoNotLog,
+                        Logger.Log( LogSeverities.Error, LogCategories.None,
                             () => { return Errors.PathDeterminationFailed; }, "User Profiles", e.Message );
                         bErrorOccured = true;
                     }
@@ -848,7 +848,7 @@ namespace pririvo.MainFunctions
             }
             catch ( Exception e )
             {
-                Logger.Log( LogSeverities.Warning, LogCategories.AppCompat,
+                Logger.Log( LogSeverities.Warning, LogCategories.Migration,
                     () => { return Warnings.DeterminingWinPathFailed; }, sKey, e.Message );
             }
 
@@ -861,7 +861,7 @@ namespace pririvo.MainFunctions
             }
             catch ( Exception e )
             {
-                Logger.Log( LogSeverities.Warning, LogCategories.AppCompat,
+                Logger.Log( LogSeverities.Warning, LogCategories.Migration,
                     () => { return Warnings.DeterminingWinPathFailed; }, sKey, e.Message );
             }
 
@@ -1141,7 +1141,7 @@ namespace pririvo.MainFunctions
             catch ( HiveUnloadException e )
             {
                 // logged and ignored otherwise
-                Logger.Log(LogSeverities.Fatal, LogCategories.DoNotLog,
+                Logger.Log(LogSeverities.Critical, LogCategories.None,
                     () => { return Errors.HiveUnloadFailed; }, this.m_sPath, e.Message);
             }
         }
@@ -2007,7 +2007,7 @@ namespace pririvo.MainFunctions
                 }
                 catch ( Win32APICallFailedException )
                 {
-                    Logger.Log(LogSeverities.Warning, LogCategories.DoNotLog,
+                    Logger.Log(LogSeverities.Warning, LogCategories.None,
                         () => { return Warnings.UserProfileContainsObsoleteSID; }, this.m_sPath, sHiveName);                    
                     
                     // remove item

@@ -320,7 +320,7 @@ namespace pririvo.GUI
             // down.
             if (!String.IsNullOrEmpty(message))
             {
-                Logger.Log(LogSeverities.Error, LogCategories.GeneralUncaughtException, () => Errors.GlobalExceptionHandler, new String[] { type, message, source, stacktrace, target, innerExceptionMsg });
+                Logger.Log(LogSeverities.Error, LogCategories.General, () => Errors.GlobalExceptionHandler, new String[] { type, message, source, stacktrace, target, innerExceptionMsg });
                 // The full stack trace goes to the log only; the dialog receives an empty string
                 // in its place.
                 GUIHelperFunctions.MessageBoxWrapper(HelperFunctions.FormatHelper(Errors.GlobalExceptionHandler, type, message, source, String.Empty, target, innerExceptionMsg),

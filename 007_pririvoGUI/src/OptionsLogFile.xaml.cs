@@ -54,7 +54,7 @@ namespace pririvo.GUI
                 switch (_loglevel)
                 {
                     case LogSeverities.Error:
-                    case LogSeverities.FatalError:
+                    case LogSeverities.Critical:
                         return GUIResource.AppSettingsLogLevelError;
                     case LogSeverities.Warning:
                         return GUIResource.AppSettingsLogLevelWarning;

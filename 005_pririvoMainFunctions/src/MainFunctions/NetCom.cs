@@ -265,7 +265,7 @@ namespace MainFunctions
                 throw new ArgumentNullException( "oResult" );
 
             Logger.Log( LogSeverities.Info,
-                        LogCategories.Unspecified,
+                        LogCategories.General,
                         () => Resources.Information.NetGetACSList );
 
             if( this._cookieContainer != null && this._cookieContainer.Count == 0 )
@@ -290,7 +290,7 @@ namespace MainFunctions
         private void ReceivedACSList( IAsyncResult oResult )
         {
             Logger.Log( LogSeverities.Info,
-                        LogCategories.Unspecified,
+                        LogCategories.General,
                         () => Resources.Information.NetGotACSList );
 
             try
@@ -301,7 +301,7 @@ namespace MainFunctions
             } catch( Exception e )
             {
                 Logger.Log( LogSeverities.Error,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotReceiveACSList,
                             (new String[] { e.Message }) );
             }
@@ -326,7 +326,7 @@ namespace MainFunctions
             if( this._cookieContainer != null && this._cookieContainer.Count == 0 )
             {
                 Logger.Log( LogSeverities.Info,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetNotSignedIn );
 
                 throw new AuthenticationException();
@@ -338,7 +338,7 @@ namespace MainFunctions
             {
 
                 Logger.Log( LogSeverities.Info,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Information.NetGetACSFiles,
                             new String[] { oApp.AppGUID } );
 
@@ -376,7 +376,7 @@ namespace MainFunctions
         {
 
             Logger.Log( LogSeverities.Info,
-                        LogCategories.Unspecified,
+                        LogCategories.General,
                         () => Resources.Information.NetGotACSFile );
 
             this.HandleXMLData( oResult, NetComDataType.ACSFiles );
@@ -408,7 +408,7 @@ namespace MainFunctions
                 throw new WebException( NetExceptionErrorCodes.sExceptionNoConnection );
 
             Logger.Log( LogSeverities.Info,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Information.NetUserStatus );
 
             string s = CommonFunctions.CreateURL( _uriUsrStatusChk, new string[] { sUser,
@@ -442,7 +442,7 @@ namespace MainFunctions
             } // if
 
             Logger.Log( LogSeverities.Info,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Information.NetAuth );
 
             s = CommonFunctions.CreateURL( _uriAuth, new string[] { sUser,
@@ -461,7 +461,7 @@ namespace MainFunctions
 
 
             Logger.Log( LogSeverities.Info,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Information.NetAuthSuccess );
 
         } // Authenticate()
@@ -491,7 +491,7 @@ namespace MainFunctions
             HttpWebResponse oWReq = null;
 
             Logger.Log( LogSeverities.Info,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Information.NetAuthResponse );
 
             try
@@ -500,7 +500,7 @@ namespace MainFunctions
             } catch( WebException e )
             {
                 Logger.Log( LogSeverities.Error,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { e.Message } );
                 _waitHandle.Set();
@@ -508,7 +508,7 @@ namespace MainFunctions
             } catch( SocketException e )
             {
                 Logger.Log( LogSeverities.Error,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { e.Message } );
                 _waitHandle.Set();
@@ -547,7 +547,7 @@ namespace MainFunctions
             HttpWebResponse oWReq = null;
 
             Logger.Log( LogSeverities.Info,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Information.NetUserStatusResponse );
 
             // Get Response from net...
@@ -557,7 +557,7 @@ namespace MainFunctions
             } catch( WebException e )
             {
                 Logger.Log( LogSeverities.Error,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { e.Message } );
                 _waitHandle.Set();
@@ -565,7 +565,7 @@ namespace MainFunctions
             } catch( SocketException e )
             {
                 Logger.Log( LogSeverities.Error,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { e.Message } );
                 _waitHandle.Set();
@@ -827,7 +827,7 @@ namespace MainFunctions
                 throw new ArgumentNullException( "oResult" );
 
             Logger.Log( LogSeverities.Info,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Information.NetRegisterUser,
                             new String[] { sUserName } );
 
@@ -873,7 +873,7 @@ namespace MainFunctions
             HttpWebResponse oHTTPResponse = null;
 
             Logger.Log( LogSeverities.Info,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Information.NetRegisterUserResponse );
 
             try
@@ -882,7 +882,7 @@ namespace MainFunctions
             } catch( WebException e )
             {
                 Logger.Log( LogSeverities.Error,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { e.Message } );
                 _waitHandle.Set();
@@ -890,7 +890,7 @@ namespace MainFunctions
             } catch( SocketException e )
             {
                 Logger.Log( LogSeverities.Error,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { e.Message } );
                 _waitHandle.Set();
@@ -898,7 +898,7 @@ namespace MainFunctions
             } catch( Exception e )
             {
                 Logger.Log( LogSeverities.Error,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { e.Message } );
                 _waitHandle.Set();
@@ -983,7 +983,7 @@ namespace MainFunctions
 
             // Messaging...
             Logger.Log( LogSeverities.Info,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Information.NetCheckSerials );
 
             // Create Asynchronous request, which calls ReceivedSerialChkResp, when response is received.
@@ -1000,7 +1000,7 @@ namespace MainFunctions
             {
 
                 Logger.Log( LogSeverities.Info,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Warnings.NetCheckSerialsNoLicense );
 
                 String sURI = CommonFunctions.CreateURL( this._uriSerialCheck, new String[] { String.Empty } );
@@ -1055,7 +1055,7 @@ namespace MainFunctions
             RequestState oS = (RequestState)oResult.AsyncState;
 
             Logger.Log( LogSeverities.Info,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Information.NetCheckSerialsResponse );
 
 
@@ -1067,7 +1067,7 @@ namespace MainFunctions
             } catch( WebException e )
             {
                 Logger.Log( LogSeverities.Debug,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { e.Message } );
                 _waitHandle.Set();
@@ -1075,7 +1075,7 @@ namespace MainFunctions
             } catch( SocketException e )
             {
                 Logger.Log( LogSeverities.Debug,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { e.Message } );
                 _waitHandle.Set();
@@ -1083,7 +1083,7 @@ namespace MainFunctions
             } catch( Exception e )
             {
                 Logger.Log( LogSeverities.Error,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { e.Message } );
             } // catch
@@ -1117,15 +1117,15 @@ namespace MainFunctions
                 {
                     oSCO.Status = LicenseStatus.licensed_expired;
 
-                    Logger.Log( LogSeverities.Warn,
-                            LogCategories.Unspecified,
+                    Logger.Log( LogSeverities.Warning,
+                            LogCategories.General,
                             () => Resources.Warnings.NetCheckSerialsExpired,
                             new String[] { oSCO.SerialNumber } );
                 } // if
                 else
                 {
-                    Logger.Log( LogSeverities.Warn,
-                            LogCategories.Unspecified,
+                    Logger.Log( LogSeverities.Warning,
+                            LogCategories.General,
                             () => Resources.Warnings.NetCheckSerialsAccountExpired );
                 } // else
 
@@ -1142,8 +1142,8 @@ namespace MainFunctions
             } // if
             else if( s == NetConstants.sNetSerialNoSerial )
             {
-                Logger.Log( LogSeverities.Warn,
-                            LogCategories.Unspecified,
+                Logger.Log( LogSeverities.Warning,
+                            LogCategories.General,
                             () => Resources.Warnings.NetCheckSerialsNoSerial );
                 _waitHandle.Set();
                 return;
@@ -1151,8 +1151,8 @@ namespace MainFunctions
             } // else if
             else if( s == NetConstants.sNetSerialUnknown )
             {
-                Logger.Log( LogSeverities.Warn,
-                            LogCategories.Unspecified,
+                Logger.Log( LogSeverities.Warning,
+                            LogCategories.General,
                             () => Resources.Warnings.NetCheckSerialsUnknown,
                             new String[] { oSCO.SerialNumber } );
 
@@ -1165,8 +1165,8 @@ namespace MainFunctions
             else if( s == NetConstants.sNetSerialDeactivated )
             {// Serial deactivated...
 
-                Logger.Log( LogSeverities.Warn,
-                            LogCategories.Unspecified,
+                Logger.Log( LogSeverities.Warning,
+                            LogCategories.General,
                             () => Resources.Warnings.NetCheckSerialsDeactivated,
                             new String[] { oSCO.SerialNumber } );
 
@@ -1180,7 +1180,7 @@ namespace MainFunctions
             {// Serial is valid...
 
                 Logger.Log( LogSeverities.Info,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Warnings.NetCheckSerialsValid,
                             new String[] { oSCO.SerialNumber } );
 
@@ -1190,7 +1190,7 @@ namespace MainFunctions
             {// Valid Eval Serial
 
                 Logger.Log( LogSeverities.Info,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Warnings.NetCheckSerialsEvalValidUser );
 
 
@@ -1263,7 +1263,7 @@ namespace MainFunctions
             {
 
                 Logger.Log( LogSeverities.Error,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotConnect,
                             new String[] { sRequestUri.Split( '?' )[0], e.Message } );
                 _waitHandle.Close();
@@ -1289,7 +1289,7 @@ namespace MainFunctions
             {
 
                 Logger.Log( LogSeverities.Error,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { e.Message } );
                 _waitHandle.Close();
@@ -1354,14 +1354,14 @@ namespace MainFunctions
                 } catch( WebException e )
                 {
                     Logger.Log( LogSeverities.Error,
-                                LogCategories.Unspecified,
+                                LogCategories.General,
                                 () => Resources.Errors.NetCouldNotGetResp,
                                 new String[] { e.Message } );
                     return;
                 } catch( SocketException e )
                 {
                     Logger.Log( LogSeverities.Error,
-                                LogCategories.Unspecified,
+                                LogCategories.General,
                                 () => Resources.Errors.NetCouldNotGetResp,
                                 new String[] { e.Message } );
                     return;
@@ -1379,7 +1379,7 @@ namespace MainFunctions
                 } catch( Exception e )
                 {
                     Logger.Log( LogSeverities.Error,
-                                LogCategories.Unspecified,
+                                LogCategories.General,
                                 () => Resources.Errors.NetCouldNotReadStream,
                                 new String[] { e.Message } );
                     return;
@@ -1397,7 +1397,7 @@ namespace MainFunctions
                     } catch( Exception e )
                     {
                         Logger.Log( LogSeverities.Error,
-                                    LogCategories.Unspecified,
+                                    LogCategories.General,
                                     () => Resources.Errors.NetCouldNotHandleXML,
                                     new String[] { e.Message } );
                         return;
@@ -1488,7 +1488,7 @@ namespace MainFunctions
             } catch( WebException oWE )
             {
                 Logger.Log( LogSeverities.Error,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { oWE.Message } );
 
@@ -1498,7 +1498,7 @@ namespace MainFunctions
             catch( SocketException oSE )
             {
                 Logger.Log( LogSeverities.Error,
-                            LogCategories.Unspecified,
+                            LogCategories.General,
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { oSE.Message } );
 

@@ -299,7 +299,7 @@ namespace pririvo.GUI.Controller
 					Resources.GUIErrors.GeneralErrorDialogHeader,
 					MessageBoxButton.OK, MessageBoxImage.Error );
 				Logger.Log( LogSeverities.Error,
-							LogCategories.MainGUI,
+							LogCategories.General,
 							() => pririvo.Resources.Errors.MigProjectLoadFailed, sFileName, e.Message );
 				return false;
 			}
@@ -336,7 +336,7 @@ namespace pririvo.GUI.Controller
                     Resources.GUIErrors.GeneralErrorDialogHeader,
                     MessageBoxButton.OK, MessageBoxImage.Error);
                 Logger.Log (LogSeverities.Error,
-                            LogCategories.MainGUI,
+                            LogCategories.General,
                             () => pririvo.Resources.Errors.MigProjectSaveFailed, sFilename, e.Message);
                 return false;
             }
@@ -746,8 +746,8 @@ namespace pririvo.GUI.Controller
 		{
 			if ( _userProfile == null )
 			{
-				Logger.Log( LogSeverities.Notice,
-							LogCategories.MainGUI,
+				Logger.Log( LogSeverities.Info,
+							LogCategories.General,
 							() => pririvo.Resources.Warnings.SetVariabilizationImpossible );
 				return;
 			}
@@ -774,7 +774,7 @@ namespace pririvo.GUI.Controller
 								{
 									string sPath = CommFunc.CombinePathAndName( ( oACSVersion as ACSContainerVersionData ).m_sParent, ( oACSVersion as ACSContainerVersionData ).m_sName );
 									Logger.Log( LogSeverities.Error,
-												LogCategories.Variabilization,
+												LogCategories.Migration,
 												() => pririvo.Resources.Errors.ExIncVariabilizationFailed, sPath, e.Message );
 									continue;
 								}
@@ -785,7 +785,7 @@ namespace pririvo.GUI.Controller
 								catch ( System.Exception e )
 								{
 									Logger.Log( LogSeverities.Error,
-												LogCategories.Variabilization,
+												LogCategories.Migration,
 												() => pririvo.Resources.Errors.PathVariabilizationFailed , currentPath, e.Message);
 									continue;
 								}
@@ -803,7 +803,7 @@ namespace pririvo.GUI.Controller
 								{
 									string sPath = CommFunc.CombinePathAndName( ( oACSVersion as ACSContainerVersionData ).m_sParent, ( oACSVersion as ACSContainerVersionData ).m_sName );
 									Logger.Log( LogSeverities.Error,
-												LogCategories.Variabilization,
+												LogCategories.Migration,
 												() => pririvo.Resources.Errors.ExIncDevariabilizationFailed, sPath, e.Message );
 									continue;
 								}
@@ -814,7 +814,7 @@ namespace pririvo.GUI.Controller
 								catch ( System.Exception e )
 								{
 									Logger.Log( LogSeverities.Error,
-												LogCategories.Variabilization,
+												LogCategories.Migration,
 												() => pririvo.Resources.Errors.PathDevariabilizationFailed, currentPath, e.Message );
 									continue;
 								}
@@ -2215,7 +2215,7 @@ namespace pririvo.GUI.Controller
 							catch ( System.Exception e )
 							{
 								Logger.Log( LogSeverities.Error,
-											LogCategories.MainGUI,
+											LogCategories.General,
 											() => pririvo.Resources.Errors.ACSFileDeleteError,
 											sFullname,
 											e.Message );
@@ -2268,7 +2268,7 @@ namespace pririvo.GUI.Controller
 							catch ( System.Exception e )
 							{
 								Logger.Log( LogSeverities.Error,
-											LogCategories.MainGUI,
+											LogCategories.General,
 											() => pririvo.Resources.Errors.ACSFileDeleteError,
 											sFullname,
 											e.Message );
@@ -2313,7 +2313,7 @@ namespace pririvo.GUI.Controller
 			catch ( System.Exception e )
 			{
 				Logger.Log( LogSeverities.Error,
-							LogCategories.MainGUI,
+							LogCategories.General,
 							() => pririvo.Resources.Errors.ACSFileSaveFailed, sStorePath, e.Message );
 				Helper.GUIHelperFunctions.MessageBoxWrapper(
 					CommFunc.FormatHelper( Resources.GUIResource.EditorSaveFailed, sStorePath, e.Message ),
@@ -2368,7 +2368,7 @@ namespace pririvo.GUI.Controller
 					MessageBoxButton.OK,
 					MessageBoxImage.Error );
 				Logger.Log( LogSeverities.Error,
-							LogCategories.MainGUI,
+							LogCategories.General,
 							() => pririvo.Resources.Errors.ACSFileLoadError,
 							sFile, e.TargetSite.ToString(), e.Message );
 				return false;
@@ -2436,8 +2436,8 @@ namespace pririvo.GUI.Controller
 				try
 				{
 					pririvo.CoreFunctions.FileSystemFunctions.MoveFileOrDir( sPaSourceTemp, CommFunc.CombinePathAndName( sPath, sTemp ) );
-					Logger.Log( LogSeverities.Notice,
-								LogCategories.MainGUI,
+					Logger.Log( LogSeverities.Info,
+								LogCategories.General,
 								() => pririvo.Resources.Warnings.RenamedACSFile,
 								sPaSourceTemp, sTemp );
 					// only a warning is created.
@@ -2445,7 +2445,7 @@ namespace pririvo.GUI.Controller
 				catch ( System.Exception e )
 				{
 					Logger.Log( LogSeverities.Error,
-								LogCategories.MainGUI,
+								LogCategories.General,
 								() => pririvo.Resources.Errors.ACSRenameFailed,
 								sPaSourceTemp, sTemp, e.Message );
 					return false;
@@ -2472,7 +2472,7 @@ namespace pririvo.GUI.Controller
 			catch ( System.Exception e )
 			{
 				Logger.Log( LogSeverities.Error,
-							LogCategories.MainGUI,
+							LogCategories.General,
 							() => pririvo.Resources.Errors.ACSFileSaveFailed,
 							sPaTargetTemp, e.Message );
 				return false;
