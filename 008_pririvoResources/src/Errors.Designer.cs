@@ -71,9 +71,21 @@ namespace pririvo.Resources {
             }
         }
         
+        public static string ACSDirExists {
+            get {
+                return ResourceManager.GetString("ACSDirExists", resourceCulture);
+            }
+        }
+        
         public static string ACSFileDeleteError {
             get {
                 return ResourceManager.GetString("ACSFileDeleteError", resourceCulture);
+            }
+        }
+        
+        public static string ACSFileExists {
+            get {
+                return ResourceManager.GetString("ACSFileExists", resourceCulture);
             }
         }
         
@@ -197,6 +209,18 @@ namespace pririvo.Resources {
             }
         }
         
+        public static string ACSRegKeyExists {
+            get {
+                return ResourceManager.GetString("ACSRegKeyExists", resourceCulture);
+            }
+        }
+        
+        public static string ACSRegValueExists {
+            get {
+                return ResourceManager.GetString("ACSRegValueExists", resourceCulture);
+            }
+        }
+        
         public static string ACSRenameFailed {
             get {
                 return ResourceManager.GetString("ACSRenameFailed", resourceCulture);
@@ -230,6 +254,12 @@ namespace pririvo.Resources {
         public static string ACSVerDataConflict {
             get {
                 return ResourceManager.GetString("ACSVerDataConflict", resourceCulture);
+            }
+        }
+        
+        public static string ACSVerDefIndicesNotUnique {
+            get {
+                return ResourceManager.GetString("ACSVerDefIndicesNotUnique", resourceCulture);
             }
         }
         
@@ -704,6 +734,12 @@ namespace pririvo.Resources {
         public static string ProfileRenamingFailed {
             get {
                 return ResourceManager.GetString("ProfileRenamingFailed", resourceCulture);
+            }
+        }
+        
+        public static string ProfileType {
+            get {
+                return ResourceManager.GetString("ProfileType", resourceCulture);
             }
         }
         

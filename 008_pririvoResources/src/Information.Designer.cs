@@ -51,6 +51,12 @@ namespace pririvo.Resources {
             }
         }
         
+        public static string ACSGenerateCondition {
+            get {
+                return ResourceManager.GetString("ACSGenerateCondition", resourceCulture);
+            }
+        }
+        
         public static string ACSLoadStart {
             get {
                 return ResourceManager.GetString("ACSLoadStart", resourceCulture);

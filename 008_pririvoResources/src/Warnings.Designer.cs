@@ -33,6 +33,12 @@ namespace pririvo.Resources {
             }
         }
         
+        public static string ACSResetVerDefIndices {
+            get {
+                return ResourceManager.GetString("ACSResetVerDefIndices", resourceCulture);
+            }
+        }
+        
         public static string CommandLineParameterIgnoreDuplicate {
             get {
                 return ResourceManager.GetString("CommandLineParameterIgnoreDuplicate", resourceCulture);
