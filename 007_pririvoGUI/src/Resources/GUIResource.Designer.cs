@@ -365,6 +365,12 @@ namespace pririvo.GUI.Resources {
             }
         }
         
+        public static string ApplicationName {
+            get {
+                return ResourceManager.GetString("ApplicationName", resourceCulture);
+            }
+        }
+        
         public static string BrowserStartFailed {
             get {
                 return ResourceManager.GetString("BrowserStartFailed", resourceCulture);
