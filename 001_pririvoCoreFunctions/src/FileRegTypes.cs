@@ -19,6 +19,7 @@ namespace pririvo.CoreFunctions
         FileSystemFile = 0x20,  // Datei innerhalb eines Dateisystems
         FileSystem = 0x10,      // Dateisystem
         RegistryValue = 0x4,    // Wert eines Registry-Schlüssels (Keys)
-        None = 0x1  // Noch unbestimmter Typ
+        None = 0x1,  // Noch unbestimmter Typ
+        NoMultiSyncSel = 0x100  // Einzelobjekt einer Kopie, keine Mehrfachauswahl (005 FileSystemRoutines)
     }
 }

@@ -66,7 +66,9 @@ namespace pririvo.CoreFunctions
 			/// <summary>Virtualize</summary>
 			Virtualize			= 0x0004,	// Virtualize
 			/// <summary>Virtualize entirely twice</summary>
-			VirtualizeBinary	= 0x0008	// Virtualize entirely twice
+			VirtualizeBinary	= 0x0008,	// Virtualize entirely twice
+			/// <summary>Copy binary data that cannot be read as a string byte for byte</summary>
+			convertBinToSZ		= 0x0010
 		}
 	}
 }
