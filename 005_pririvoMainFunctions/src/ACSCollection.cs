@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using System.Xml;
 using pririvo.CoreFunctions;
-using pririvo.CoreFunctions.AdHelper;
 using pririvo.CustomExceptions;
 using pririvo.Logging;
 using pririvo.Resources;
@@ -1227,7 +1226,7 @@ namespace pririvo.MainFunctions
                                         XmlFunctions.GetDocumentLocationFromNode(oObjectNode)
                                 });
 
-                                break;
+                                return;
                             }
 
                         // An element we don't know. Better stop here, than continuing, as a corrupt
@@ -1331,7 +1330,7 @@ namespace pririvo.MainFunctions
             {
                 // The exclusions get this entry's parent and name as their display path.
                 string sParentDisplayName = HelperFunctions.CombinePathAndName(sParent, sName, "\\");
-                GetInclusionsOrExclusions(oIn_ExNode, oInclExcl, sParentDisplayName, FileRegTypes.directory);
+                GetInclusionsOrExclusions(oIn_ExNode, oInclExcl, sParentDisplayName, FileRegTypes.FileSystemDirectory);
             }
 
             // create the version
@@ -1444,7 +1443,7 @@ namespace pririvo.MainFunctions
             if (oIn_ExNode != null)
             {
                 string sParentDisplayName = HelperFunctions.CombinePathAndName(sParent, sName, "\\");
-                GetInclusionsOrExclusions(oIn_ExNode, oInclExcl, sParentDisplayName, FileRegTypes.registry_key);
+                GetInclusionsOrExclusions(oIn_ExNode, oInclExcl, sParentDisplayName, FileRegTypes.RegistryKey);
             }
 
             // create the version
@@ -1591,7 +1590,7 @@ namespace pririvo.MainFunctions
                 nPos = int.Parse(XmlFunctions.GetChildNodeText(oRegValueVersionNode, "Position", true, false), System.Globalization.NumberStyles.HexNumber);
                 if (nPos < 0)
                 {
-                    throw new InvalidDataException(HelperFunctions.FormatHelper(Errors.ACSPositionInvalid, oRegValue.m_sName, oRegValue.m_oParentRef.m_sName));
+                    throw new InvalidDataException(HelperFunctions.FormatHelper(Errors.ACSPositionInvalid, oRegValue.m_sName, sParent));
                 }
 
                 sVerString = XmlFunctions.GetAttributeValue(XmlFunctions.GetChildNode(oRegValueVersionNode, "Position", false), "SingleBit", true, false);
@@ -1609,7 +1608,7 @@ namespace pririvo.MainFunctions
                 nLength = int.Parse(XmlFunctions.GetChildNodeText(oRegValueVersionNode, "Length", true, false), CultureInfo.GetCultureInfo("en-US"));
                 if (nLength < 0)
                 {
-                    throw new InvalidDataException(HelperFunctions.FormatHelper(Errors.ACSLengthInvalid, oRegValue.m_sName, oRegValue.m_oParentRef.m_sName));
+                    throw new InvalidDataException(HelperFunctions.FormatHelper(Errors.ACSLengthInvalid, oRegValue.m_sName, sParent));
                 }
             }
 
@@ -1618,7 +1617,7 @@ namespace pririvo.MainFunctions
                 nValMappedToZero = int.Parse(XmlFunctions.GetChildNodeText(oRegValueVersionNode, "ValueMappedToZero", true, false), CultureInfo.GetCultureInfo("en-US"));
                 if (nValMappedToZero < 0)
                 {
-                    throw new InvalidDataException(HelperFunctions.FormatHelper(Errors.ACSValueMappedToZeroInvalid, oRegValue.m_sName, oRegValue.m_oParentRef.m_sName));
+                    throw new InvalidDataException(HelperFunctions.FormatHelper(Errors.ACSValueMappedToZeroInvalid, oRegValue.m_sName, sParent));
                 }
             }
 
@@ -1627,7 +1626,7 @@ namespace pririvo.MainFunctions
                 nValMappedToOne = int.Parse(XmlFunctions.GetChildNodeText(oRegValueVersionNode, "ValueMappedToOne", true, false), CultureInfo.GetCultureInfo("en-US"));
                 if (nValMappedToOne < 0)
                 {
-                    throw new InvalidDataException(HelperFunctions.FormatHelper(Errors.ACSValueMappedToOneInvalid, oRegValue.m_sName, oRegValue.m_oParentRef.m_sName));
+                    throw new InvalidDataException(HelperFunctions.FormatHelper(Errors.ACSValueMappedToOneInvalid, oRegValue.m_sName, sParent));
                 }
             }
 
@@ -1638,7 +1637,7 @@ namespace pririvo.MainFunctions
                 // the writer also treats as absent.
                 if (nNumOfBytesToCopy <= 0)
                 {
-                    throw new InvalidDataException(HelperFunctions.FormatHelper(Errors.ACSNumOfBytesToCopyInvalid, oRegValue.m_sName, oRegValue.m_oParentRef.m_sName));
+                    throw new InvalidDataException(HelperFunctions.FormatHelper(Errors.ACSNumOfBytesToCopyInvalid, oRegValue.m_sName, sParent));
                 }
             }
 
@@ -1724,7 +1723,7 @@ namespace pririvo.MainFunctions
             {
                 // Objects under a directory become files, and objects under a registry key become
                 // registry values.
-                InclExclEntry oInExChild = GetInExData(oChildObject, false, sParentDisplayName, ((eObjType == FileRegTypes.directory) ? FileRegTypes.file : FileRegTypes.registry_value), false);
+                InclExclEntry oInExChild = GetInExData(oChildObject, false, sParentDisplayName, ((eObjType == FileRegTypes.FileSystemDirectory) ? FileRegTypes.FileSystemFile : FileRegTypes.RegistryValue), false);
 
                 // inclusions/exclusions are added in a recursive manner, as we would run otherwise
                 // into the situation that an element shall be both a container as well as an object,
@@ -1761,29 +1760,29 @@ namespace pririvo.MainFunctions
             // local variables
             string sParent, sName;
             bool bRecurse = false;
-            FileRegTypes eEntryType = FileRegTypes.undefined;
+            FileRegTypes eEntryType = FileRegTypes.None;
 
             // Maps the caller's type onto the entry flags. Directory is tested first, then file,
             // then registry key, so a value with several bits set is classed by the first match in
             // that order. Anything else becomes a registry value.
-            if ((eObjType & FileRegTypes.directory) == FileRegTypes.directory)
+            if ((eObjType & FileRegTypes.FileSystemDirectory) == FileRegTypes.FileSystemDirectory)
             {
-                eEntryType = FileRegTypes.container | FileRegTypes.directory | FileRegTypes.FS;
+                eEntryType = FileRegTypes.Recursive | FileRegTypes.FileSystemDirectory | FileRegTypes.FileSystem;
             }
 
-            else if ((eObjType & FileRegTypes.file) == FileRegTypes.file)
+            else if ((eObjType & FileRegTypes.FileSystemFile) == FileRegTypes.FileSystemFile)
             {
-                eEntryType = FileRegTypes.file | FileRegTypes.FS;
+                eEntryType = FileRegTypes.FileSystemFile | FileRegTypes.FileSystem;
             }
 
-            else if ((eObjType & FileRegTypes.registry_key) == FileRegTypes.registry_key)
+            else if ((eObjType & FileRegTypes.RegistryKey) == FileRegTypes.RegistryKey)
             {
-                eEntryType = FileRegTypes.container | FileRegTypes.registry_key | FileRegTypes.registry;
+                eEntryType = FileRegTypes.Recursive | FileRegTypes.RegistryKey | FileRegTypes.Registry;
             }
 
             else
             {
-                eEntryType = FileRegTypes.registry_value | FileRegTypes.registry;
+                eEntryType = FileRegTypes.RegistryValue | FileRegTypes.Registry;
             }
 
             sParent = XmlFunctions.GetChildNodeText(oInExDataNode, "Parent", false, true);
@@ -1794,7 +1793,7 @@ namespace pririvo.MainFunctions
             InclExclEntry oInExData = new InclExclEntry(sParent, sName, sParentDisplayName, eEntryType, bRecurse, bInclude, bContainer);
 
             // if we have a directory or a registry key, recurse into its childs and add them
-            if ((eObjType == FileRegTypes.directory) || (eObjType == FileRegTypes.registry_key))
+            if ((eObjType == FileRegTypes.FileSystemDirectory) || (eObjType == FileRegTypes.RegistryKey))
             {
                 // Include/Exclude might not be present - absence can't be checked beforehand
                 // as no schema is referenced which could help. The next best would be to export
@@ -1856,7 +1855,7 @@ namespace pririvo.MainFunctions
 
                     foreach (XmlNode oChildObject in oChildObjectList)
                     {
-                        InclExclEntry oInExChild = GetInExData(oChildObject, (sIncl_or_Excl == "Include"), oInExData.m_sDisplayFullPath, ((eObjType == FileRegTypes.directory) ? FileRegTypes.file : FileRegTypes.registry_value), false);
+                        InclExclEntry oInExChild = GetInExData(oChildObject, (sIncl_or_Excl == "Include"), oInExData.m_sDisplayFullPath, ((eObjType == FileRegTypes.FileSystemDirectory) ? FileRegTypes.FileSystemFile : FileRegTypes.RegistryValue), false);
                         oInExData.m_oInclExclEntries.AddInclExclEntry(oInExChild);
                     }
                 }   // there are actually incl or excl items
@@ -2391,7 +2390,7 @@ namespace pririvo.MainFunctions
             foreach (AppliedVersionData oAppliedVersion in oVerData.m_lAppliedVersion)
             {
                 // iterate through all version nodes within
-                XmlNode oAppliesToNode = XmlFunctions.CreateAndAddNode(this.xmlDocument, oNode, "AppliesTo", true);
+                XmlNode oAppliesToNode = XmlFunctions.CreateAndAddNode(this.xmlDocument, oNode, "AppliesTo", false);
 
                 // add version info, create all nodes
                 XmlFunctions.CreateAndAddNode(this.xmlDocument, oAppliesToNode, "AppVersion", false, oAppliedVersion.m_sAppVer);

@@ -133,27 +133,27 @@ namespace pririvo.MainFunctions
                 sNewItemParentPath = sParent.Substring(sHelpVersionPath.Length + "\\".Length);
             else
                 sNewItemParentPath = string.Empty;
-            FileRegTypes nNewFileRegTypeNoFlags = FileRegTypes.Undefined;
+            FileRegTypes nNewFileRegTypeNoFlags = FileRegTypes.None;
             // Folders and registry keys become recursive entries; anything else becomes a file or
             // registry value. FilePath picks the file system side, and every other input falls to
             // the registry side.
             if (((eFlags & FileRegTypes.RegistryKey) == FileRegTypes.RegistryKey) ||
-                ((eFlags & FileRegTypes.Folder) == FileRegTypes.Folder))
+                ((eFlags & FileRegTypes.FileSystemDirectory) == FileRegTypes.FileSystemDirectory))
             {
                 bIsRecursive = true;
-                if ((eFlags & FileRegTypes.FilePath) == FileRegTypes.FilePath)
-                    nNewFileRegTypeNoFlags = FileRegTypes.FilePath | FileRegTypes.Folder;
+                if ((eFlags & FileRegTypes.FileSystem) == FileRegTypes.FileSystem)
+                    nNewFileRegTypeNoFlags = FileRegTypes.FileSystem | FileRegTypes.FileSystemDirectory;
                 else
-                    nNewFileRegTypeNoFlags = FileRegTypes.RegistryPath | FileRegTypes.RegistryKey;
+                    nNewFileRegTypeNoFlags = FileRegTypes.Registry | FileRegTypes.RegistryKey;
                 nNewFileRegTypeNoFlags |= FileRegTypes.Recursive;
             }
             else
             {
                 bIsRecursive = false;
-                if ((eFlags & FileRegTypes.FilePath) == FileRegTypes.FilePath)
-                    nNewFileRegTypeNoFlags = FileRegTypes.FilePath | FileRegTypes.File;
+                if ((eFlags & FileRegTypes.FileSystem) == FileRegTypes.FileSystem)
+                    nNewFileRegTypeNoFlags = FileRegTypes.FileSystem | FileRegTypes.FileSystemFile;
                 else
-                    nNewFileRegTypeNoFlags = FileRegTypes.RegistryPath | FileRegTypes.RegistryValue;
+                    nNewFileRegTypeNoFlags = FileRegTypes.Registry | FileRegTypes.RegistryValue;
             }
             // If no entry lies above sParent, the new entry goes straight into the root list.
             if (oItemFound == null)
@@ -288,11 +288,11 @@ namespace pririvo.MainFunctions
         {
             // The new object gets its own include/exclude root from the constructor, but that root
             // is then replaced by the clone of this one, so its parent link is reset to the copy.
-            // The creation flag is not copied.
             ACSContainerVersionData oResult = new ACSContainerVersionData();
             oResult.m_sName = (String)m_sName.Clone();
             oResult.m_sParent = (String)m_sParent.Clone();
             oResult.m_bRecurse = m_bRecurse;
+            oResult.m_nCreationFlag = m_nCreationFlag;
             oResult.ExcludedKeys = this.ExcludedKeys;
             foreach (AppliedVersionData oAppliedVersionData in m_lAppliedVersion)
             {

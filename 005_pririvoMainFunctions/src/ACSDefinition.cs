@@ -168,7 +168,7 @@ namespace pririvo.MainFunctions
             m_sACSFormatVersion = "1.0.1";
             m_sProductVendor = String.Empty;
             m_sDescription = String.Empty;
-            m_dVerDefs = new Dictionary<string, ACSVersionDefinition>();
+            m_dVerDefs = new Dictionary<string, ACSVersionDefinition>(StringComparer.OrdinalIgnoreCase);
             m_lACSObjects = new List<ACSObject>();
         }
 
@@ -341,12 +341,12 @@ namespace pririvo.MainFunctions
                     oCurrentObject.m_sName, oCurrentObject.m_sGUID);
 
                     //do not use copy-on-write data (if existing) because the location of the migrated file will not be the original location anymore
-                    eVirtFlag = CoreFunctions.Virtualize.VirtFlags.Target; //reparse the data every time - do not use cached values
+                    eVirtFlag = CoreFunctions.Virtualize.VirtFlags.Virtualize; //reparse the data every time - do not use cached values
                     // NoVirtualization replaces Target for this object only, because the flag is
                     // reset for every object.
                     if (oCurrentObject.m_bNoVirtualization)
                     {
-                        eVirtFlag = CoreFunctions.Virtualize.VirtFlags.NoVirtualization;
+                        eVirtFlag = CoreFunctions.Virtualize.VirtFlags.DoNotVirtualize;
                     }
 
                     oCurrentObject.Migrate(rSource, rTarget, oLocalMigConfig, eVirtFlag);
@@ -500,9 +500,9 @@ namespace pririvo.MainFunctions
                     switch (sSubComp1)
                     {
                         case "V1":
-                            return oProfile.m_eVersion == ConstProfiles.ProfileVersion.VistaV1;
+                            return oProfile.m_eVersion == ConstProfiles.ProfileVersion.V1;
                         case "V2":
-                            return oProfile.m_eVersion == ConstProfiles.ProfileVersion.VistaV2Promoted;
+                            return oProfile.m_eVersion == ConstProfiles.ProfileVersion.V2;
                     }
                     return false;
 
@@ -634,7 +634,7 @@ namespace pririvo.MainFunctions
             }
 
             // Folder is refused as a type before any object is searched.
-            if (eObjType == FileRegTypes.Folder)
+            if (eObjType == FileRegTypes.FileSystemDirectory)
             {
                 throw new ArgumentException(
                     HelperFunctions.FormatHelper(
@@ -646,13 +646,13 @@ namespace pririvo.MainFunctions
 
             // Both is returned when there are no objects or every object returns Both. The first
             // other result ends the search and is returned.
-            ConstCommons.SrcTrgtCompareResult iFound = ConstCommons.SrcTrgtCompareResult.Both;
+            ConstCommons.SrcTrgtCompareResult iFound = ConstCommons.SrcTrgtCompareResult.Different;
 
             foreach (ACSObject oCurrentObj in m_lACSObjects)
             {
                 iFound = oCurrentObj.DoesObjectExist(sParentPath, sPath, bRecursive, eObjType);
 
-                if (iFound != ConstCommons.SrcTrgtCompareResult.Both)
+                if (iFound != ConstCommons.SrcTrgtCompareResult.Different)
                 {
                     break;//stop looking further, because the object (of the wanted data type) has been found on the first appearence of FILE_REG_FOLDER (or because of error)
                 }
@@ -741,11 +741,10 @@ namespace pririvo.MainFunctions
                 // Only three arguments are stored, since j ends the loop after the third.
                 if (sLastPart[i].Equals(',') && cPrevChar != '\\')
                 {
-                    string sSub = sLastPart.Substring(nFirst, i - nFirst);
-                    // Each piece loses its first and last character, which are expected to be the
-                    // enclosing quotes. A space after a comma would therefore be cut instead of
-                    // the quote. A piece shorter than two characters, such as an empty one between
-                    // two commas, makes Remove throw ArgumentOutOfRangeException.
+                    string sSub = sLastPart.Substring(nFirst, i - nFirst).Trim();
+                    // Each trimmed piece loses its first and last character, which are expected to
+                    // be the enclosing quotes. A piece shorter than two characters, such as an
+                    // empty one between two commas, makes Remove throw ArgumentOutOfRangeException.
                     sSub = sSub.Remove(0, 1);           //remove 1st parantheses
                     sSub = sSub.Remove(sSub.Length - 1);    //remove 2nd parantheses
                     sAsgPars[j++] = sSub;
@@ -759,7 +758,7 @@ namespace pririvo.MainFunctions
                     // argument list such as X() leaves all three outputs empty.
                     if (i == sLastPart.Length - 1)
                     {
-                        string sSubString = sLastPart.Substring(nFirst, i + 1 - nFirst);
+                        string sSubString = sLastPart.Substring(nFirst, i + 1 - nFirst).Trim();
                         sSubString = sSubString.Remove(0, 1);            //remove 1st parantheses
                         sSubString = sSubString.Remove(sSubString.Length - 1);  //remove 2nd parantheses
                         sAsgPars[j++] = sSubString;

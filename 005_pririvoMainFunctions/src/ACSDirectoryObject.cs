@@ -1,7 +1,7 @@
 using System;
 
 using pririvo.CoreFunctions;
-using pririvo.CoreFunctions.Virtualize;
+using static pririvo.CoreFunctions.Virtualize;
 using pririvo.Logging;
 using pririvo.Resources;
 
@@ -21,7 +21,7 @@ namespace pririvo.MainFunctions
         {
             get
             {
-                return FileRegTypes.FilePath | FileRegTypes.Folder;
+                return FileRegTypes.FileSystem | FileRegTypes.FileSystemDirectory;
             }
         }
 
@@ -136,15 +136,15 @@ namespace pririvo.MainFunctions
             {
                 ConstCommons.SrcTrgtCompareResult eResult = HelperFunctions.SrcTrgtCompare(oVersionData.m_sParent, oVersionData.m_sName,
                                                                    oVersionData.m_bRecurse,
-                                                                   FileRegTypes.Folder, sParentPath,
+                                                                   FileRegTypes.FileSystemDirectory, sParentPath,
                                                                    sName, eObjType);
-                if (eResult != ConstCommons.SrcTrgtCompareResult.NotMatching)
+                if (eResult != ConstCommons.SrcTrgtCompareResult.Different)
                 {
-                    if (bRecursive || eResult != ConstCommons.SrcTrgtCompareResult.Matching)
+                    if (bRecursive || eResult != ConstCommons.SrcTrgtCompareResult.Identical)
                         return eResult;
                 }
             }
-            return ConstCommons.SrcTrgtCompareResult.NotMatching;
+            return ConstCommons.SrcTrgtCompareResult.Different;
         }
 
         /// <summary>
@@ -187,8 +187,7 @@ namespace pririvo.MainFunctions
             foreach (ACSVersionData oVersionData in this.m_lVersionData)
             {
                 ACSVersionData oNewVersionData = (ACSVersionData)oVersionData.Clone();
-                // The cloned version data is linked back to this source object, not to oResult.
-                oNewVersionData.m_oParentRef = this;
+                oNewVersionData.m_oParentRef = oResult;
                 oResult.m_lVersionData.Add(oNewVersionData);
             }
             return oResult;

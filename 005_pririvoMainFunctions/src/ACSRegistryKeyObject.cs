@@ -2,7 +2,7 @@ using System;
 
 using pririvo.Logging;
 using pririvo.CoreFunctions;
-using pririvo.CoreFunctions.Virtualize;
+using static pririvo.CoreFunctions.Virtualize;
 
 namespace pririvo.MainFunctions
 {
@@ -13,7 +13,7 @@ namespace pririvo.MainFunctions
 	{
 		public override FileRegTypes ObjectType
 		{
-			get { return FileRegTypes.ACS_CRKEY; }
+			get { return FileRegTypes.Registry | FileRegTypes.RegistryKey; }
 		}
 
 		public override void Migrate(UserProfile rSource, UserProfile rTarget, ACSMigrationConfig rMigConfig, VirtFlags eVirtualize)
@@ -131,22 +131,22 @@ namespace pririvo.MainFunctions
 			foreach (ACSContainerVersionData oVersionData in m_lVersionData)
 			{
 				ConstCommons.SrcTrgtCompareResult eRes = HelperFunctions.SrcTrgtCompare(oVersionData.m_sParent, oVersionData.m_sName,
-					oVersionData.m_bRecurse, FileRegTypes.ACS_CFOLDER, sParentPath, sName, eObjType);
+					oVersionData.m_bRecurse, FileRegTypes.RegistryKey, sParentPath, sName, eObjType);
 
 				// Key is not contained, continue
-				if (eRes == ConstCommons.SrcTrgtCompareResult.DoesNotEncloseTarget)
+				if (eRes == ConstCommons.SrcTrgtCompareResult.Different)
 				{
 					continue;
 				}
 
 				// Key is contained; an enclosed target only counts when recursive
-				if (bRecursive || eRes != ConstCommons.SrcTrgtCompareResult.EnclosesTarget)
+				if (bRecursive || eRes != ConstCommons.SrcTrgtCompareResult.SourceIsSubset)
 				{
 					return eRes;
 				}
 			}
 
-			return ConstCommons.SrcTrgtCompareResult.DoesNotEncloseTarget;
+			return ConstCommons.SrcTrgtCompareResult.Different;
 		}
 
 		public override bool DoesVersionObjectExist(string sParent, string sName)

@@ -1,11 +1,9 @@
 using pririvo.CoreFunctions;
 using Microsoft.Win32;
-using pririvo.CoreFunctions.ConfigStore;
 using recpRes = pririvo.Resources.Information;
-using recpStrRes = pririvo.Resources.Strings;
 using pririvo.Logging;
 using System;
-using pririvo.CoreFunctions.Virtualize;
+using static pririvo.CoreFunctions.Virtualize;
 
 namespace pririvo.MainFunctions
 {
@@ -17,7 +15,7 @@ namespace pririvo.MainFunctions
 
         public override FileRegTypes ObjectType
         {
-            get { return FileRegTypes.ACSRegValue; }
+            get { return FileRegTypes.Registry | FileRegTypes.RegistryValue; }
         }
 
         #endregion
@@ -233,10 +231,10 @@ namespace pririvo.MainFunctions
             // check if a target entry for this source version exists
             if (m_lVersionData.Exists(oVersionData => oVersionData.m_sParent.ToLower() == sParentPath.ToLower()))
             {
-                return ConstCommons.SrcTrgtCompareResult.TargetFound;
+                return ConstCommons.SrcTrgtCompareResult.Identical;
             }
 
-            return ConstCommons.SrcTrgtCompareResult.NotFound;
+            return ConstCommons.SrcTrgtCompareResult.Different;
         }
 
         /// <summary>
@@ -287,7 +285,7 @@ namespace pririvo.MainFunctions
                 ACSVersionData oMyVersionData = (ACSVersionData)oVersionData.Clone();
 
                 // set parent
-                oMyVersionData.m_oParentRef = this;
+                oMyVersionData.m_oParentRef = oMyObj;
 
                 oMyObj.m_lVersionData.Add(oMyVersionData);
             }

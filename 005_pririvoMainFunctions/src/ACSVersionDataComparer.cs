@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using pririvo.CoreFunctions;
-using pririvo.CoreFunctions.Virtualize;
+using static pririvo.CoreFunctions.Virtualize;
 using pririvo.Logging;
 
 namespace pririvo.MainFunctions
@@ -18,10 +18,10 @@ namespace pririvo.MainFunctions
 		public int Compare(ACSVersionData x, ACSVersionData y)
 		{
 			// ACS_RKEYs first
-			if (((int)x.ObjectType & (int)FileRegTypes.ACS_RKEY) != ((int)y.ObjectType & (int)FileRegTypes.ACS_RKEY))
+			if (((int)x.ObjectType & (int)FileRegTypes.RegistryKey) != ((int)y.ObjectType & (int)FileRegTypes.RegistryKey))
 			{
 				// Only the ACS_RKEY bits differ here, so whichever has them sorts first.
-				if (((int)x.ObjectType & (int)FileRegTypes.ACS_RKEY) == (int)FileRegTypes.ACS_RKEY)
+				if (((int)x.ObjectType & (int)FileRegTypes.RegistryKey) == (int)FileRegTypes.RegistryKey)
 				{
 					return -1;
 				}
@@ -32,13 +32,13 @@ namespace pririvo.MainFunctions
 			// Containers after ALUs and RAFs
 			bool xContainer = false;
 			bool yContainer = false;
-			if (((int)x.ObjectType & (int)FileRegTypes.ACS_CFILE) == (int)FileRegTypes.ACS_CFILE ||
-				((int)x.ObjectType & (int)FileRegTypes.ACS_CFOLDER) == (int)FileRegTypes.ACS_CFOLDER)
+			if (((int)x.ObjectType & (int)FileRegTypes.FileSystemFile) == (int)FileRegTypes.FileSystemFile ||
+				((int)x.ObjectType & (int)FileRegTypes.FileSystemDirectory) == (int)FileRegTypes.FileSystemDirectory)
 			{
 				xContainer = true;
 			}
-			if (((int)y.ObjectType & (int)FileRegTypes.ACS_CFILE) == (int)FileRegTypes.ACS_CFILE ||
-				((int)y.ObjectType & (int)FileRegTypes.ACS_CFOLDER) == (int)FileRegTypes.ACS_CFOLDER)
+			if (((int)y.ObjectType & (int)FileRegTypes.FileSystemFile) == (int)FileRegTypes.FileSystemFile ||
+				((int)y.ObjectType & (int)FileRegTypes.FileSystemDirectory) == (int)FileRegTypes.FileSystemDirectory)
 			{
 				yContainer = true;
 			}

@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
 
-using pririvo.CoreFunctions.Virtualize;
+using static pririvo.CoreFunctions.Virtualize;
 using pririvo.CoreFunctions;
 using pririvo.Logging;
 using System.Xml.Schema;

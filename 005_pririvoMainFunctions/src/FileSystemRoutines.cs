@@ -86,8 +86,8 @@ namespace pririvo.MainFunctions
 
                 // A file is copied only if both the source rules and the target rules report it as
                 // Included. Any other result from either side skips the file.
-                if ((rSrcVerData.m_oInclExcl.IsExcludedWrapper(sRelSrcPath, sSingleFileName, FileRegTypes.File | FileRegTypes.NoMultiSyncSel) != InExResult.Included) ||
-                    (rTrgtVerData.m_oInclExcl.IsExcludedWrapper(sRelTrgtPath, sSingleFileName, FileRegTypes.File | FileRegTypes.NoMultiSyncSel) != InExResult.Included))
+                if ((rSrcVerData.m_oInclExcl.IsExcludedWrapper(sRelSrcPath, sSingleFileName, FileRegTypes.FileSystemFile | FileRegTypes.NoMultiSyncSel) != InExResult.Included) ||
+                    (rTrgtVerData.m_oInclExcl.IsExcludedWrapper(sRelTrgtPath, sSingleFileName, FileRegTypes.FileSystemFile | FileRegTypes.NoMultiSyncSel) != InExResult.Included))
                 {
                     continue; // Skip these files
                 }
@@ -107,14 +107,14 @@ namespace pririvo.MainFunctions
             // Check and copy the subdirectories if applicable
             foreach (string sSingleDirName in aFoundDirsInDir)
             {
-                oInExResSrc = rSrcVerData.m_oInclExcl.IsExcludedWrapper(sRelSrcPath, sSingleDirName, FileRegTypes.Directory | FileRegTypes.NoMultiSyncSel);
+                oInExResSrc = rSrcVerData.m_oInclExcl.IsExcludedWrapper(sRelSrcPath, sSingleDirName, FileRegTypes.FileSystemDirectory | FileRegTypes.NoMultiSyncSel);
                 // A folder excluded in the source but with included sub-items is still descended
                 // into, so its included children can be copied. Its own excluded files are then
                 // filtered out by the checks in the recursive call.
                 if ((oInExResSrc == InExResult.ExcludedWithIncludedSubItems) ||
                     (oInExResSrc == InExResult.Included))
                 {
-                    switch (rTrgtVerData.m_oInclExcl.IsExcludedWrapper(sRelTrgtPath, sSingleDirName, FileRegTypes.Directory | FileRegTypes.NoMultiSyncSel))
+                    switch (rTrgtVerData.m_oInclExcl.IsExcludedWrapper(sRelTrgtPath, sSingleDirName, FileRegTypes.FileSystemDirectory | FileRegTypes.NoMultiSyncSel))
                     {
                         // For the target, only NoRecurse and Excluded skip the folder. Every other
                         // target result, including ExcludedWithIncludedSubItems, allows recursion.
@@ -285,15 +285,14 @@ namespace pririvo.MainFunctions
                 }
                 catch (Exception)
                 {
+                    // Locked through the left path already: both paths name the same file.
                     FileSystemFunctions.UnLockFileOrDir(hDirs1);
-                    return (false);
+                    return (true);
                 }
 
-                // Both handles are released before returning, so no lock outlives this call.
+                // Both handles are released before the next file, so no lock outlives this call.
                 FileSystemFunctions.UnLockFileOrDir(hDirs1);
                 FileSystemFunctions.UnLockFileOrDir(hDirs2);
-
-                return (false);
             }
 
             try

@@ -178,7 +178,7 @@ namespace pririvo.MainFunctions
             {
                 throw new ArgumentNullException("sName");
             }
-            if (eObjType == FileRegTypes.Unknown)
+            if (eObjType == FileRegTypes.None)
             {
                 throw new ArgumentException(HelperFunctions.FormatHelper(Errors.InvalidContent, eObjType));
             }
@@ -225,7 +225,7 @@ namespace pririvo.MainFunctions
             {
                 throw new ArgumentNullException("sName");
             }
-            if (eObjType == FileRegTypes.Unknown)
+            if (eObjType == FileRegTypes.None)
             {
                 throw new ArgumentException(HelperFunctions.FormatHelper(Errors.InvalidContent, eObjType));
             }

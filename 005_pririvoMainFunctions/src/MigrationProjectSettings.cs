@@ -271,11 +271,11 @@ namespace pririvo.MainFunctions
             {
                 default:
                 case "same_as_source":
-                    return ConstProfiles.ProfileType.TP_ASSOURCE;
+                    return ConstProfiles.ProfileType.SameAsSource;
                 case "roaming":
-                    return ConstProfiles.ProfileType.TP_ROAMING;
+                    return ConstProfiles.ProfileType.Roaming;
                 case "local":
-                    return ConstProfiles.ProfileType.TP_LOCAL;
+                    return ConstProfiles.ProfileType.Local;
             }
         }
 
@@ -292,9 +292,9 @@ namespace pririvo.MainFunctions
                 case "x86":
                     return ConstCommons.Bitness.x86;
                 case "Not Defined":
-                    return ConstCommons.Bitness.NotDefined;
+                    return ConstCommons.Bitness.uninitialized;
                 default:
-                    return ConstCommons.Bitness.NotDefined;
+                    return ConstCommons.Bitness.uninitialized;
             }
         }
 
@@ -308,11 +308,11 @@ namespace pririvo.MainFunctions
             {
                 default:
                 case "skip":
-                    return ConstProfiles.ConflictHandling.CH_SKIP;
+                    return ConstProfiles.ConflictHandling.Skip;
                 case "overwrite":
-                    return ConstProfiles.ConflictHandling.CH_REPLACE;
+                    return ConstProfiles.ConflictHandling.Overwrite;
                 case "rename":
-                    return ConstProfiles.ConflictHandling.CH_RENAME;
+                    return ConstProfiles.ConflictHandling.Rename;
             }
         }
         
@@ -560,13 +560,13 @@ namespace pririvo.MainFunctions
 
             switch (nProfileType)
             {
-                case ConstProfiles.ProfileType.TP_ASSOURCE:
+                case ConstProfiles.ProfileType.SameAsSource:
                     XmlFunctions.CreateAndAddNode(XmlDoc, oTargetProfilesNode, "Type", false, "same_as_source");
                     break;
-                case ConstProfiles.ProfileType.TP_LOCAL:
+                case ConstProfiles.ProfileType.Local:
                     XmlFunctions.CreateAndAddNode(XmlDoc, oTargetProfilesNode, "Type", false, "local");
                     break;
-                case ConstProfiles.ProfileType.TP_ROAMING:
+                case ConstProfiles.ProfileType.Roaming:
                     XmlFunctions.CreateAndAddNode(XmlDoc, oTargetProfilesNode, "Type", false, "roaming");
                     break;
                 default:
@@ -588,7 +588,7 @@ namespace pririvo.MainFunctions
                 case ConstCommons.Bitness.x86:
                     XmlFunctions.CreateAndAddNode(XmlDoc, oNode, "TargetBitness", false, "x86");
                     break;
-                case ConstCommons.Bitness.NotDefined:
+                case ConstCommons.Bitness.uninitialized:
                     XmlFunctions.CreateAndAddNode(XmlDoc, oNode, "TargetBitness", false, "Not Defined");
                     break;
                 default:
@@ -604,13 +604,13 @@ namespace pririvo.MainFunctions
 
             switch (nConflictHandling)
             {
-                case ConstProfiles.ConflictHandling.CH_SKIP:
+                case ConstProfiles.ConflictHandling.Skip:
                     XmlFunctions.CreateAndAddNode(XmlDoc, oTargetProfilesNode, "ExistingProfileHandling", false, "skip");
                     break;
-                case ConstProfiles.ConflictHandling.CH_REPLACE:
+                case ConstProfiles.ConflictHandling.Overwrite:
                     XmlFunctions.CreateAndAddNode(XmlDoc, oTargetProfilesNode, "ExistingProfileHandling", false, "overwrite");
                     break;
-                case ConstProfiles.ConflictHandling.CH_RENAME:
+                case ConstProfiles.ConflictHandling.Rename:
                     XmlFunctions.CreateAndAddNode(XmlDoc, oTargetProfilesNode, "ExistingProfileHandling", false, "rename");
                     break;
                 default:

@@ -163,9 +163,9 @@ namespace pririvo.MainFunctions
             StatsSucceeded = new Hashtable();
             StatsWarnings = new Hashtable();
             StatsFailed = new Hashtable();
-            SourceBitness = Bitness.none;
-            TargetBitness = Bitness.none;
-            ConflictHandling = ConflictHandling.skipTarget;
+            SourceBitness = Bitness.uninitialized;
+            TargetBitness = Bitness.uninitialized;
+            ConflictHandling = ConflictHandling.Skip;
             TargetUPM = false;
             DoNotSetOwner = false;
             _isCanceled = false;
@@ -874,13 +874,13 @@ namespace pririvo.MainFunctions
             switch (sHelp)
             {
                 case "overwrite":
-                    return ConflictHandling.overwriteTarget;
+                    return ConflictHandling.Overwrite;
 
                 case "rename":
-                    return ConflictHandling.renameTarget;
+                    return ConflictHandling.Rename;
 
                 case "skip":
-                    return ConflictHandling.skipTarget;
+                    return ConflictHandling.Skip;
 
                 default:
                     throw new ArgumentException(HelperFunctions.FormatHelper(Errors.CmdLineInvalidValue, sConflictHandling, "-conflicthandling"));
@@ -1031,7 +1031,7 @@ namespace pririvo.MainFunctions
             // TargetVirtDirs: no check: OS value will be used, FS pathes are checked in ParseParameters()
             // SourceBitness: no check, detection works for source profiles
 
-            if (TargetBitness == Bitness.none)
+            if (TargetBitness == Bitness.uninitialized)
             {
                 throw new ArgumentException(Errors.TargetArchitectureNotSet);
             }
@@ -1053,7 +1053,7 @@ namespace pririvo.MainFunctions
                     Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.ACSDefNotFound; }, m_loACSMigConfigs[i].m_sACSGUID);
                     m_loACSMigConfigs.RemoveAt(i);
                 }
-                else if (m_loACSMigConfigs[i].m_eTrgtBitness == Bitness.none)
+                else if (m_loACSMigConfigs[i].m_eTrgtBitness == Bitness.uninitialized)
                 {
                     Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.ACSInstallPathNotSet; }, m_loACSMigConfigs[i].m_sACSGUID);
                     m_loACSMigConfigs.RemoveAt(i);
@@ -1141,7 +1141,7 @@ namespace pririvo.MainFunctions
 
             ProfileType eType = ProfileFunctions.GetProfileType(sSrcProfile, string.Empty);
 
-            if (eType == ProfileType.mandatory)
+            if (eType == ProfileType.Mandatory)
             {
                 Logger.Log(LogSeverities.Debug, LogCategories.General, delegate() { return Warnings.MandatatoryProfileNotAllowed; }, sSrcProfile);
                 return;
@@ -1204,10 +1204,10 @@ namespace pririvo.MainFunctions
             {
                 switch (ConflictHandling)
                 {
-                    case ConflictHandling.skipTarget:
+                    case ConflictHandling.Skip:
                         // skip this profile
                         throw new ObjectAlreadyExistsException(HelperFunctions.FormatHelper(Errors.ObjAlreadyExists, sTargetPath));
-                    case ConflictHandling.overwriteTarget:
+                    case ConflictHandling.Overwrite:
                         // source and target is the same
                         // so we will move source to any directory that we don't migrate 
                         // and set these to new user path.
@@ -1221,7 +1221,6 @@ namespace pririvo.MainFunctions
                         catch (Exception ex)
                         {
                             Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.MigTrgtProfileRenamingFailed; }, oMigItem.oSourceProfile.m_sPath, ex.Message);
-                            StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.MigTrgtProfileRenamingFailed, oMigItem.oSourceProfile.m_sPath, ex.Message));
                             throw;
                         }
                         // m_sOriginalPath is what MigrateSingleProfileRevertMigration uses to move
@@ -1230,7 +1229,7 @@ namespace pririvo.MainFunctions
                         oMigItem.oSourceProfile.m_sPath = sRenamed;
                         oMigItem.oSourceProfile.m_bRemove = true;
                         break;
-                    case ConflictHandling.renameTarget:
+                    case ConflictHandling.Rename:
                         // source and target is the same
                         // so we will move source to any directory that we don't migrate 
                         // and set these to new user path.
@@ -1244,7 +1243,6 @@ namespace pririvo.MainFunctions
                         catch (Exception ex)
                         {
                             Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.MigTrgtProfileRenamingFailed; }, oMigItem.oSourceProfile.m_sPath, ex.Message);
-                            StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.MigTrgtProfileRenamingFailed, oMigItem.oSourceProfile.m_sPath, ex.Message));
                             throw;
                         }
                         // Source has been renamed, target not, in the mass migration mode it is checked for target existence.
@@ -1261,7 +1259,7 @@ namespace pririvo.MainFunctions
             // account.
             oMigItem.oTargetProfile = new UserProfile(sTargetPath, oMigItem.oSourceProfile.m_sUserSID, TargetBitness, TargetVirtDirs);
             // MigrateSingleItem returns before any directory update for UPM1 targets.
-            if (TargetUPM) oMigItem.oTargetProfile.m_eProfile = Profile.UPM1;
+            if (TargetUPM) oMigItem.oTargetProfile.m_eProfile = Profile.UPM;
 
             Logger.Log(LogSeverities.Debug, LogCategories.General, delegate() { return Information.MigItemAdded; }, oMigItem.oSourceProfile.m_sUserName, oMigItem.oSourceProfile.m_sPath, oMigItem.oTargetProfile.m_sPath);
         }
@@ -1390,7 +1388,7 @@ namespace pririvo.MainFunctions
             // Relies on the ordering of PMLicenseTypeEnum. Below evaluation the run stops. Exactly
             // evaluation caps the item count. Higher tiers go through
             // LimitUsersToMigrateToLicense.
-            if (PMLicensingComponent.Instance.HighestLicenseTypeAvailable < PMLicenseTypeEnum.PM_EvaluationCommand)
+            if (PMLicensingComponent.Instance.HighestLicenseTypeAvailable < PMLicenseTypeEnum.Evaluation)
             {
                 Logger.Log(LogSeverities.Critical, LogCategories.General, delegate() { return Errors.EvaluationExpired; }, "Migrate");
                 if (bConsole) Console.WriteLine(Errors.EvaluationExpired);
@@ -1398,7 +1396,7 @@ namespace pririvo.MainFunctions
                 return;
             }
             
-            if (PMLicensingComponent.Instance.HighestLicenseTypeAvailable == PMLicenseTypeEnum.PM_EvaluationCommand)
+            if (PMLicensingComponent.Instance.HighestLicenseTypeAvailable == PMLicenseTypeEnum.Evaluation)
             {
                 if (m_loMigItems.Count > PMLicensingConstants.NumberOfMigrationsInEvalualitionVersion)
                 {
@@ -1496,7 +1494,7 @@ namespace pririvo.MainFunctions
                         _ContinueMigrationEvent.WaitOne();
                     }
                     // count down is done for non-interactive migrations only (missing license key behaves like just-in-time licensing then)
-                    else if (PMLicensingComponent.Instance.HighestLicenseTypeAvailable > PMLicenseTypeEnum.PM_EvaluationCommand)
+                    else if (PMLicensingComponent.Instance.HighestLicenseTypeAvailable > PMLicenseTypeEnum.Evaluation)
                     {
                         Console.Write(Information.UnderlicensedMigrationCountdownStart);
                         // Prints one character per second: a dot, or the remaining seconds at 50,
@@ -1635,14 +1633,14 @@ namespace pririvo.MainFunctions
         }
 
         /// <summary>
-        /// Applies below the top licence tier only; above MGW_LicensedCommand there is no cap.
+        /// Applies below the top licence tier only; above Licensed there is no cap.
         /// Already migrated and currently migrating users count against NumOfLicensedUsers together
         /// with the new users. Removed items go to StatsFailed, and the error level is raised to
         /// underLicensed.
         /// </summary>
         private void LimitUsersToMigrateToLicense()
         {
-            if (PMLicensingComponent.Instance.HighestLicenseTypeAvailable > PMLicenseTypeEnum.MGW_LicensedCommand)
+            if (PMLicensingComponent.Instance.HighestLicenseTypeAvailable > PMLicenseTypeEnum.Licensed)
             {
                 // when using epm license: don't do any license checks!
                 return;
@@ -1802,7 +1800,7 @@ namespace pririvo.MainFunctions
 
             if (oMigItem == null)
             {
-                Logger.Log(LogSeverities.Critical, LogCategories.General, delegate() { return Errors.MigrationThreadStartFailed; }, oMigItem.oSourceProfile.m_sPath);
+                Logger.Log(LogSeverities.Critical, LogCategories.General, delegate() { return Errors.MigrationThreadStartFailed; }, String.Empty);
                 return;
             }
 
@@ -1881,12 +1879,12 @@ namespace pririvo.MainFunctions
             {
                 switch (ConflictHandling)
                 {
-                    case ConflictHandling.skipTarget:
+                    case ConflictHandling.Skip:
                         Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Warnings.MigTrgtProfileExists; }, oMigItem.oTargetProfile.m_sPath, "skipping");
                         StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Warnings.MigTrgtProfileExists, oMigItem.oTargetProfile.m_sPath, "skipping"));
                         SetErrorLevel(CommonFunctions.Category.replacingExistingUserProfilesSkipped);
                         return;
-                    case ConflictHandling.renameTarget:
+                    case ConflictHandling.Rename:
                         try
                         {
                             // generate Renamed folder
@@ -2022,7 +2020,7 @@ namespace pririvo.MainFunctions
             }
             // The set-aside target is deleted only now, after the migration and post-script
             // succeeded.
-            if (!string.IsNullOrEmpty(sTargetPathRenamed) && ConflictHandling == ConflictHandling.overwriteTarget)
+            if (!string.IsNullOrEmpty(sTargetPathRenamed) && ConflictHandling == ConflictHandling.Overwrite)
             {
                 FileSystemFunctions.DeleteDir(sTargetPathRenamed,false);
                 SetErrorLevel(CommonFunctions.Category.replacedExistingUserProfilesDeleted);
@@ -2031,7 +2029,7 @@ namespace pririvo.MainFunctions
             // auxilliary information for success
             if (!string.IsNullOrEmpty(sTargetPathRenamed))
             {
-                if (ConflictHandling == ConflictHandling.renameTarget)
+                if (ConflictHandling == ConflictHandling.Rename)
                 {
                     // Workers finish in parallel and StatsSucceeded is a Hashtable, so each Add is
                     // locked.
@@ -2051,7 +2049,7 @@ namespace pririvo.MainFunctions
             }
             else if (!string.IsNullOrEmpty(oMigItem.oSourceProfile.m_sOriginalPath))
             {
-                if (ConflictHandling == ConflictHandling.renameTarget)
+                if (ConflictHandling == ConflictHandling.Rename)
                 {
                     lock (_repSuccededLock)
                     {
@@ -2076,7 +2074,7 @@ namespace pririvo.MainFunctions
             }
             //update the number of migrated Users
             // only for epm license: do this only here, as only in case of success these should count for the epm license limit
-            if (PMLicensingComponent.Instance.HighestLicenseTypeAvailable >= PMLicenseTypeEnum.MGW_LicensedCommand && PMLicensingComponent.Instance.NumOfLicensedUsers > 0)
+            if (PMLicensingComponent.Instance.HighestLicenseTypeAvailable >= PMLicenseTypeEnum.Licensed && PMLicensingComponent.Instance.NumOfLicensedUsers > 0)
             {
                 PMLicensingComponent.MigratedUsers.AddMigratedUser(oMigItem.oSourceProfile.m_sUserDomain + "," + oMigItem.oSourceProfile.m_sUserName, PMLicensingComponent.Instance.LicenseKeyList);
             }
@@ -2394,7 +2392,7 @@ namespace pririvo.MainFunctions
                     Logger.Log(LogSeverities.Info, LogCategories.General, delegate() { return Information.MigrationCurrentACSStop; }, oACSDefinition.m_sName, oACSDefinition.m_sProductVendor, oACSDefinition.m_sGUID);
                 }
 
-                if (oMigItem.oTargetProfile.m_eProfile == Profile.UPM1)
+                if (oMigItem.oTargetProfile.m_eProfile == Profile.UPM)
                 {
                     // UPM v1: remove user from given OU -> no profile location: done!
                     return;

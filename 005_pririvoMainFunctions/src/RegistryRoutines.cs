@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using CustomExceptions;
 using Microsoft.Win32;
 
 using pririvo.CoreFunctions;
 using pririvo.Logging;
 
 using pririvo.Resources;
-using pririvo.CustomComponents.PMLicensingComponent;
 
 namespace pririvo.MainFunctions
 {
@@ -87,8 +85,8 @@ namespace pririvo.MainFunctions
             {
                 // A value is copied only when both the source and the target rules report
                 // Included; any other result from either side skips it.
-                if (rSrcVerData.m_oInclExcl.IsExcludedWrapper(sRelSrcKey, sVal, FileRegTypes.Values) == InExResult.Included &&
-                    rTrgtVerData.m_oInclExcl.IsExcludedWrapper(sRelTrgtKey, sVal, FileRegTypes.Values) == InExResult.Included)
+                if (rSrcVerData.m_oInclExcl.IsExcludedWrapper(sRelSrcKey, sVal, FileRegTypes.RegistryValue) == InExResult.Included &&
+                    rTrgtVerData.m_oInclExcl.IsExcludedWrapper(sRelTrgtKey, sVal, FileRegTypes.RegistryValue) == InExResult.Included)
                 {
                     // Both types are ACSUnspecified, so CopyValue never converts here and the
                     // written kind follows whatever kind the source value has.
@@ -106,12 +104,12 @@ namespace pririvo.MainFunctions
 
             foreach (string sKey in dAllSubKeys)
             {
-                eSrcResult = rSrcVerData.m_oInclExcl.IsExcludedWrapper(sRelSrcKey, sKey, FileRegTypes.Keys);
+                eSrcResult = rSrcVerData.m_oInclExcl.IsExcludedWrapper(sRelSrcKey, sKey, FileRegTypes.RegistryKey);
                 // ExcludedWithIncludedSubItems still descends, because deeper keys may be included
                 // even though this key's own values are not.
                 if (eSrcResult == InExResult.ExcludedWithIncludedSubItems || eSrcResult == InExResult.Included)
                 {
-                    switch (rTrgtVerData.m_oInclExcl.IsExcludedWrapper(sRelTrgtKey, sKey, FileRegTypes.Keys))
+                    switch (rTrgtVerData.m_oInclExcl.IsExcludedWrapper(sRelTrgtKey, sKey, FileRegTypes.RegistryKey))
                     {
                         // The target side can veto a subkey the source allows, but it cannot add
                         // one the source excludes.
@@ -192,7 +190,7 @@ namespace pririvo.MainFunctions
             #region Copy as Binary
             // Strict binary mode copies the data without path rewriting, so it skips the bitness
             // checks below.
-            if ((eVirtualize & Virtualize.VirtFlags.strictBinaryCompare) == Virtualize.VirtFlags.strictBinaryCompare)
+            if ((eVirtualize & Virtualize.VirtFlags.DoNotVirtualize) == Virtualize.VirtFlags.DoNotVirtualize)
             {
                 if (nSrcType == RegValueType.ACSRegSZ && nTrgtType == RegValueType.ACSRegBinary)
                 {
@@ -219,10 +217,10 @@ namespace pririvo.MainFunctions
             #endregion
             // These bitness checks come after the binary branch because only the rewriting path
             // below needs the target layout.
-            if (rTrgt.m_eBitness == ConstCommons.Bitness.ACSUnspecified) throw new ArgumentNullException("rTrgt.m_eBitness");
-            if (rMigConfig.m_eTrgtBitness == ConstCommons.Bitness.ACSUnspecified) throw new ArgumentNullException("rMigConfig.m_eTrgtBitness");
+            if (rTrgt.m_eBitness == ConstCommons.Bitness.uninitialized) throw new ArgumentNullException("rTrgt.m_eBitness");
+            if (rMigConfig.m_eTrgtBitness == ConstCommons.Bitness.uninitialized) throw new ArgumentNullException("rMigConfig.m_eTrgtBitness");
             // A 32-bit target profile cannot be migrated onto a 64-bit layout.
-            if (rTrgt.m_eBitness == ConstCommons.Bitness.Bit32 && rMigConfig.m_eTrgtBitness == ConstCommons.Bitness.Bit64)
+            if (rTrgt.m_eBitness == ConstCommons.Bitness.x86 && rMigConfig.m_eTrgtBitness == ConstCommons.Bitness.x64)
                 throw new ArgumentException(Errors.MigBitnessInvalid);
 
             // A value name that is identical on both sides is itself rewritten, so a name holding
@@ -377,7 +375,7 @@ namespace pririvo.MainFunctions
             s = s3.Replace(sSrcDirUserProfile, (rTrgt.m_dVirtDirs["User Profiles"].TrimEnd(new char[] { '\\' }) + '\\').ToLower());
             // On a 64-bit target, both Program Files and Program Files (x86) are mapped to the
             // target's Program Files; otherwise both are mapped to the target's "(x86)" folder.
-            if (rTrgt.m_eBitness == ConstCommons.Bitness.Bit64 || rMigConfig.m_eTrgtBitness == ConstCommons.Bitness.Bit64)
+            if (rTrgt.m_eBitness == ConstCommons.Bitness.x64 || rMigConfig.m_eTrgtBitness == ConstCommons.Bitness.x64)
             {
                 string s4 = s;
                 string sSrcDirPF = (rSrc.m_dVirtDirs["Program Files"].TrimEnd(new char[] { '\\' }) + '\\').ToLower();

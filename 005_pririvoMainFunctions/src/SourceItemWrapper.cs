@@ -5,9 +5,8 @@ namespace pririvo.MainFunctions {
     using System.IO;
 
     using pririvo.CoreFunctions;
-    using pririvo.CoreFunctions.ConstProfiles;
+    using static pririvo.CoreFunctions.ConstProfiles;
     using pririvo.CustomExceptions;
-    using pririvo.Licensing.Core;
     using pririvo.Logging;
 
     [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Existing class with license handling.")]
@@ -244,11 +243,11 @@ namespace pririvo.MainFunctions {
                 // add to profiles if profile found
                 try {
                     // test if profile without suffix exists
-                    if (ProfileFunctions.GetProfileType(sProfilePath, userObj.UserName) != ProfileType.Unknown) {
+                    if (ProfileFunctions.GetProfileType(sProfilePath, userObj.UserName) != ProfileType.uninitialized) {
                         Profiles.Add(new ProfileWrapper(sProfilePath, eMode));
                         Logger.Log(LogSeverities.Info, LogCategories.General, GetLog_CountFSProfilesFoundProfile, new string[] { sProfilePath });
                     }
-                    else if (ProfileFunctions.GetProfileType(sProfilePath + ".v2", userObj.UserName) != ProfileType.Unknown) {
+                    else if (ProfileFunctions.GetProfileType(sProfilePath + ".v2", userObj.UserName) != ProfileType.uninitialized) {
                         Profiles.Add(new ProfileWrapper(sProfilePath + ".v2", eMode));
                         Logger.Log(LogSeverities.Info, LogCategories.General, GetLog_CountFSProfilesFoundProfile, new string[] { sProfilePath + ".v2" });
                     }
@@ -283,7 +282,7 @@ namespace pririvo.MainFunctions {
 
             try {
                 // check if the current folder is profile
-                if (ProfileFunctions.GetProfileType(sPath, String.Empty) != ProfileType.Unknown) {
+                if (ProfileFunctions.GetProfileType(sPath, String.Empty) != ProfileType.uninitialized) {
                     // Same mode mapping as in ADUsersToProfiles.
                     UpdateUserMode eUpdateUser = UpdateUserMode.none;
                     if (bUpdateUser) {

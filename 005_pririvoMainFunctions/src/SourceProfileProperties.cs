@@ -65,7 +65,7 @@ namespace pririvo.MainFunctions
         }
 
         /// <summary>
-        /// Each item uses its own stored UseRDSPath value, and bitness is never queried here.
+        /// Each item uses its own stored UseRDSPath value; a cached count is kept (no forced walk).
         /// </summary>
         public void UpdateSourceItems(bool bUpdateUser)
         {
@@ -74,8 +74,8 @@ namespace pririvo.MainFunctions
                 oItem.UpdateProfiles(
                     bUpdateUser: bUpdateUser,
                     bUseRDSPath: oItem.UseRDSPath,
-                    bQueryBitness: false,
-                    oADVariables: this.ADVariables);
+                    bForce: false,
+                    loVars: this.ADVariables);
             }
         }
 
@@ -87,8 +87,8 @@ namespace pririvo.MainFunctions
             oItem.UpdateProfiles(
                 bUpdateUser: bUpdateUser,
                 bUseRDSPath: bUseRDSPath,
-                bQueryBitness: false,
-                oADVariables: this.ADVariables);
+                bForce: false,
+                loVars: this.ADVariables);
         }
         #endregion
 

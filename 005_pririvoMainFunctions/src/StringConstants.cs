@@ -148,7 +148,7 @@ namespace pririvo.MainFunctions
         /// separators.
         /// </summary>
         internal static readonly string sFileExistsConditionRegEx = @"^FileExists\(""([^\\/:*\?""<>\|]+|:acs_.+:)(\\[^\\/:*\?""<>\|]+)*"",""[^\\/:*\?""<>\|]+""\)$";
-        internal static readonly string sProfileTypeConditionRegEx = @"^ProfileType\(""(V1)|(V2)""\)$";
+        internal static readonly string sProfileTypeConditionRegEx = @"^ProfileType\(""(V1|V2)""\)$";
 
     }
 
@@ -223,7 +223,7 @@ namespace pririvo.MainFunctions
         {
             // Defaults: x64 target, no version change, empty target version name and an empty
             // source list, so a new config performs no migration until it is filled in.
-            this.m_eTrgtBitness = ConstCommons.Bitness.bit_x64;
+            this.m_eTrgtBitness = ConstCommons.Bitness.x64;
             this.m_eTrgtVersion = ConstAppSettings.AppVersion.unchanged;
             this.m_sTrgtVerName = String.Empty;
             this.m_lsSrcVerNames = new List<String>();
@@ -346,7 +346,7 @@ namespace pririvo.MainFunctions
     {
         public override FileRegTypes ObjectType
         {
-            get { return FileRegTypes.File; }
+            get { return FileRegTypes.FileSystemFile; }
         }
 
         # region Functions
@@ -502,11 +502,11 @@ namespace pririvo.MainFunctions
                     oVersionData.m_sName.ToLower() == sName.ToLower();
             } ) == true )
             {
-                return ConstCommons.SrcTrgtCompareResult.TargetDoesExist;
+                return ConstCommons.SrcTrgtCompareResult.Identical;
             }
             else
             {
-                return ConstCommons.SrcTrgtCompareResult.TargetDoesNotExist;
+                return ConstCommons.SrcTrgtCompareResult.Different;
             }
         }
 
@@ -574,7 +574,7 @@ namespace pririvo.MainFunctions
             foreach ( ACSVersionData oVersionData in this.m_lVersionData )
             {
                 oFileVersionData = ( ACSVersionData ) oVersionData.Clone();
-                oFileVersionData.m_oParentRef = this;
+                oFileVersionData.m_oParentRef = oCopy;
                 oCopy.m_lVersionData.Add( oFileVersionData );
             }
 

@@ -17,9 +17,9 @@ namespace pririvo.MainFunctions
             this.DefaultProfilePath = string.Empty;
             this.UpdateUser = false;
             this.UseSamePath = false;
-            this.Bitness = ConstCommons.Bitness.NotDefined;
-            this.ProfileType = ConstProfiles.ProfileType.TP_ASSOURCE;
-            this.ConflictHandling = ConstProfiles.ConflictHandling.CH_SKIP;
+            this.Bitness = ConstCommons.Bitness.uninitialized;
+            this.ProfileType = ConstProfiles.ProfileType.SameAsSource;
+            this.ConflictHandling = ConstProfiles.ConflictHandling.Skip;
             this.TargetUPM = false;
             this.DoNotSetOwner = false;
             this.PreScript = string.Empty;

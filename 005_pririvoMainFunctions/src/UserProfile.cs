@@ -683,7 +683,7 @@ namespace pririvo.MainFunctions
                     return "LanguageUnknown";
                 case ConstProfiles.ProfileLanguage.Polish:
                     return "Polish";
-                case ConstProfiles.ProfileLanguage.Portugese:
+                case ConstProfiles.ProfileLanguage.Portuguese:
                     return "Portugese";
                 case ConstProfiles.ProfileLanguage.Russian:
                     return "Russian";
@@ -1978,7 +1978,7 @@ namespace pririvo.MainFunctions
             }
 
             // collect SIDs with read/write access to the hive file
-            List<string> loPotSIDS = SecurityFunctions.GetUsersWithRWAccess( m_sPath + @"\" + sHiveName, SecurityFunctions.ObjectTypes.File );
+            List<string> loPotSIDS = SecurityFunctions.GetUsersWithRWAccess( m_sPath + @"\" + sHiveName, SecurityFunctions.ObjectTypes.FileFolder );
 
             // one item left, all right!
             if ( loPotSIDS.Count == 1 )
@@ -2330,9 +2330,8 @@ namespace pririvo.MainFunctions
 
                         if ( bSolved )
                         {
-                            // Once the parent has been variabilized, return ends the whole method,
-                            // so later sibling items in this wrapper are not processed.
-                            return;
+                            // Once the parent has been variabilized, the name stays as it is.
+                            continue;
                         }
                     }
 
@@ -2868,7 +2867,7 @@ namespace pririvo.MainFunctions
                     case ConstProfiles.ProfileLanguage.Greek: //(GRC)
                         nLangIndex = 8;
                         break;
-                    case ConstProfiles.ProfileLanguage.Portugese: //(PR1/PTG)
+                    case ConstProfiles.ProfileLanguage.Portuguese: //(PR1/PTG)
                         nLangIndex = 9;
                         break;
                     case ConstProfiles.ProfileLanguage.Russian: //(RUS)
@@ -2962,7 +2961,7 @@ namespace pririvo.MainFunctions
                 case "8":     //(ELL)
                     return ConstProfiles.ProfileLanguage.Greek;
                 case "2070":  //(PRT)
-                    return ConstProfiles.ProfileLanguage.Portugese;
+                    return ConstProfiles.ProfileLanguage.Portuguese;
                 case "25":    //(RUS)
                     return ConstProfiles.ProfileLanguage.Russian;
                 case "31":     //(TRK)
