@@ -78,7 +78,7 @@ namespace pririvo.CoreFunctions
                 throw new ArgumentNullException("oUserEntry");
             }
 
-            if (eKey == UserParametersKeys.none)
+            if (eKey == UserParametersKeys.Unknown)
             {
                 throw new ArgumentNullException("eKey");
             }
@@ -146,7 +146,7 @@ namespace pririvo.CoreFunctions
                 throw new ArgumentNullException("oUserEntry");
             }
 
-            if (eKey == UserParametersKeys.none)
+            if (eKey == UserParametersKeys.Unknown)
             {
                 throw new ArgumentNullException("eKey");
             }

@@ -20,6 +20,7 @@ namespace pririvo.CoreFunctions
         FileSystem = 0x10,      // Dateisystem
         RegistryValue = 0x4,    // Wert eines Registry-Schlüssels (Keys)
         None = 0x1,  // Noch unbestimmter Typ
-        NoMultiSyncSel = 0x100  // Einzelobjekt einer Kopie, keine Mehrfachauswahl (005 FileSystemRoutines)
+        NoMultiSyncSel = 0x100,  // Einzelobjekt einer Kopie, keine Mehrfachauswahl (005 FileSystemRoutines)
+        Type_Mask = Recursive   // Bits, die beim Typvergleich nicht zählen (SrcTrgtCompare)
     }
 }

@@ -130,7 +130,7 @@ namespace pririvo.CoreFunctions
             try
             {
                 // Datei existiert, falls kein Fehler aufgetreten ist und ein directory-Eintrag NICHT gesetzt ist ...
-                if((GetFSAttribs(ssPath) & (uint)ConstAndEnums.ACS_FS_ATTRIBUTES.FILE_ATTRIBUTE_DIRECTORY) != 0)
+                if((GetFSAttribs(ssPath) & FileSystemAttribs.FILE_ATTR_DIRECTORY) != 0)
                     return false;
                 else 
                     return true;
@@ -157,7 +157,7 @@ namespace pririvo.CoreFunctions
             try
             {
                 // Verzeichnis existiert, falls kein Fehler aufgetreten ist und der directory-Eintrag gesetzt ist ...
-                if((GetFSAttribs(ssPath) & (uint)ConstAndEnums.ACS_FS_ATTRIBUTES.FILE_ATTRIBUTE_DIRECTORY) != 0)
+                if((GetFSAttribs(ssPath) & FileSystemAttribs.FILE_ATTR_DIRECTORY) != 0)
                     return true;
                 else
                     return false;

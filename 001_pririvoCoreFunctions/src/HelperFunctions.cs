@@ -7,13 +7,8 @@ namespace pririvo.CoreFunctions
     /// <summary>
     /// generic helper functions that apply to more than one application
     /// </summary>
-    public sealed partial class HelperFunctions
+    public static partial class HelperFunctions
     {
-        /// <summary>
-        /// Private constructor: all helpers are static.
-        /// </summary>
-        private HelperFunctions() { /* no instance needed */}
-
         /// <summary>
         /// For trial products only:
         /// check time bomb
@@ -26,12 +21,12 @@ namespace pririvo.CoreFunctions
             
             try
             {
-                if (String.Empty == String.Empty)
+                if (Expiration.EndDate == String.Empty)
                 {
                     return;
                 }
 
-                expirationDate = DateTime.Parse(String.Empty);
+                expirationDate = DateTime.Parse(Expiration.EndDate, System.Globalization.CultureInfo.InvariantCulture);
             }
 			catch (FormatException /* fe */)
             {
@@ -130,7 +125,7 @@ namespace pririvo.CoreFunctions
         /// <param name="sFormat">format</param>
         /// <param name="sParams">format params</param>
         /// <returns>formatted string</returns>
-        public static string FormatHelper(string sFormat, params object[] sParams)
+        public static string FormatHelper(this string sFormat, params object[] sParams)
         {
             string fRetval = null;
             try
