@@ -38,20 +38,17 @@ namespace pririvo.CoreFunctions
             while (sLdapBuffer.LastIndexOf("DC=") != -1)
             {
                 
-                // Keeps the "DC=" prefix, so the result is a distinguished name such as
-                // DC=test,DC=domain,DC=de rather than a dotted name.
-                string sDomainPart = sLdapBuffer.Substring(sLdapBuffer.LastIndexOf("DC="));
+                // Skips the "DC=" prefix so only the value remains.
+                string sDomainPart = sLdapBuffer.Substring(sLdapBuffer.LastIndexOf("DC=") + 3);
                 // Remove at index-1 also drops the comma before "DC="; a path whose first
-                // component is DC= would give index -1 here and throw.
-                sLdapBuffer = sLdapBuffer.Remove(sLdapBuffer.LastIndexOf("DC=")-1);
+                // component is DC= is cut at 0.
+                sLdapBuffer = sLdapBuffer.Remove(Math.Max(sLdapBuffer.LastIndexOf("DC=")-1, 0));
 
-                sDomain = sDomain.Insert(0, "," + sDomainPart);
+                sDomain = sDomain.Insert(0, "." + sDomainPart);
             }
 
-            // Strips the leading comma left by the first Insert of "," plus a part.
-            sDomain = sDomain.Trim(new char[] { ',' });
-
-            sDomain = sDomain.Insert(0, sLDAPPath.Substring(0, sLDAPPath.IndexOf("/", 7) + 1));
+            // Strips the leading dot left by the first Insert of "." plus a part.
+            sDomain = sDomain.Trim(new char[] { '.' });
 
             return sDomain;
         }
@@ -288,7 +285,7 @@ namespace pririvo.CoreFunctions
 
             // Fewer than the required bytes after DataStart yields an empty string instead of an
             // exception.
-            if (DataStart + 2 > Data.Length)
+            if (DataStart + 3 > Data.Length)
             {
                 return string.Empty;
             }
@@ -341,7 +338,7 @@ namespace pririvo.CoreFunctions
                 }
 
                 pos = pos + 3;
-            } while ((charlie != 0) && ((pos < (Data.Length - 1)) && true));
+            } while ((charlie != 0) && ((pos < (Data.Length - 2)) && true));
 
             return oStrBuilder.ToString();
         }
@@ -468,11 +465,11 @@ namespace pririvo.CoreFunctions
 
             while (sLdapBuffer.LastIndexOf("DC=") != -1)
             {
-                // Skips the "DC=" prefix so only the value remains, unlike GetDomainFromLDAPPath.
+                // Skips the "DC=" prefix so only the value remains.
                 string sDomainPart = sLdapBuffer.Substring(sLdapBuffer.LastIndexOf("DC=") + 3);
-                // Also removes the comma before the component; a path that starts with DC= would
-                // pass -1 here and throw.
-                sLdapBuffer = sLdapBuffer.Remove(sLdapBuffer.LastIndexOf("DC=")-1);
+                // Also removes the comma before the component; a path that starts with DC= is
+                // cut at 0.
+                sLdapBuffer = sLdapBuffer.Remove(Math.Max(sLdapBuffer.LastIndexOf("DC=")-1, 0));
                 sDomain = sDomain.Insert(0, "." + sDomainPart);
             }
 

@@ -180,7 +180,7 @@ namespace pririvo.CoreFunctions
                 !sPath.StartsWith(@"\\", System.StringComparison.CurrentCultureIgnoreCase) || 
                 (sPath.IndexOf('\\', 3) == (-1)) || 
                 (sPath.Length -1) == sPath.IndexOf('\\', 3) ||
-                sPath.Substring(3,sPath.IndexOf('\\',3)-2).Contains(" "))
+                sPath.Substring(2,sPath.IndexOf('\\',3)-2).Contains(" "))
             {
                 // A UNC path must start with two backslashes and contain another backslash at
                 // index 3 or later, which is not the last character. For example, "\\srv\share"
@@ -261,9 +261,9 @@ namespace pririvo.CoreFunctions
 				else
 				{
 					// erstmal grobe Zeichenfehler ...
-					if (sPath.Contains(@"\\") || sPath.Substring(1, 2) == ":\\" || 
-						sPath.Substring(3).IndexOfAny(ConstPaths.acInvalidChars) != (-1) ||
-						sPath.Substring(3).IndexOf('*') != (-1))
+					if (sPath.Contains(@"\\") || 
+						sPath.IndexOfAny(ConstPaths.acInvalidChars) != (-1) ||
+						sPath.IndexOf('*') != (-1))
 					{
 						// Reached only for paths that are neither absolute nor UNC, so these are
 						// treated as a bare name with an optional relative path.

@@ -180,10 +180,9 @@ namespace pririvo.CoreFunctions
                     }
                 }
 
-                // Drops the trailing " | " (3 characters). If every parameter is null, the cut
-                // removes the last 3 characters of sInfoPrefix instead. For example, " Additional
-                // information: " loses "n: ".
-                fRetval = fRetval.Substring(0, fRetval.Length - 3);
+                // Drops the trailing " | " (3 characters). If every parameter is null, nothing
+                // was appended and the message is returned unchanged.
+                fRetval = fRetval.EndsWith(" | ") ? fRetval.Substring(0, fRetval.Length - 3) : sMessage;
             }
 
             string tRetval = fRetval;

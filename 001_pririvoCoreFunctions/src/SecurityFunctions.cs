@@ -119,6 +119,10 @@ namespace pririvo.CoreFunctions
 
             currentDate = new DateTime();
 
+            // No seed stored yet: DateTime.MinValue, which the callers treat as "no seed".
+            if (!RegistryFunctions.ValueExists(false, "Software\\pririvo\\Profile Migrator", "CredentialsSeed"))
+                return DateTime.MinValue;
+
             sDate = RegistryFunctions.GetBinaryValueAsString(false, "Software\\pririvo\\Profile Migrator", "CredentialsSeed", ref eValueKind);
             // Throws FormatException if the stored value is not in the exact format written by
             // FirstStart; the invariant culture keeps parsing independent of the machine locale.
