@@ -20,6 +20,7 @@ namespace pririvo.CoreFunctions
             /// Values are fixed numbers; reordering members does not change them, but changing a
             /// number breaks callers that store or compare it.
             /// </summary>
+            NotSet = 10,
             CouldNotDetermineDefaultProfile = 9,
             NoAdminShare = 8,
             GeneralError = 7,
