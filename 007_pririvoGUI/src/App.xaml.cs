@@ -10,7 +10,9 @@ using System.Security.Principal;
 using pririvo.MainFunctions;
 using pririvo.CoreFunctions;
 using pririvo.CustomExceptions;
+using pririvo.GUI.Controller;
 using pririvo.GUI.Helper;
+using pririvo.Licensing;
 using pririvo.Logging;
 using pririvo.GUI.Resources;
 using pririvo.Resources;
@@ -28,6 +30,7 @@ namespace pririvo.GUI
         /// launch sees isNewInstance false and exits.
         /// </summary>
         private static Mutex _SingleInstanceMutex;
+        private static bool _settingsLoaded;
         #region Constructor
         /// <summary>
         /// A static constructor runs once, before any App instance exists. OverrideMetadata throws
@@ -221,6 +224,12 @@ namespace pririvo.GUI
             // Unsubscribe from dispatcher events.
             UnsubscribeEvents();
 
+            // Only settings that were loaded are written back; a refused start leaves the file alone.
+            if (_settingsLoaded)
+            {
+                Serializer.SerializeObject(SettingsDirectory, SettingsFile);
+            }
+
             // Shut-down the Logger
             Logger.Shutdown();
 
@@ -304,6 +313,47 @@ namespace pririvo.GUI
         /// <param name="startupArgs"></param>
         static void StartUpApplication(string[] startupArgs)
         {
+            GuiController oController = GuiController.CurrentController;
+
+            // The settings of the last run; the defaults when there are none.
+            if (!Serializer.DeSerializeObject(SettingsFile))
+            {
+                oController.SetDefaultSettings(GuiController.CurrentGeneralSettings, pririvo.GUI.Enums.ResetOptions.All);
+            }
+            _settingsLoaded = true;
+
+            // The ACS libraries: the one downloaded from pririvo and the user's own.
+            Directory.CreateDirectory(HelperFunctions.CombinePathAndName(GuiController.CurrentGeneralSettings.ACSDirectory, "Pririvo"));
+            Directory.CreateDirectory(HelperFunctions.CombinePathAndName(GuiController.CurrentGeneralSettings.ACSDirectory, "UserLibrary"));
+
+            // Users migrated in earlier runs keep counting against the licenses.
+            string sStartupPath = System.Windows.Forms.Application.StartupPath;
+            MigratedUsersCollectionSerializer.DeSerializeObject(sStartupPath, sStartupPath + @"\MigratedUsers.xml", oController.LicensingComponent.LicenseKeyList);
+
+            // -ProjectFile <path> opens that project.
+            for (int i = 0; i < startupArgs.Length - 1; i++)
+            {
+                if (String.Equals(startupArgs[i], GUIConstants.sParameterProjectFile, StringComparison.OrdinalIgnoreCase))
+                {
+                    oController.LoadProjectFile(startupArgs[i + 1]);
+                    break;
+                }
+            }
+
+            oController.StartUpdateTimer();
+        }
+
+        /// <summary>
+        /// %APPDATA%\pririvo\Profile Migrator, the folder of settings.xml.
+        /// </summary>
+        private static string SettingsDirectory
+        {
+            get { return Environment.ExpandEnvironmentVariables(String.Format(GUIConstants.sGeneralSettingsDirFormat, "pririvo", "Profile Migrator")); }
+        }
+
+        private static string SettingsFile
+        {
+            get { return HelperFunctions.CombinePathAndName(SettingsDirectory, GUIConstants.sGeneralSettingsFile); }
         }
         /// <summary>
         /// Logs the exception and shows the error.

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using pririvo.CoreFunctions;
 using pririvo.GUI;
-using pririvo.GUI.Controls;
 using pririvo.GUI.Helper;
 using pririvo.GUI.Resources;
 using pririvo.Licensing;

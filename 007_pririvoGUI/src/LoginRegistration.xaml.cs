@@ -357,7 +357,7 @@ namespace pririvo.GUI
                 if (ex.Message == NetExceptionErrorCodes.sExceptionUserStatusNotActive)
                 {
                     //if status "SignedUp" show error
-                    if (((e.Result as BackgroundWorkerResult).Value as List<ACSDataExchange>)[0].Status == NetComStatus.AccountSignedUp)
+                    if (((e.Result as BackgroundWorkerResult).Value as List<ACSDataExchange>)[0].Status == NetComStatus.notactive)
                         (e.Result as BackgroundWorkerResult).Status = BackgroundWorkerResultStatus.SignIn_NotActive;
                     else
                     {
@@ -637,27 +637,27 @@ namespace pririvo.GUI
                 {
                     foreach (ACSDataExchange aData in oDataList)
                     {
-                        // Only SignUpUser entries are mapped. One entry can mark two fields; for
-                        // example, PasswordNotComparable marks both Password and
+                        // Only Status entries are mapped. One entry can mark two fields; for
+                        // example, password_not_compatible marks both Password and
                         // PasswordConfirmation.
-                        if (aData.DataType == NetComDataType.SignUpUser)
+                        if (aData.DataType == NetComDataType.Status)
                         {
                             switch (aData.Status)
                             {
-                                case NetComStatus.EmailExist:
+                                case NetComStatus.email_already_exists:
                                     oParams.Add(new object[] { NetworkErrorType.EMailAddress, GUIResource.NetRegisterFailedEmailExists });
                                     break;
-                                case NetComStatus.UserNameExist:
+                                case NetComStatus.username_already_exists:
                                     oParams.Add(new object[] { NetworkErrorType.UserName, GUIResource.NetRegisterFailedUNameExists });
                                     break;
-                                case NetComStatus.PasswordNotComparable:
+                                case NetComStatus.password_not_compatible:
                                     oParams.Add(new object[] { NetworkErrorType.Password, GUIResource.NetRegisterFailedPassNotComp });
                                     oParams.Add(new object[] { NetworkErrorType.PasswordConfirmation, GUIResource.NetRegisterFailedPassNotComp });
                                     break;
-                                case NetComStatus.UserNameNotComparable:
+                                case NetComStatus.username_not_compatible:
                                     oParams.Add(new object[] { NetworkErrorType.UserName, GUIResource.NetRegisterFailedUNameNotComp });
                                     break;
-                                case NetComStatus.EmailNotComparable:
+                                case NetComStatus.email_not_compatible:
                                     oParams.Add(new object[] { NetworkErrorType.EMailAddress, GUIResource.NetRegisterFailedEmailNotComp });
                                     break;
                                 default:
@@ -710,8 +710,8 @@ namespace pririvo.GUI
                     return;
                 case BackgroundWorkerResultStatus.SignUp_Failed:
 
-                    // Builds one "- message" line per matching SignUpUser entry. For UserNameExist
-                    // plus EmailExist, the text becomes "\r\n- <name exists>\r\n- <email
+                    // Builds one "- message" line per matching Status entry. For username_already_exists
+                    // plus email_already_exists, the text becomes "\r\n- <name exists>\r\n- <email
                     // exists>\r\n" once the leading line break is added below. Duplicate entries
                     // repeat their line.
                     String sReasons = String.Empty;
@@ -721,15 +721,15 @@ namespace pririvo.GUI
                     {
                         foreach (ACSDataExchange aData in oDataList)
                         {
-                            if (aData.DataType == NetComDataType.SignUpUser && aData.Status == NetComStatus.UserNameExist)
+                            if (aData.DataType == NetComDataType.Status && aData.Status == NetComStatus.username_already_exists)
                                 sReasons = sReasons + "- " + GUIResource.NetRegisterFailedUNameExists + "\r\n";
-                            if (aData.DataType == NetComDataType.SignUpUser && aData.Status == NetComStatus.EmailExist)
+                            if (aData.DataType == NetComDataType.Status && aData.Status == NetComStatus.email_already_exists)
                                 sReasons = sReasons + "- " + GUIResource.NetRegisterFailedEmailExists + "\r\n";
-                            if (aData.DataType == NetComDataType.SignUpUser && aData.Status == NetComStatus.EmailNotComparable)
+                            if (aData.DataType == NetComDataType.Status && aData.Status == NetComStatus.email_not_compatible)
                                 sReasons = sReasons + "- " + GUIResource.NetRegisterFailedEmailNotComp + "\r\n";
-                            if (aData.DataType == NetComDataType.SignUpUser && aData.Status == NetComStatus.UserNameNotComparable)
+                            if (aData.DataType == NetComDataType.Status && aData.Status == NetComStatus.username_not_compatible)
                                 sReasons = sReasons + "- " + GUIResource.NetRegisterFailedUNameNotComp + "\r\n";
-                            if (aData.DataType == NetComDataType.SignUpUser && aData.Status == NetComStatus.PasswordNotComparable)
+                            if (aData.DataType == NetComDataType.Status && aData.Status == NetComStatus.password_not_compatible)
                                 sReasons = sReasons + "- " + GUIResource.NetRegisterFailedPassNotComp + "\r\n";
                         }
                     }

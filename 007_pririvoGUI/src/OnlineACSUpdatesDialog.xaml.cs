@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using pririvo.GUI.Helper;
-using pririvo.GUI.Exceptions;
 using pririvo.GUI.Enums;
 using pririvo.GUI.Controller;
 using pririvo.GUI.Resources;

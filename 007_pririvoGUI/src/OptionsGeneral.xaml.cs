@@ -206,7 +206,7 @@ namespace pririvo.GUI
 
 			// The dialog starts at the current path and returns the chosen folder through strPath.
 			dlgResult = this._controller.FolderBrowserDialogWrapper(this.ACSDirectory, GUIResource.SettingsDialogHeaderApplicationSettingsPath, 
-                ref strPath, ptrHandle, FileSystemFunctions.FolderSelectionNamespaces.NONE);
+                ref strPath, ptrHandle, FileSystemFunctions.FolderSelectionNamespaces.ACSFolder);
 
 			// Only Cancel keeps the current path; any other result replaces it with strPath.
 			if (dlgResult == System.Windows.Forms.DialogResult.Cancel) {

@@ -198,7 +198,7 @@ namespace pririvo.GUI
             oResult.Value = new List<ACSDataExchange>();
             e.Result = oResult;
 
-            this._controller.StartUpdate(sender as BackgroundWorker, UpdateTypeFlags.UpdatePM, true, e.Result);
+            this._controller.StartUpdate(sender as BackgroundWorker, UpdateTypeFlags.PMUpdate, true, e.Result);
         }
 
         /// <summary>

@@ -89,7 +89,7 @@ namespace pririvo.GUI
             {
                 if ((SourceItems != null) && (SourceItems.Count > 0))
                 {
-                    if (SourceItems.FirstOrDefault(o => o.ItemType == SourceItemType.Ou) == null)
+                    if (SourceItems.FirstOrDefault(o => o.ItemType == SourceItemType.OU) == null)
                     {
                         return false; // Objects are expanded
                     }
@@ -166,9 +166,9 @@ namespace pririvo.GUI
                         return GUIResource.TargetConflictHandlingRename;
                     case ConstProfiles.ConflictHandling.Skip:
                         return GUIResource.TargetConflictHandlingSkip;
-                    // NotSet is shown as Skip. Choosing Skip in the combo then stores Skip
+                    // uninitialized is shown as Skip. Choosing Skip in the combo then stores Skip
                     // explicitly.
-                    case ConstProfiles.ConflictHandling.NotSet:
+                    case ConstProfiles.ConflictHandling.uninitialized:
                         return GUIResource.TargetConflictHandlingSkip;
                     default:
                         // An enum value without a case throws instead of showing an empty choice.
@@ -319,9 +319,9 @@ namespace pririvo.GUI
             {
                 // A Directory item with exactly one profile is replaced by a new Directory item
                 // for that profile's own path. It is recounted, which marks the project changed.
-                if (sourceItemWrapper.Profiles.Count == 1 && sourceItemWrapper.ItemType == SourceItemType.Directory)
+                if (sourceItemWrapper.Profiles.Count == 1 && sourceItemWrapper.ItemType == SourceItemType.Share)
                 {
-                    SourceItemWrapper newSItem = new SourceItemWrapper(SourceItemType.Directory, sourceItemWrapper.Profiles[0].Path);
+                    SourceItemWrapper newSItem = new SourceItemWrapper(SourceItemType.Share, sourceItemWrapper.Profiles[0].Path);
                     newSItem.CountProfiles(_controller.ProjectData.TargetProfileProperties.UpdateUser, newSItem.UseRDSPath, _controller.ProjectData.SourceProfileProperties.ADVariables);
                     newCollection.Add(newSItem);
                     _controller.ProjectData.SourceProfileProperties.AddSourceItem(newSItem);
@@ -570,8 +570,8 @@ namespace pririvo.GUI
                 _controller.ProjectData.TargetProfileProperties.WindowsDir = string.Empty;
                 _controller.ProjectData.TargetProfileProperties.ProfilesDir = string.Empty;
                 _controller.ProjectData.TargetProfileProperties.ProgramFilesDir = string.Empty;
-                _controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.Bit_32;
-                e.Result = RegistryFunctions.DeterminationResults.Failure;
+                _controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.x86;
+                e.Result = RegistryFunctions.DeterminationResults.CouldNotDetermineDefaultProfile;
                 return;
             }
 
@@ -593,7 +593,7 @@ namespace pririvo.GUI
                 _controller.ProjectData.TargetProfileProperties.WindowsDir = string.Empty;
                 _controller.ProjectData.TargetProfileProperties.ProfilesDir = string.Empty;
                 _controller.ProjectData.TargetProfileProperties.ProgramFilesDir = string.Empty;
-                _controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.Bit_32;
+                _controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.x86;
                 e.Result = RegistryFunctions.DeterminationResults.NoAdminShare;
                 return;
             }
@@ -603,8 +603,8 @@ namespace pririvo.GUI
                 _controller.ProjectData.TargetProfileProperties.WindowsDir = string.Empty;
                 _controller.ProjectData.TargetProfileProperties.ProfilesDir = string.Empty;
                 _controller.ProjectData.TargetProfileProperties.ProgramFilesDir = string.Empty;
-                _controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.Bit_32;
-                e.Result = RegistryFunctions.DeterminationResults.NoFileSystemPermission;
+                _controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.x86;
+                e.Result = RegistryFunctions.DeterminationResults.NoFSPermissions;
                 return;
             }
 
@@ -617,11 +617,11 @@ namespace pririvo.GUI
             // 32-bit.
             if (sRegTargetProfileBitnessTmp == "1")
             {
-                _controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.Bit_64;
+                _controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.x64;
             }
             else
             {
-                _controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.Bit_32;
+                _controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.x86;
             }
 
             // Written straight to ProjectData, bypassing the DefaultProfile setter. The worker
@@ -645,7 +645,7 @@ namespace pririvo.GUI
 
                 // The branches differ only in the bitness label; the directories come from
                 // ProjectData as the worker filled it.
-                if (_controller.ProjectData.TargetProfileProperties.Bitness == ConstCommons.Bitness.Bit_32)
+                if (_controller.ProjectData.TargetProfileProperties.Bitness == ConstCommons.Bitness.x86)
                 {
                     SetDefaultProfileParameters(_controller.ProjectData.TargetProfileProperties.WindowsDir, _controller.ProjectData.TargetProfileProperties.ProgramFilesDir, _controller.ProjectData.TargetProfileProperties.ProfilesDir, GUIResource.TargetBitnessx86_32Bit);
                 }
@@ -662,19 +662,19 @@ namespace pririvo.GUI
 
             switch (eCode)
             {
-                case RegistryFunctions.DeterminationResults.RegistryConnect:
+                case RegistryFunctions.DeterminationResults.ComputerDoesNotExist:
                     GUIHelperFunctions.MessageBoxWrapper(HelperFunctions.FormatHelper(GUIResource.DeterminationComputerNameFailure, txtDetermineComputerName.Text, Environment.UserName), "Profile Migrator", MessageBoxButton.OK, MessageBoxImage.Hand);
                     break;
 
-                case RegistryFunctions.DeterminationResults.RemoteRegistryAccessDenied:
+                case RegistryFunctions.DeterminationResults.NoPermissions:
                     GUIHelperFunctions.MessageBoxWrapper(HelperFunctions.FormatHelper(GUIResource.DetermineRemoteRegistryServiceNoPermission, txtDetermineComputerName.Text), "Profile Migrator", MessageBoxButton.OK, MessageBoxImage.Hand);
                     break;
 
-                case RegistryFunctions.DeterminationResults.RemoteRegistryNoService:
+                case RegistryFunctions.DeterminationResults.CouldNotStartRegistryService:
                     GUIHelperFunctions.MessageBoxWrapper(HelperFunctions.FormatHelper(GUIResource.DetermineRemoteRegistryCouldNotStartService, txtDetermineComputerName.Text), "Profile Migrator", MessageBoxButton.OK, MessageBoxImage.Hand);
                     break;
 
-                case RegistryFunctions.DeterminationResults.NoFileSystemPermission:
+                case RegistryFunctions.DeterminationResults.NoFSPermissions:
                     GUIHelperFunctions.MessageBoxWrapper(HelperFunctions.FormatHelper(GUIResource.DetermineRemoteRegistryNoFSPermissions, txtDetermineComputerName.Text), "Profile Migrator", MessageBoxButton.OK, MessageBoxImage.Hand);
                     break;
 
@@ -682,7 +682,7 @@ namespace pririvo.GUI
                     GUIHelperFunctions.MessageBoxWrapper(HelperFunctions.FormatHelper(GUIResource.DetermineRemoteRegistryNoAdminShare, txtDetermineComputerName.Text), "Profile Migrator", MessageBoxButton.OK, MessageBoxImage.Hand);
                     break;
 
-                case RegistryFunctions.DeterminationResults.Failure:
+                case RegistryFunctions.DeterminationResults.CouldNotDetermineDefaultProfile:
                     GUIHelperFunctions.MessageBoxWrapper(HelperFunctions.FormatHelper(GUIResource.DeterminationFailed, txtDetermineComputerName.Text), "Profile Migrator", MessageBoxButton.OK, MessageBoxImage.Hand);
                     break;
 
@@ -854,7 +854,7 @@ namespace pririvo.GUI
             IntPtr hWnd = hWndSource.Handle;
             string sNewFolder = string.Empty;
 
-            System.Windows.Forms.DialogResult eResult = _controller.FolderBrowserDialogWrapper(DefaultProfile, GUIResource.ProfilesDialogHeaderDefaultProfile, ref sNewFolder, hWnd, FileSystemFunctions.FolderSelectionNamespaces.ProfileDir);
+            System.Windows.Forms.DialogResult eResult = _controller.FolderBrowserDialogWrapper(DefaultProfile, GUIResource.ProfilesDialogHeaderDefaultProfile, ref sNewFolder, hWnd, FileSystemFunctions.FolderSelectionNamespaces.DefaultProfile);
             // Only Cancel aborts; any other result goes on with sNewFolder.
             if (eResult == System.Windows.Forms.DialogResult.Cancel)
             {
@@ -952,7 +952,7 @@ namespace pririvo.GUI
             IntPtr hWnd = hWndSource.Handle;
             string sNewFolder = string.Empty;
 
-            System.Windows.Forms.DialogResult eResult = _controller.FolderBrowserDialogWrapper(TargetPath, GUIResource.ProfilesDialogHeaderTargetPath, ref sNewFolder, hWnd, FileSystemFunctions.FolderSelectionNamespaces.RootDir);
+            System.Windows.Forms.DialogResult eResult = _controller.FolderBrowserDialogWrapper(TargetPath, GUIResource.ProfilesDialogHeaderTargetPath, ref sNewFolder, hWnd, FileSystemFunctions.FolderSelectionNamespaces.TargetProfiles);
             if (eResult == System.Windows.Forms.DialogResult.Cancel)
             {
                 return;
@@ -1086,7 +1086,7 @@ namespace pririvo.GUI
 
             List<string> sPathList = new List<string>();
 
-            System.Windows.Forms.DialogResult eResult = _controller.FolderBrowserDialogWrapper(string.Empty, GUIResource.ProfilesDialogHeaderShare, ref sPathList, true, hWnd, FileSystemFunctions.FolderSelectionNamespaces.Share);
+            System.Windows.Forms.DialogResult eResult = _controller.FolderBrowserDialogWrapper(string.Empty, GUIResource.ProfilesDialogHeaderShare, ref sPathList, true, hWnd, FileSystemFunctions.FolderSelectionNamespaces.SourceProfiles);
             if (eResult == System.Windows.Forms.DialogResult.Cancel)
             {
                 return;
@@ -1126,7 +1126,7 @@ namespace pririvo.GUI
                     string selection = s;
                     // Duplicates are matched case-insensitively and only against existing
                     // Directory items. An OU item does not block the same path.
-                    if (SourceItems.FirstOrDefault(o => (o.ItemType == SourceItemType.Directory && (o.Path + "\\").ToLower() == (selection + "\\").ToLower())) == null)
+                    if (SourceItems.FirstOrDefault(o => (o.ItemType == SourceItemType.Share && (o.Path + "\\").ToLower() == (selection + "\\").ToLower())) == null)
                     {
                         // One failed prerequisite stops the whole list. Nothing from this call is
                         // added, including paths that already passed.

@@ -456,7 +456,7 @@ namespace pririvo.GUI
                     string sTargetPath = _controller.ProjectData.TargetProfileProperties.TargetPath;
                     // With a separate target path, that path must be set. When the source path is
                     // reused, the conflict handling only picks the message, and the entry is Ok
-                    // unless the handling is NotDefined, which throws.
+                    // unless the handling is uninitialized, which throws.
                     if( !_controller.ProjectData.TargetProfileProperties.UseSamePath )
                     {
                         if( String.IsNullOrEmpty( sTargetPath ) )
@@ -486,7 +486,7 @@ namespace pririvo.GUI
                                 msg = GUIResource.StartSummaryTargetProfilePathEmptySkip;
                                 break;
 
-                            case ConstProfiles.ConflictHandling.NotDefined:
+                            case ConstProfiles.ConflictHandling.uninitialized:
                             default:
                                 throw new System.ArgumentException( "m_eConflictHandling" );
                         }
@@ -571,7 +571,7 @@ namespace pririvo.GUI
                                 msg += GUIResource.StartSummaryTargetUPMSkip;
                                 break;
 
-                            case ConstProfiles.ConflictHandling.NotDefined:
+                            case ConstProfiles.ConflictHandling.uninitialized:
                             default:
                                 throw new System.ArgumentException( "m_eConflictHandling" );
                         }
@@ -597,7 +597,7 @@ namespace pririvo.GUI
                     } ) );
                 }
                 // The conflict text is fixed when the list is built, and the check delegate below
-                // reuses it, so a later change does not show until a rebuild. NotDefined shows the
+                // reuses it, so a later change does not show until a rebuild. uninitialized shows the
                 // Skip text here, while the check delegates above throw for it.
                 switch( _controller.ProjectData.TargetProfileProperties.ConflictHandling )
                 {
@@ -613,7 +613,7 @@ namespace pririvo.GUI
                         sConflictHandlingHelp = GUIResource.TargetConflictHandlingSkip;
                         break;
 
-                    case ConstProfiles.ConflictHandling.NotDefined: // initial state
+                    case ConstProfiles.ConflictHandling.uninitialized: // initial state
                         sConflictHandlingHelp = GUIResource.TargetConflictHandlingSkip;
                         break;
 
@@ -643,7 +643,7 @@ namespace pririvo.GUI
                             return SummaryStatus.Error;
                         }
                         ConstProfiles.ProfileType sProfileType = ProfileFunctions.GetProfileType( sDefaultProfile, string.Empty );
-                        if( sProfileType == ConstProfiles.ProfileType.unknown )
+                        if( sProfileType == ConstProfiles.ProfileType.uninitialized )
                         {
                             msg = HelperFunctions.FormatHelper( GUIResource.StartSummaryDefaultProfileNotFound, sDefaultProfile );
                             return SummaryStatus.Error;
@@ -717,15 +717,15 @@ namespace pririvo.GUI
                 // target bitness
                 switch( _controller.ProjectData.TargetProfileProperties.Bitness )
                 {
-                    case ConstCommons.Bitness._64Bit:
+                    case ConstCommons.Bitness.x64:
                         sTargetBitnessHelp = GUIResource.TargetBitnessx64_64Bit; // 64 bit
                         break;
 
-                    case ConstCommons.Bitness._32Bit:
+                    case ConstCommons.Bitness.x86:
                         sTargetBitnessHelp = GUIResource.TargetBitnessx86_32Bit; // 32 bit
                         break;
 
-                    case ConstCommons.Bitness.ND:
+                    case ConstCommons.Bitness.uninitialized:
                         sTargetBitnessHelp = GUIResource.TargetBitness_NoSelectionMade;
                         break;
 
@@ -733,10 +733,10 @@ namespace pririvo.GUI
                         throw new System.NotImplementedException( "set m_eBitness" );
                 }
                 // Like the conflict text, sTargetBitnessHelp is captured at build time. Only the
-                // ND test reads the live value.
+                // uninitialized test reads the live value.
                 _targetSummary.Add( new TargetSummaryData( SummaryDataType.DefaultProfile, SummaryStatus.Unchecked, GUIResource.ProfilesTargetProfileArchitecture, sTargetBitnessHelp, "FieldTargetTargetBitness", delegate( out string msg )
                 {
-                    if( _controller.ProjectData.TargetProfileProperties.Bitness == ConstCommons.Bitness.ND )
+                    if( _controller.ProjectData.TargetProfileProperties.Bitness == ConstCommons.Bitness.uninitialized )
                     {
                         msg = GUIResource.ProfilesTargetProfileArchitectureNotSet;
                         return SummaryStatus.Error;
@@ -774,9 +774,9 @@ namespace pririvo.GUI
                                 sSrcVer = GUIResource.CollectorItemSrcVerNewest; // Newest version (dynamic)
                             }
                             string sTargetVer = string.Empty;
-                            // Only AppVersion.Other names a target version. Every other value
+                            // Only AppVersion.defined names a target version. Every other value
                             // shows the same-as-source text.
-                            if( sMigrationConfig.m_eTrgtVersion == ConstAppSettings.AppVersion.Other )
+                            if( sMigrationConfig.m_eTrgtVersion == ConstAppSettings.AppVersion.defined )
                             {
                                 sTargetVer = sMigrationConfig.m_sTrgtVerName;
                             }

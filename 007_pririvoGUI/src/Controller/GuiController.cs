@@ -452,10 +452,10 @@ namespace pririvo.GUI.Controller
 		{
 			SortableObservableCollection<Model.EditorTreeNode> loNodes = new SortableObservableCollection<Model.EditorTreeNode>();
 
-			Model.EditorTreeNode nodeFS = CreateGUITreeNode( parentNode, Resources.GUIConstants.TreeViewConstants.NodeFileSystem, String.Empty, FileRegTypes.RootFileSystem, false, true, false );
+			Model.EditorTreeNode nodeFS = CreateGUITreeNode( parentNode, Resources.GUIConstants.TreeViewConstants.NodeFileSystem, String.Empty, FileRegTypes.FileSystem, false, true, false );
 			nodeFS.IsExpanded = true;
 			loNodes.Add( nodeFS );
-			Model.EditorTreeNode nodeReg = CreateGUITreeNode( parentNode, Resources.GUIConstants.TreeViewConstants.NodeRegistry, String.Empty, FileRegTypes.RootRegistry, false, true, false );
+			Model.EditorTreeNode nodeReg = CreateGUITreeNode( parentNode, Resources.GUIConstants.TreeViewConstants.NodeRegistry, String.Empty, FileRegTypes.Registry, false, true, false );
 			nodeReg.IsExpanded = true;
 			loNodes.Add( nodeReg );
 
@@ -543,7 +543,7 @@ namespace pririvo.GUI.Controller
 
 			for ( i = 0; i < loDirs.Count; i++ )
 			{
-				Model.EditorTreeNode node = CreateGUITreeNode( parentNode, loDirs[i], sFSPath, FileRegTypes.RootFileSystem | FileRegTypes.Directory | FileRegTypes.Container, true, true, false );
+				Model.EditorTreeNode node = CreateGUITreeNode( parentNode, loDirs[i], sFSPath, FileRegTypes.FileSystem | FileRegTypes.FileSystemDirectory | FileRegTypes.Recursive, true, true, false );
 				loNodes.Add( node );
 				// Recursion passes the child's combined path, so every level adds one directory.
 				// Directories come before files at each level.
@@ -551,7 +551,7 @@ namespace pririvo.GUI.Controller
 			}
 			for ( i = 0; i < loFiles.Count; i++ )
 			{
-				Model.EditorTreeNode node = CreateGUITreeNode( parentNode, loFiles[i], sFSPath, FileRegTypes.RootFileSystem | FileRegTypes.File, true, true, false );
+				Model.EditorTreeNode node = CreateGUITreeNode( parentNode, loFiles[i], sFSPath, FileRegTypes.FileSystem | FileRegTypes.FileSystemFile, true, true, false );
 				loNodes.Add( node );
 			}
 
@@ -573,13 +573,13 @@ namespace pririvo.GUI.Controller
 
 			for ( i = 0; i < loKeys.Count; i++ )
 			{
-				Model.EditorTreeNode node = CreateGUITreeNode( parentNode, loKeys[i], sRegKeyPath, FileRegTypes.RootRegistry | FileRegTypes.RegKey | FileRegTypes.Container, true, true, false );
+				Model.EditorTreeNode node = CreateGUITreeNode( parentNode, loKeys[i], sRegKeyPath, FileRegTypes.Registry | FileRegTypes.RegistryKey | FileRegTypes.Recursive, true, true, false );
 				loNodes.Add( node );
 				node.Children = ExpandCompleteRegistry( sStartPath, node.DisplayName, node );
 			}
 			for ( i = 0; i < loValues.Count; i++ )
 			{
-				Model.EditorTreeNode node = CreateGUITreeNode( parentNode, loValues[i], sRegKeyPath, FileRegTypes.RootRegistry | FileRegTypes.RegValue, true, true, false );
+				Model.EditorTreeNode node = CreateGUITreeNode( parentNode, loValues[i], sRegKeyPath, FileRegTypes.Registry | FileRegTypes.RegistryValue, true, true, false );
 				loNodes.Add( node );
 			}
 
@@ -617,7 +617,7 @@ namespace pririvo.GUI.Controller
 					// The two masked values are equal only when both are file-system objects or
 					// both are not. This keeps registry definitions from being compared against
 					// file nodes and the other way round.
-					if ( (int)( node.Flags & FileRegTypes.RootFileSystem ) == ( (int)( ver.ObjectType & FileRegTypes.RootFileSystem ) ) )
+					if ( (int)( node.Flags & FileRegTypes.FileSystem ) == ( (int)( ver.ObjectType & FileRegTypes.FileSystem ) ) )
 					{
 							List<AppliedVersionData> dumftemp = ver.m_lAppliedVersion;
                             // Only version data that already applies to the requested version can
@@ -629,7 +629,7 @@ namespace pririvo.GUI.Controller
 							// check if the exact same object already exists
 							if ( ver.m_sParent.Equals( node.ParentName, StringComparison.CurrentCultureIgnoreCase )
 								&& ver.m_sName.Equals( node.Name, StringComparison.CurrentCultureIgnoreCase )
-								&& ( (int)( ver.ObjectType & ~FileRegTypes.Container ) == (int)( node.Flags & ~FileRegTypes.Container ) ) )
+								&& ( (int)( ver.ObjectType & ~FileRegTypes.Recursive ) == (int)( node.Flags & ~FileRegTypes.Recursive ) ) )
 							{
 								oTemp = obj;
 								oCompareVer1 = ver;
@@ -638,7 +638,7 @@ namespace pririvo.GUI.Controller
 							}
 							// else check if there will be a collision
 							ConstCommons.SrcTrgtCompareResult eCollisionResult = CommFunc.SrcTrgtCompare( ver.m_sParent, ver.m_sName, ( ver.GetType() == typeof( ACSContainerVersionData ) ) ? ( (ACSContainerVersionData)ver ).m_bRecurse : false, ver.ObjectType, node.ParentName, node.Name, node.Flags );
-							if ( eCollisionResult == ConstCommons.SrcTrgtCompareResult.SrcIsParent )
+							if ( eCollisionResult == ConstCommons.SrcTrgtCompareResult.TargetIsSubset )
 							{
 								// new versiondata is a child of another versiondata and is more dominant
 								if ( oCompareVer1 == null || oCompareVer1.m_sParent.Length < ver.m_sParent.Length )
@@ -665,7 +665,7 @@ namespace pririvo.GUI.Controller
 			{
 				// update not neccescary
 				oTemp.m_lVersionData.Remove( oCompareVer1 );
-				node.Flags |= FileRegTypes.Container;
+				node.Flags |= FileRegTypes.Recursive;
 				if ( oTemp.m_lVersionData.Count == 0 )
 				{
 					oACSDef.m_lACSObjects.Remove( oTemp );
@@ -675,7 +675,7 @@ namespace pririvo.GUI.Controller
 			// The node lies inside a recursive container that is already defined. It is recorded
 			// as an include/exclude entry of that container instead of as a new object. Only real
 			// container version data with the Container bit can hold such entries.
-			if ( bVersionChanged && ( oCompareVer1.GetType() == typeof( ACSContainerVersionData ) ) && ( ( (int)( oCompareVer1.ObjectType ) & (int)FileRegTypes.Container ) == (int)FileRegTypes.Container ) )
+			if ( bVersionChanged && ( oCompareVer1.GetType() == typeof( ACSContainerVersionData ) ) && ( ( (int)( oCompareVer1.ObjectType ) & (int)FileRegTypes.Recursive ) == (int)FileRegTypes.Recursive ) )
 			{
 				// exclincl will be added
 				( (ACSContainerVersionData)oCompareVer1 ).AddInclExclObject( node.TreeNodeData.Name, node.TreeNodeData.ParentName, node.TreeNodeData.Flags, node.TreeNodeData.IsChecked );
@@ -683,7 +683,7 @@ namespace pririvo.GUI.Controller
 			}
 			//else:
 			// new object will be added
-			if ( ( (int)( node.Flags ) & (int)FileRegTypes.RegKey ) == (int)FileRegTypes.RegKey )
+			if ( ( (int)( node.Flags ) & (int)FileRegTypes.RegistryKey ) == (int)FileRegTypes.RegistryKey )
 			{
 				ACSRegistryKeyObject oACSRegKey = new ACSRegistryKeyObject();
 				oACSRegKey.m_sGUID = CommFunc.CreateGUID();
@@ -691,7 +691,7 @@ namespace pririvo.GUI.Controller
 				ACSContainerVersionData oACSVerData = new ACSContainerVersionData();
 				// Recursion is switched on only when the tree node carries the Container flag. A
 				// plain key or directory selection does not include its subtree.
-				oACSVerData.m_bRecurse = ( ( node.Flags & FileRegTypes.Container ) == FileRegTypes.Container ) ? true : false;
+				oACSVerData.m_bRecurse = ( ( node.Flags & FileRegTypes.Recursive ) == FileRegTypes.Recursive ) ? true : false;
 				oACSVerData.m_sName = node.Name;
 				oACSVerData.m_sParent = node.ParentName;
 				oACSVerData.m_lAppliedVersion.Add( oApp );
@@ -699,7 +699,7 @@ namespace pririvo.GUI.Controller
 				oACSDef.AddACSObject( oACSRegKey );
 				return oACSRegKey;
 			}
-			if ( ( (int)( node.Flags ) & (int)FileRegTypes.RegValue ) == (int)FileRegTypes.RegValue )
+			if ( ( (int)( node.Flags ) & (int)FileRegTypes.RegistryValue ) == (int)FileRegTypes.RegistryValue )
 			{
 				ACSRegistryValueObject oACSRegValue = new ACSRegistryValueObject();
 				oACSRegValue.m_sGUID = CommFunc.CreateGUID();
@@ -712,7 +712,7 @@ namespace pririvo.GUI.Controller
 				oACSDef.AddACSObject( oACSRegValue );
 				return oACSRegValue;
 			}
-			if ( ( (int)( node.Flags ) & (int)FileRegTypes.File ) == (int)FileRegTypes.File )
+			if ( ( (int)( node.Flags ) & (int)FileRegTypes.FileSystemFile ) == (int)FileRegTypes.FileSystemFile )
 			{
 				ACSFileObject oACSFile = new ACSFileObject();
 				oACSFile.m_sGUID = CommFunc.CreateGUID();
@@ -725,13 +725,13 @@ namespace pririvo.GUI.Controller
 				oACSDef.AddACSObject( oACSFile );
 				return oACSFile;
 			}
-			if ( ( (int)( node.Flags ) & (int)FileRegTypes.Directory ) == (int)FileRegTypes.Directory )
+			if ( ( (int)( node.Flags ) & (int)FileRegTypes.FileSystemDirectory ) == (int)FileRegTypes.FileSystemDirectory )
 			{
 				ACSDirectoryObject oACSDir = new ACSDirectoryObject();
 				oACSDir.m_sGUID = CommFunc.CreateGUID();
 				oACSDir.m_sName = node.DisplayName;
 				ACSContainerVersionData oACSVerData = new ACSContainerVersionData();
-				oACSVerData.m_bRecurse = ( ( node.Flags & FileRegTypes.Container ) == FileRegTypes.Container ) ? true : false;
+				oACSVerData.m_bRecurse = ( ( node.Flags & FileRegTypes.Recursive ) == FileRegTypes.Recursive ) ? true : false;
 				oACSVerData.m_sName = node.Name;
 				oACSVerData.m_sParent = node.ParentName;
 				oACSVerData.m_lAppliedVersion.Add( oApp );
@@ -756,7 +756,7 @@ namespace pririvo.GUI.Controller
 				foreach ( ACSObject oACSObj in oACSDef.m_lACSObjects )
 				{
 					// reg handled in migfunc lib
-					if ( ( (int)( oACSObj.ObjectType & FileRegTypes.RootRegistry ) ) != (int)( FileRegTypes.RootRegistry ) )
+					if ( ( (int)( oACSObj.ObjectType & FileRegTypes.Registry ) ) != (int)( FileRegTypes.Registry ) )
 					{
 						foreach ( ACSVersionData oACSVersion in oACSObj.m_lVersionData )
 						{
@@ -882,7 +882,7 @@ namespace pririvo.GUI.Controller
 					}
 				}
 
-				if ( !bFound && config.ACSConfig.m_eTrgtVersion == MainFunctions.ConstAppSettings.AppVersion.Custom )
+				if ( !bFound && config.ACSConfig.m_eTrgtVersion == MainFunctions.ConstAppSettings.AppVersion.defined )
 				{
 					if ( !config.ACSDef.ContainsVersion( config.ACSConfig.m_sTrgtVerName ) )
 					{
@@ -1381,7 +1381,7 @@ namespace pririvo.GUI.Controller
 
 			// A trailing backslash is appended on both sides before the prefix test. This way
 			// "C:\Users" contains "C:\Users\a" but not "C:\Users2". The comparison ignores case.
-			if ( oItems.FirstOrDefault( o => o.ItemType == SourceItemType.Dir
+			if ( oItems.FirstOrDefault( o => o.ItemType == SourceItemType.Share
 											&& ( sPath + '\\' ).ToLower().StartsWith( ( o.Path + '\\' ).ToLower() ) ) != null )
 			{
 				// Is already included because one of the included directories
@@ -1389,7 +1389,7 @@ namespace pririvo.GUI.Controller
 				// GUI
 				Helper.GUIHelperFunctions.MessageBoxWrapper(
 					CommFunc.FormatHelper( Resources.GUIResource.ProfilesSourceDirParentFound,
-						oItems.FirstOrDefault( o => o.ItemType == SourceItemType.Dir && ( sPath + '\\' ).ToLower().StartsWith( ( o.Path + '\\' ).ToLower() ) ).Path,
+						oItems.FirstOrDefault( o => o.ItemType == SourceItemType.Share && ( sPath + '\\' ).ToLower().StartsWith( ( o.Path + '\\' ).ToLower() ) ).Path,
 						sPath ),
 					Resources.GUIResource.ApplicationName,
 					MessageBoxButton.OK
@@ -1400,7 +1400,7 @@ namespace pririvo.GUI.Controller
 			// The new path is more general than existing items. After confirmation those items are
 			// removed both from the grid list and from the project, because the new directory
 			// covers them.
-			if ( oItems.FirstOrDefault( o => o.ItemType == SourceItemType.Dir && ( o.Path + '\\' ).ToLower().StartsWith( ( sPath + '\\' ).ToLower() ) ) != null )
+			if ( oItems.FirstOrDefault( o => o.ItemType == SourceItemType.Share && ( o.Path + '\\' ).ToLower().StartsWith( ( sPath + '\\' ).ToLower() ) ) != null )
 			{
 				// Parent directory for this one found ?
 				if ( Helper.GUIHelperFunctions.MessageBoxWrapper(
@@ -1410,14 +1410,14 @@ namespace pririvo.GUI.Controller
 						== MessageBoxResult.No )
 					return false;
 				// remove all dirs that are included by the dir to add
-				var toRemove = oItems.Where( o => o.ItemType == SourceItemType.Dir && ( o.Path + '\\' ).ToLower().StartsWith( ( sPath + '\\' ).ToLower() ) ).ToList();
+				var toRemove = oItems.Where( o => o.ItemType == SourceItemType.Share && ( o.Path + '\\' ).ToLower().StartsWith( ( sPath + '\\' ).ToLower() ) ).ToList();
 				foreach ( var item in toRemove )
 				{
 					oItems.Remove( item );
 				}
 				// Look if they are members of the migration Projects source paths and if so -
 				// Remove them.
-				var toRemove2 = _controller.ProjectData.SourceProfileProperties.GetSourceItems().Where( o => o.ItemType == SourceItemType.Dir && ( o.Path + '\\' ).ToLower().StartsWith( ( sPath + '\\' ).ToLower() ) ).ToList();
+				var toRemove2 = _controller.ProjectData.SourceProfileProperties.GetSourceItems().Where( o => o.ItemType == SourceItemType.Share && ( o.Path + '\\' ).ToLower().StartsWith( ( sPath + '\\' ).ToLower() ) ).ToList();
 				foreach ( var nextToRemove in toRemove2 )
 				{
 					ProjectData.SourceProfileProperties.RemoveSourceItem( nextToRemove );
@@ -1441,7 +1441,7 @@ namespace pririvo.GUI.Controller
 				throw new ArgumentNullException( "oItems" );
 			}
 
-			SourceItemWrapper item = new SourceItemWrapper( SourceItemType.Dir, sPath );
+			SourceItemWrapper item = new SourceItemWrapper( SourceItemType.Share, sPath );
 
 			item.CountProfiles( ProjectData.TargetProfileProperties.UpdateUser, item.UseRDSPath, ProjectData.SourceProfileProperties.ADVariables );
 
@@ -1696,7 +1696,7 @@ namespace pririvo.GUI.Controller
 		public string GetTargetPath( string sCurrent, IntPtr hWnd )
 		{
 			string result = String.Empty;
-			if ( FolderBrowserDialogWrapper( sCurrent, Resources.GUIResource.ProfilesDialogHeaderTargetPath, ref result, hWnd, pririvo.CoreFunctions.FileSystemFunctions.FolderSelectionNamespaces.FileSystem ) == Forms.DialogResult.Cancel )
+			if ( FolderBrowserDialogWrapper( sCurrent, Resources.GUIResource.ProfilesDialogHeaderTargetPath, ref result, hWnd, pririvo.CoreFunctions.FileSystemFunctions.FolderSelectionNamespaces.TargetProfiles ) == Forms.DialogResult.Cancel )
 			{
 				return sCurrent;
 			}
@@ -1711,7 +1711,7 @@ namespace pririvo.GUI.Controller
             string result = String.Empty;
             if (FolderBrowserDialogWrapper(sCurrent,
                         Resources.GUIResource.ProfilesDialogHeaderTargetPath,
-                        ref result, hWnd, pririvo.CoreFunctions.FileSystemFunctions.FolderSelectionNamespaces.FileSystem) == Forms.DialogResult.Cancel)
+                        ref result, hWnd, pririvo.CoreFunctions.FileSystemFunctions.FolderSelectionNamespaces.SourceProfiles) == Forms.DialogResult.Cancel)
             {
                 return sCurrent;
             }
@@ -1773,7 +1773,7 @@ namespace pririvo.GUI.Controller
 					if ( newStruct.SrcVerNames.Count == 1 )
 					{ // Set the default target version, if it's the only source version.
 						newStruct.m_sTrgtVerName = newStruct.SrcVerNames[ 0 ];
-						newStruct.m_eTrgtVersion = ConstAppSettings.AppVersion.Custom;
+						newStruct.m_eTrgtVersion = ConstAppSettings.AppVersion.defined;
 					}
 					CurrentController.ProjectData.ACSConfigs.Add( newStruct );
 					loACSConfigData.Add( new Model.ACSMigrationConfigWrapper( newStruct, oACSTreeNode.ACSDef, availableValues ) );
@@ -1859,15 +1859,15 @@ namespace pririvo.GUI.Controller
 
 			FileRegTypes eTypeMain;
 			FileRegTypes eTypeContainer;
-			if ( ( oVerData.ObjectType & FileRegTypes.RootFileSystem ) == FileRegTypes.RootFileSystem )
+			if ( ( oVerData.ObjectType & FileRegTypes.FileSystem ) == FileRegTypes.FileSystem )
 			{
-				eTypeMain = FileRegTypes.RootFileSystem;
-				eTypeContainer = FileRegTypes.Directory | FileRegTypes.Container;
+				eTypeMain = FileRegTypes.FileSystem;
+				eTypeContainer = FileRegTypes.FileSystemDirectory | FileRegTypes.Recursive;
 			}
-			else if ( ( oVerData.ObjectType & FileRegTypes.RootRegistry ) == FileRegTypes.RootRegistry )
+			else if ( ( oVerData.ObjectType & FileRegTypes.Registry ) == FileRegTypes.Registry )
 			{
-				eTypeMain = FileRegTypes.RootRegistry;
-				eTypeContainer = FileRegTypes.RegKey | FileRegTypes.Container;
+				eTypeMain = FileRegTypes.Registry;
+				eTypeContainer = FileRegTypes.RegistryKey | FileRegTypes.Recursive;
 			}
 			else
 			{
@@ -1906,7 +1906,7 @@ namespace pririvo.GUI.Controller
 					{
 						if ( node.TreeNodeData.NameLower == parents[ 0 ].ToLower() )
 						{
-							if ( ( node.Flags & FileRegTypes.Directory ) == FileRegTypes.Directory || ( node.Flags & FileRegTypes.RegKey ) == FileRegTypes.RegKey )
+							if ( ( node.Flags & FileRegTypes.FileSystemDirectory ) == FileRegTypes.FileSystemDirectory || ( node.Flags & FileRegTypes.RegistryKey ) == FileRegTypes.RegistryKey )
 							{
 								oNodeTemp = node;
 								break;
@@ -1935,8 +1935,8 @@ namespace pririvo.GUI.Controller
 					// version data must meet a directory or key node, and anything else must meet
 					// a non-container node. This keeps a file and a folder of the same name apart.
 					if ( ( ( ( oVerData as ACSContainerVersionData ) != null )
-						== ( ( ( node.Flags & FileRegTypes.Directory ) == FileRegTypes.Directory )
-						|| ( ( node.Flags & FileRegTypes.RegKey ) == FileRegTypes.RegKey ) ) ) )
+						== ( ( ( node.Flags & FileRegTypes.FileSystemDirectory ) == FileRegTypes.FileSystemDirectory )
+						|| ( ( node.Flags & FileRegTypes.RegistryKey ) == FileRegTypes.RegistryKey ) ) ) )
 					{
 						oChild = node;
 						break;
@@ -1965,22 +1965,22 @@ namespace pririvo.GUI.Controller
 			{
 				throw new ArgumentNullException( "oNode" );
 			}
-			if ( ( ( ( oVerData.ObjectType & FileRegTypes.Directory ) != FileRegTypes.Directory ) && ( ( oVerData.ObjectType & FileRegTypes.RegKey ) != FileRegTypes.RegKey ) ) )
+			if ( ( ( ( oVerData.ObjectType & FileRegTypes.FileSystemDirectory ) != FileRegTypes.FileSystemDirectory ) && ( ( oVerData.ObjectType & FileRegTypes.RegistryKey ) != FileRegTypes.RegistryKey ) ) )
 			{
 				return;
 			}
 
 			FileRegTypes eTypeMain;
 			FileRegTypes eTypeContainer;
-			if ( ( oVerData.ObjectType & FileRegTypes.RootFileSystem ) == FileRegTypes.RootFileSystem )
+			if ( ( oVerData.ObjectType & FileRegTypes.FileSystem ) == FileRegTypes.FileSystem )
 			{
-				eTypeMain = FileRegTypes.RootFileSystem;
-				eTypeContainer = FileRegTypes.Directory | FileRegTypes.Container;
+				eTypeMain = FileRegTypes.FileSystem;
+				eTypeContainer = FileRegTypes.FileSystemDirectory | FileRegTypes.Recursive;
 			}
-			else if ( ( oVerData.ObjectType & FileRegTypes.RootRegistry ) == FileRegTypes.RootRegistry )
+			else if ( ( oVerData.ObjectType & FileRegTypes.Registry ) == FileRegTypes.Registry )
 			{
-				eTypeMain = FileRegTypes.RootRegistry;
-				eTypeContainer = FileRegTypes.RegKey | FileRegTypes.Container;
+				eTypeMain = FileRegTypes.Registry;
+				eTypeContainer = FileRegTypes.RegistryKey | FileRegTypes.Recursive;
 			}
 			else
 			{
@@ -2619,8 +2619,8 @@ namespace pririvo.GUI.Controller
             {
                 for (int j = oACSTempDef.m_lACSObjects[i].m_lVersionData.Count - 1; j >= 0; --j)
                 {
-                    if ((oVerData.ObjectType & FileRegTypes.RootFileSystem) ==
-                        (oACSTempDef.m_lACSObjects[i].m_lVersionData[j].ObjectType & FileRegTypes.RootFileSystem))
+                    if ((oVerData.ObjectType & FileRegTypes.FileSystem) ==
+                        (oACSTempDef.m_lACSObjects[i].m_lVersionData[j].ObjectType & FileRegTypes.FileSystem))
                     {
 
                         List<AppliedVersionData> oTempAppliedList = oACSTempDef.m_lACSObjects[i].m_lVersionData[j].m_lAppliedVersion;
@@ -2629,7 +2629,7 @@ namespace pririvo.GUI.Controller
 							&& oVerData != oACSTempDef.m_lACSObjects[ i ].m_lVersionData[ j ] )
 						{
 							ConstCommons.SrcTrgtCompareResult eCollisionResult = CommFunc.SrcTrgtCompare( oVerData.m_sParent, oVerData.m_sName, oVerData.m_bRecurse, oVerData.ObjectType, oACSTempDef.m_lACSObjects[ i ].m_lVersionData[ j ].m_sParent, oACSTempDef.m_lACSObjects[ i ].m_lVersionData[ j ].m_sName, oACSTempDef.m_lACSObjects[ i ].m_lVersionData[ j ].ObjectType );
-							if ( eCollisionResult == ConstCommons.SrcTrgtCompareResult.SrcIsParent )
+							if ( eCollisionResult == ConstCommons.SrcTrgtCompareResult.TargetIsSubset )
 							{
 								oACSTempDef.m_lACSObjects[ i ].m_lVersionData.RemoveAt( j );
 							}
@@ -2763,14 +2763,14 @@ namespace pririvo.GUI.Controller
 					if ( scService.Status == ServiceControllerStatus.Stopped )
 					{
 						if ( bCheckPrerequisites )
-							return pririvo.CoreFunctions.RegistryFunctions.DeterminationResults.ServiceNotStarted;
+							return pririvo.CoreFunctions.RegistryFunctions.DeterminationResults.RegistryServiceNotStarted;
 
 						scService.Start();
 
 						scService.WaitForStatus( ServiceControllerStatus.Running, new TimeSpan( 0, 0, 30 ) );
 
 						if ( scService.Status != ServiceControllerStatus.Running )
-							return pririvo.CoreFunctions.RegistryFunctions.DeterminationResults.ServiceStartFailed;
+							return pririvo.CoreFunctions.RegistryFunctions.DeterminationResults.CouldNotStartRegistryService;
 
 						isStopped = true;
 					}
@@ -2784,11 +2784,11 @@ namespace pririvo.GUI.Controller
 			}
 			catch ( System.InvalidOperationException )
 			{
-				return pririvo.CoreFunctions.RegistryFunctions.DeterminationResults.RegOpenKeyFailed;
+				return pririvo.CoreFunctions.RegistryFunctions.DeterminationResults.CouldNotReadRegistry;
 			}
             catch (Exception)
             {
-                return pririvo.CoreFunctions.RegistryFunctions.DeterminationResults.UnspecificFault;
+                return pririvo.CoreFunctions.RegistryFunctions.DeterminationResults.GeneralError;
             }
             finally
             {
@@ -2840,7 +2840,7 @@ namespace pririvo.GUI.Controller
 
 			foreach ( ProfileWrapper profile in oItem.Profiles )
 			{
-				SourceItemWrapper newitem = new SourceItemWrapper( SourceItemType.Dir, profile.Path );
+				SourceItemWrapper newitem = new SourceItemWrapper( SourceItemType.Share, profile.Path );
 
 				newitem.CountProfiles( ProjectData.TargetProfileProperties.UpdateUser, newitem.UseRDSPath, ProjectData.SourceProfileProperties.ADVariables );
 
@@ -3221,7 +3221,7 @@ namespace pririvo.GUI.Controller
 				if ( !bAuto )
 				{
 					TempDataCollection.Clear();
-					TempDataCollection.Add( new global::MainFunctions.ACSDataExchange( new pririvo.GUI.Model.AppCollection( oXmlDoc, oUpdateDictionary ), global::MainFunctions.NetComDataType.Document ) );
+					TempDataCollection.Add( new global::MainFunctions.ACSDataExchange( new pririvo.GUI.Model.AppCollection( oXmlDoc, oUpdateDictionary ), global::MainFunctions.NetComDataType.ACSList ) );
 					oResultArgument.Value = TempDataCollection;
 					oResultArgument.Status = Enums.BackgroundWorkerResultStatus.Update_NewACSUpdate;
 				}
@@ -3257,7 +3257,7 @@ namespace pririvo.GUI.Controller
                     return;
 
                 string[] sTempArray = null;
-                if (TempDataCollection[0].DataType == global::MainFunctions.NetComDataType.String)
+                if (TempDataCollection[0].DataType == global::MainFunctions.NetComDataType.PMVersion)
                 {
                     // The server reply is split at the separator. Element 0 is the latest version
                     // and element 1 is the download link.

@@ -179,14 +179,14 @@ namespace pririvo.GUI.Model
 				if (value.IsInternal == true)
 				{
 					// The internal target entry is stored as an empty name together with
-					// AppVersion.Newest, not as a named version.
+					// AppVersion.unchanged, not as a named version.
 					_ACSConfig.m_sTrgtVerName = string.Empty;
-					_ACSConfig.m_eTrgtVersion = ConstAppSettings.AppVersion.Newest;
+					_ACSConfig.m_eTrgtVersion = ConstAppSettings.AppVersion.unchanged;
 				}
 				else
 				{
 					_ACSConfig.m_sTrgtVerName = value.VersionName;
-					_ACSConfig.m_eTrgtVersion = ConstAppSettings.AppVersion.Custom;
+					_ACSConfig.m_eTrgtVersion = ConstAppSettings.AppVersion.defined;
 				}
 				GuiController.CurrentController.ProjectDataChanged = true;
 
@@ -283,7 +283,7 @@ namespace pririvo.GUI.Model
 				}
 				catch
 				{
-					TrgtBitness = new AppBitnessWrapper(GUIResource.TargetBitness_NoSelectionMade, ConstCommons.Bitness.Undefined);
+					TrgtBitness = new AppBitnessWrapper(GUIResource.TargetBitness_NoSelectionMade, ConstCommons.Bitness.uninitialized);
 				}
 			}
 		}

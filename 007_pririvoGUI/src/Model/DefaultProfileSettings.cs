@@ -101,11 +101,11 @@ namespace pririvo.GUI.Model
                             // equal to one of the TargetBitnessValues entries.
                             switch (this._controller.ProjectData.TargetProfileProperties.Bitness)
                             {
-                                case ConstCommons.Bitness.x64_64Bit:
+                                case ConstCommons.Bitness.x64:
                                     return GUIResource.TargetBitnessx64_64Bit;
-                                case ConstCommons.Bitness.x86_32Bit:
+                                case ConstCommons.Bitness.x86:
                                     return GUIResource.TargetBitnessx86_32Bit;
-                                case ConstCommons.Bitness.NoSelectionMade:
+                                case ConstCommons.Bitness.uninitialized:
                                     return GUIResource.TargetBitness_NoSelectionMade;
                                 default:
                                     throw new NotImplementedException("set TargetBitness");
@@ -136,15 +136,15 @@ namespace pririvo.GUI.Model
                     case DefaultProfileParameter.Bitness:
                         if (value == GUIResource.TargetBitnessx64_64Bit)
                         {
-                            this._controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.x64_64Bit; 
+                            this._controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.x64; 
                         }
                         else if (value == GUIResource.TargetBitnessx86_32Bit)
                         {
-                            this._controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.x86_32Bit; 
+                            this._controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.x86; 
                         }
                         else if (value == GUIResource.TargetBitness_NoSelectionMade)
                         {
-                            this._controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.NoSelectionMade;
+                            this._controller.ProjectData.TargetProfileProperties.Bitness = ConstCommons.Bitness.uninitialized;
                         }
                         else
                         {

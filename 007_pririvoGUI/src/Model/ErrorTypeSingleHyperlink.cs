@@ -1,5 +1,4 @@
 using System;
-using pririvo.GlobalStrings;
 
 namespace pririvo.GUI.Model
 {
