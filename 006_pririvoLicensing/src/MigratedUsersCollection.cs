@@ -228,7 +228,7 @@ namespace pririvo.Licensing
                     // Removals do not set isChanged, so the file is not rewritten for them alone.
                     if (removeUser)
                     {
-                        PMLicensingComponent.MigratedUsers.MigratedUsers.RemoveAt(i);
+                        _MigratedUsers.RemoveAt(i);
                     }
                 }
                 else
@@ -258,14 +258,6 @@ namespace pririvo.Licensing
 
             // sort license keys to use the one that will expire first.
             asLicenseKeys.Sort(new pririvo.Licensing.Comparer.LicenseKeysExpirationDateComparer());
-
-            // This is used for checking if the license is assigned already
-            if ((_MigratedUsers.Count == 0) && (_MigratingUsers.Count == 0))
-            {
-                // When no users are counted yet, the earliest-expiring key is returned without
-                // checking its expiry or status.
-                return asLicenseKeys[0].SerialNumber;
-            }
 
             // Counts the entries per assigned serial across both lists. Unassigned entries are
             // counted under the empty string.
@@ -304,7 +296,7 @@ namespace pririvo.Licensing
             {
                 //If we have a pc only license, and it is correctly validated and not yet experid
                 // We give it back as a license
-                if (!licenseKey.IsExpired() && licenseKey.Status == LicenseStatus.LicenseValidationSuccessful)
+                if (!licenseKey.IsExpired() && (licenseKey.Status & LicenseStatus.VALID) == LicenseStatus.VALID)
                 {
                     // NumOfLicensedUsers is unsigned, so this test means zero, i.e. unlimited. A
                     // key with no entries yet always has room.

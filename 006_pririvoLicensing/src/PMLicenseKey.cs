@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using pririvo.Core.Enums;  // needed for the enums
 using pririvo.CoreFunctions;
 using pririvo.CustomExceptions; // Keys Exception
 using pririvo.Resources;
@@ -128,14 +127,8 @@ namespace pririvo.Licensing
         ///    publicRSAkey - a string containing the public RSA key (cannot be null or empty)
         /// </summary>
         /// <param name="sLicenseKey">Text representation of the license key. (cannot be null or empty and should be valid)</param>
-        public PMLicenseKey(string sLicenseKey, string sPublicRSAKey, LicenseStatus nLicKeyStatus) : base(sLicenseKey, sPublicRSAKey)
+        public PMLicenseKey(string sLicenseKey, string sPublicRSAKey, LicenseStatus nLicKeyStatus) : base(sLicenseKey ?? throw new ArgumentNullException("sLicenseKey"), sPublicRSAKey ?? throw new ArgumentNullException("sPublicRSAKey"))
         {
-            if (sLicenseKey == null)
-                throw new ArgumentNullException("sLicenseKey");
-
-            if (sPublicRSAKey == null)
-                throw new ArgumentNullException("sPublicRSAKey");
-
 
             // Do we support this Product ID? CheckIf it is valid
             if ((PMLicenseTypes.MapProductIDToLicenceType(ProductID) == PMLicenseTypeEnum.Unsupported) ||
@@ -146,14 +139,14 @@ namespace pririvo.Licensing
             }
 
             // An expired key always gets ExpiredLicense, overriding the status passed in.
-            // GetAvailableLicense only hands out keys with LicenseValidationSuccessful.
+            // GetAvailableLicense only hands out keys with VALID.
             if (IsExpired() == false)
             {
                 Status = nLicKeyStatus;
             }
             else
             {
-                Status = LicenseStatus.ExpiredLicense;
+                Status = LicenseStatus.EXPIRED;
             }
 
         }

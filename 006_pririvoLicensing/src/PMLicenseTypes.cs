@@ -1,5 +1,3 @@
-using pririvo.Core.Enums;  // needed for the enums
-
 namespace pririvo.Licensing
 {
     // Mappings from ProductIDs to internal license types

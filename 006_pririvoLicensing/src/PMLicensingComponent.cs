@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Licensing;
 using pririvo.CoreFunctions;
 using pririvo.CustomExceptions;
 using SecurityFunctions = pririvo.CoreFunctions.SecurityFunctions;
@@ -93,7 +92,7 @@ namespace pririvo.Licensing
                     uint iActiveLicensesCount = 0;
                     foreach (PMLicenseKey oLicKey in m_loLicenseKeys)
                     {
-                        if (!oLicKey.IsExpired() && oLicKey.Status == LicenseStatus.VALID)
+                        if (!oLicKey.IsExpired() && (oLicKey.Status & LicenseStatus.VALID) == LicenseStatus.VALID)
                         {
                             // A single valid key with a user count of zero makes the whole
                             // installation unrestricted, whatever the other keys hold.
@@ -130,7 +129,7 @@ namespace pririvo.Licensing
                         continue;
 
                     //if key isn't valid, skip it.
-                    if (oLicKey.Status != LicenseStatus.VALID)
+                    if ((oLicKey.Status & LicenseStatus.VALID) != LicenseStatus.VALID)
                         continue;
 
                     bValidLicens = true;
@@ -226,27 +225,32 @@ namespace pririvo.Licensing
         {
             //check if license key is already in the list
             //if so, don't add it
-            PMLicenseKey oKey = new PMLicenseKey(sLicenseKey, PMLicensingConstants.PublicRSAKey, nLicKeyStatus);
+            PMLicenseKey oKey = NewLicenseKey(sLicenseKey, nLicKeyStatus);
             // Duplicates are detected by serial number, not by key text, so two different strings
             // for the same serial count as one license.
             if (m_loLicenseKeys.Exists(o => o.SerialNumber == oKey.SerialNumber) == false)
             {
-                try
-                {
-                    m_loLicenseKeys.Add(new PMLicenseKey(sLicenseKey, PMLicensingConstants.PublicRSAKey, nLicKeyStatus));
-                }
-                catch (InvalidSignatureException)
-                {
-                    throw new LicenseKeyException(HelperFunctions.FormatHelper(pririvo.Resources.Errors.LicenseKeyIsInvalid, sLicenseKey));
-                }
-                catch (InvalidLicenseKeyException)
-                {
-                    throw new LicenseKeyException(HelperFunctions.FormatHelper(pririvo.Resources.Errors.LicenseKeyIsInvalid, sLicenseKey));
-                }
+                m_loLicenseKeys.Add(oKey);
 
                 // The registry is rewritten only when a key was actually added; a duplicate leaves
                 // both the list and the registry unchanged.
                 WriteLicenseKeyToRegistry();
+            }
+        }
+
+        private static PMLicenseKey NewLicenseKey(string sLicenseKey, LicenseStatus nLicKeyStatus)
+        {
+            try
+            {
+                return new PMLicenseKey(sLicenseKey, PMLicensingConstants.PublicRSAKey, nLicKeyStatus);
+            }
+            catch (InvalidSignatureException)
+            {
+                throw new LicenseKeyException(HelperFunctions.FormatHelper(pririvo.Resources.Errors.LicenseKeyIsInvalid, sLicenseKey));
+            }
+            catch (InvalidLicenseKeyException)
+            {
+                throw new LicenseKeyException(HelperFunctions.FormatHelper(pririvo.Resources.Errors.LicenseKeyIsInvalid, sLicenseKey));
             }
         }
 
@@ -259,7 +263,7 @@ namespace pririvo.Licensing
             {
                 oLicenseKeys.Add(oLicKey.LicenseKey);
                 // The REGISTERED flag is not stored; a status outside the mapped combinations
-                // gives an empty string, and then only the key is written with no status after it.
+                // is written as UNKNOWN, so every key is followed by its status.
                 string status = MapLicenseStatusToRegistryData(oLicKey.Status);
                 if (!string.IsNullOrEmpty(status))
                 {
@@ -287,7 +291,7 @@ namespace pririvo.Licensing
         public void VerifyLicenseKey(string sLicenseKey)
         {
             //first check for duplicate
-            PMLicenseKey oKey = new PMLicenseKey(sLicenseKey, PMLicensingConstants.PublicRSAKey, LicenseStatus.UNKNOWN);
+            PMLicenseKey oKey = NewLicenseKey(sLicenseKey, LicenseStatus.UNKNOWN);
 
             if (m_loLicenseKeys.Exists(o => o.SerialNumber == oKey.SerialNumber) == true)
             {
@@ -335,8 +339,6 @@ namespace pririvo.Licensing
 
         public int MaxEvaluationDays()
         {
-            DateTime dtSeed = SecurityFunctions.ReadSeedInformation();
-
             //if we're evaluating, look at number of days from original run
             if (LicenseKeyList.Count == 0)
             {
@@ -344,6 +346,7 @@ namespace pririvo.Licensing
             }
             else
             {
+                DateTime dtSeed = SecurityFunctions.ReadSeedInformation();
                 PMLicenseKey oLatest = GetLatestValidLicense();
                 // Keys exist but none is valid and unexpired, so no evaluation days remain.
                 if (oLatest == null)
@@ -426,7 +429,7 @@ namespace pririvo.Licensing
                 case LicenseStatus.UNKNOWN | LicenseStatus.REGISTERED:
                     return "556E6B6E6F776E";
                 default:
-                    return string.Empty;
+                    return RegistryLicensingStatusStrings.Unknown;
             }
         }
 

@@ -102,8 +102,8 @@ namespace pririvo.Licensing
             // strings.
             if ((aUnencryptedUserName != null) && (aUnencryptedPassword != null))
             {
-                sUserName = Encoding.Unicode.GetString(Unprotect(aUnencryptedUserName));
-                sPassword = Encoding.Unicode.GetString(Unprotect(aUnencryptedPassword));
+                sUserName = Encoding.Unicode.GetString(Unprotect(aUnencryptedUserName) ?? new byte[0]);
+                sPassword = Encoding.Unicode.GetString(Unprotect(aUnencryptedPassword) ?? new byte[0]);
             }
             else
             {
