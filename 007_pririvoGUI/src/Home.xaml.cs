@@ -136,10 +136,10 @@ namespace pririvo.GUI
             HtmlAdress = String.Empty;
 
             //set buy text to action or check
-            if (PMLicensingComponent.Instance.HighestLicenseTypeAvailable > PMLicenseType.Free_GUI)
+            if (PMLicensingComponent.Instance.HighestLicenseTypeAvailable > PMLicenseTypeEnum.Evaluation)
             {
-                // This relies on the declared order of PMLicenseType. Any license type ranked
-                // above Free_GUI shows the buy-more text instead of the download text.
+                // This relies on the declared order of PMLicenseTypeEnum. Any license type ranked
+                // above Evaluation shows the buy-more text instead of the download text.
                 BuyMeText = GUIResource.HomeBuyMoreLicensesText;
             }
             else

@@ -329,7 +329,7 @@ namespace pririvo.GUI
 
             try
             {
-                GuiController.CurrentController.LicensingComponent.AddLicenseKey(NewLicenseKey, LicenseStatus.NET);
+                GuiController.CurrentController.LicensingComponent.AddLicenseKey(NewLicenseKey, LicenseStatus.VALID);
                 LicenseKeys = new ObservableCollection<PMLicenseKey>(GuiController.CurrentController.LicensingComponent.LicenseKeyList);
                 GuiController.CurrentController.RefreshLicensingStatusControl();
                 

@@ -48,17 +48,17 @@ namespace pririvo.GUI
                 // gives an empty string, so only the holder name, if any, is shown.
                 switch (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable)
                 {
-                    case PMLicenseTypeEnum.Evaluation_expired:
+                    case PMLicenseTypeEnum.ExpiredEvaluation:
                         licType = LicensingResources.ExpiredEvaluationText;
                         break;
-                    case PMLicenseTypeEnum.Evaluation_valid:
+                    case PMLicenseTypeEnum.Evaluation:
                         licType = LicensingResources.EvaluationText;
                         break;
                     // A licensed evaluation shows the same text as a plain valid evaluation.
-                    case PMLicenseTypeEnum.Evaluation_valid_licensed:
+                    case PMLicenseTypeEnum.EvaluationWithKey:
                         licType = LicensingResources.EvaluationText;
                         break;
-                    case PMLicenseTypeEnum.Full:
+                    case PMLicenseTypeEnum.Licensed:
                         licType = LicensingResources.LicensedText;
                         break;
                     case PMLicenseTypeEnum.ASP:
@@ -100,9 +100,9 @@ namespace pririvo.GUI
             get
             {
                 // Relies on the declared order of PMLicenseTypeEnum. Only types above
-                // Evaluation_valid take the registration name from the matching entry in
+                // Evaluation take the registration name from the matching entry in
                 // LicenseKeyList.
-                if (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable > PMLicenseTypeEnum.Evaluation_valid)
+                if (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable > PMLicenseTypeEnum.Evaluation)
                 {
                     return ((PririvoLicenseKey)GuiController.CurrentController.LicensingComponent.LicenseKeyList.Find(delegate(PMLicenseKey o) { return o.PMLicenseType == GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable; })).RegistrationName;
                 }
@@ -131,9 +131,9 @@ namespace pririvo.GUI
                 }
                 else
                 {
-                    // Only types above Evaluation_valid_licensed get the migrated/licensed ratio
+                    // Only types above EvaluationWithKey get the migrated/licensed ratio
                     // and the mismatch check.
-                    if (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable > PMLicenseTypeEnum.Evaluation_valid_licensed)
+                    if (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable > PMLicenseTypeEnum.EvaluationWithKey)
                     {
                         int migratedUserCount;
                         // Both outcomes show the same text, e.g. "12 / 50 " plus the suffix. Only
@@ -149,13 +149,13 @@ namespace pririvo.GUI
                             return migratedUserCount.ToString() + " / " + GuiController.CurrentController.LicensingComponent.NumOfLicensedUsers.ToString() + " " + GUIResource.LicensedUsersSuffix;
                         }
                     }
-                    else if (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable == PMLicenseTypeEnum.Evaluation_valid)
+                    else if (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable == PMLicenseTypeEnum.Evaluation)
                     {
                         // A plain evaluation shows a fixed per-migration limit instead of a count.
                         uint numMigrationsInEval = global::pririvo.Licensing.PMLicensingConstants.NumberOfMigrationsInEvalualitionVersion;
                         return numMigrationsInEval.ToString() + " " + GUIResource.ProfilesPerMigrationAppendix;
                     }
-                    else if (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable == PMLicenseTypeEnum.Evaluation_valid_licensed)
+                    else if (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable == PMLicenseTypeEnum.EvaluationWithKey)
                     {
                 // Uses the static migrated-and-migrating count with no spaces around the slash,
                 // e.g. "3/10" plus the suffix.
@@ -182,7 +182,7 @@ namespace pririvo.GUI
             {
                 // Reading this property also updates LicenseError, which is true only for an
                 // expired evaluation.
-                if (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable == PMLicenseTypeEnum.Evaluation_expired)
+                if (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable == PMLicenseTypeEnum.ExpiredEvaluation)
                 {
                     this.LicenseError = true;
                 }
@@ -192,7 +192,7 @@ namespace pririvo.GUI
                 }
                 // Same enum-order rule as LicensedTo. The expiration comes from the matching key,
                 // and an empty date string is returned without the prefix.
-                if (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable > PMLicenseTypeEnum.Evaluation_valid)
+                if (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable > PMLicenseTypeEnum.Evaluation)
                 {
                     string expiDate = ((PMLicenseKey)GuiController.CurrentController.LicensingComponent.LicenseKeyList.Find(delegate(PMLicenseKey o) { return o.PMLicenseType == GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable; })).ExpirationDateString;
                     if (!string.IsNullOrEmpty(expiDate))
@@ -201,7 +201,7 @@ namespace pririvo.GUI
                     }
                     return expiDate;
                 }
-                else if (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable == PMLicenseTypeEnum.Evaluation_valid)
+                else if (GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable == PMLicenseTypeEnum.Evaluation)
                 {
                     DateTime seed = SecurityFunctions.ReadSeedInformation();
                     // DateTime.MinValue means no seed was read. The evaluation period is then

@@ -454,7 +454,7 @@ namespace pririvo.GUI
                     {
                         // The break leaves only the foreach. At most one warning is shown, however
                         // many keys are not Authorized, and processing continues below.
-                        if (sKey.Status != LicenseStatus.Authorized)
+                        if (sKey.Status != LicenseStatus.VALID)
                         {
                             GUIHelperFunctions.MessageBoxWrapper(GUIResource.NetSerialStatusGeneralError, "Profile Migrator", MessageBoxButton.OK, MessageBoxImage.Warning);
                             break;

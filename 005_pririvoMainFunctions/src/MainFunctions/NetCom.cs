@@ -1107,7 +1107,7 @@ namespace MainFunctions
                 return;
             } // if
 
-            ( oSCO ).Status = LicenseStatus.unchecked_;
+            ( oSCO ).Status = LicenseStatus.UNINITIALIZED;
 
             // Serial is expired...
             if( s == NetConstants.sNetSerialExpired )
@@ -1115,7 +1115,7 @@ namespace MainFunctions
 
                 if( oSCO != null )
                 {
-                    oSCO.Status = LicenseStatus.licensed_expired;
+                    oSCO.Status = LicenseStatus.EXPIRED;
 
                     Logger.Log( LogSeverities.Warning,
                             LogCategories.General,
@@ -1136,7 +1136,7 @@ namespace MainFunctions
             else if( s == NetConstants.sNetSerialBanned )
             {// Serial banned...
 
-                oSCO.Status = LicenseStatus.licensed_blocked;
+                oSCO.Status = LicenseStatus.BANNED;
                 _waitHandle.Set();
                 return;
             } // if
@@ -1156,7 +1156,7 @@ namespace MainFunctions
                             () => Resources.Warnings.NetCheckSerialsUnknown,
                             new String[] { oSCO.SerialNumber } );
 
-                oSCO.Status = LicenseStatus.licensed_unchecked;
+                oSCO.Status = LicenseStatus.UNKNOWN;
 
                 _waitHandle.Set();
 
@@ -1170,7 +1170,7 @@ namespace MainFunctions
                             () => Resources.Warnings.NetCheckSerialsDeactivated,
                             new String[] { oSCO.SerialNumber } );
 
-                oSCO.Status = LicenseStatus.licensed_inactive;
+                oSCO.Status = LicenseStatus.DEACTIVATED;
 
                 _waitHandle.Set();
 
@@ -1184,7 +1184,7 @@ namespace MainFunctions
                             () => Resources.Warnings.NetCheckSerialsValid,
                             new String[] { oSCO.SerialNumber } );
 
-                oSCO.Status = LicenseStatus.licensed;
+                oSCO.Status = LicenseStatus.VALID;
             } // else if
             else if( s == NetConstants.sNetSerialEvalValid )
             {// Valid Eval Serial
@@ -1194,31 +1194,31 @@ namespace MainFunctions
                             () => Resources.Warnings.NetCheckSerialsEvalValidUser );
 
 
-                oSCO.Status = LicenseStatus.unlicensed_eval_usr;
+                oSCO.Status = LicenseStatus.VALID;
 
             }
 
             if( s == NetConstants.sNetSerialEvalExpired )
             {// Serial expired ...
 
-                oSCO.Status = LicenseStatus.unlicensed_eval_expired;
+                oSCO.Status = LicenseStatus.EXPIRED;
 
             }
             else if( s == NetConstants.sNetSerialEvalBanned )
             {// Serial banned...
 
-                oSCO.Status = LicenseStatus.unlicensed_eval_blocked;
+                oSCO.Status = LicenseStatus.BANNED;
             }
             else if( s == NetConstants.sNetSerialEvalUnknown )
             {// Serial Unknown...
 
-                oSCO.Status = LicenseStatus.unlicensed_eval_unchecked;
+                oSCO.Status = LicenseStatus.UNKNOWN;
 
             }
             else if( s == NetConstants.sNetSerialEvalDeactivated )
             {// Serial deactivated...
 
-                oSCO.Status = LicenseStatus.unlicensed_eval_inactive;
+                oSCO.Status = LicenseStatus.DEACTIVATED;
             }
 
             _waitHandle.Set();

@@ -2671,7 +2671,7 @@ namespace pririvo.GUI.Controller
 
 		public void AddLicenseKey( String sLicenseKey )
 		{
-			LicensingComponent.AddLicenseKey( sLicenseKey, LicenseStatus.Active );
+			LicensingComponent.AddLicenseKey( sLicenseKey, LicenseStatus.VALID );
 		}
 
 		public void RegisterLicensingStatusControl( LicensingStatus oControl )
@@ -2941,24 +2941,24 @@ namespace pririvo.GUI.Controller
 			if (bMigration)
 				_MigrationCanceled = false;
 
-		    // Licence gate: every licence type at or below Enterprise in the enum order takes this
+		    // Licence gate: every licence type at or below EvaluationWithKey in the enum order takes this
 		    // branch and never reaches the mismatch check below. Outside a migration the window is
 		    // skipped during the first half of the evaluation period (for example, days 0 to 14 of
-		    // a 30 day evaluation). During a migration only an Enterprise licence skips it.
-		    if ((int)CurrentController.LicensingComponent.HighestLicenseTypeAvailable <= (int)PMLicenseTypeEnum.Enterprise)
+		    // a 30 day evaluation). During a migration only an EvaluationWithKey licence skips it.
+		    if ((int)CurrentController.LicensingComponent.HighestLicenseTypeAvailable <= (int)PMLicenseTypeEnum.EvaluationWithKey)
 		    {
 		        if (!bMigration && pririvo.Licensing.PMLicensingComponent.Instance.DayOfEvaluation < pririvo.Licensing.PMLicensingComponent.Instance.MaxEvaluationDays() / 2)
 		        {
                     return;
 		        }
-		        if (bMigration && CurrentController.LicensingComponent.HighestLicenseTypeAvailable == PMLicenseTypeEnum.Enterprise)
+		        if (bMigration && CurrentController.LicensingComponent.HighestLicenseTypeAvailable == PMLicenseTypeEnum.EvaluationWithKey)
 		        {
 					return;
 		        }
 		        bool bShowDownLoadButton = false;
-		        // The download button is offered only to licence types ranked below Pro. This
+		        // The download button is offered only to licence types ranked below Evaluation. This
 		        // relies on the numeric order of PMLicenseTypeEnum.
-		        if ((int)CurrentController.LicensingComponent.HighestLicenseTypeAvailable < (int)PMLicenseTypeEnum.Pro)
+		        if ((int)CurrentController.LicensingComponent.HighestLicenseTypeAvailable < (int)PMLicenseTypeEnum.Evaluation)
 		        {
 		            bShowDownLoadButton = true;
 		        }
@@ -2966,7 +2966,7 @@ namespace pririvo.GUI.Controller
 		        oUnderlicensedWindow.ShowDialog();
 		        return;
 		    }
-		    // Only licence types above Enterprise get here. For them the window appears only when
+		    // Only licence types above EvaluationWithKey get here. For them the window appears only when
 		    // the licence count does not match the members of the configured security group.
 		    int intMismatchCount;
 			if ( CurrentController.LicensingComponent.DoesLicensingMismatchExist( CurrentGeneralSettings.ADSecurityGroup, out intMismatchCount ) )

@@ -13,11 +13,11 @@ namespace pririvo.GUI.Converter
         public Object Convert(
             Object value, Type targetType, Object parameter, System.Globalization.CultureInfo culture)
         {
-            // Null input or a value that cannot be cast to LicenseStatus shows as NoLicenseFound
+            // Null input or a value that cannot be cast to LicenseStatus shows as UNINITIALIZED
             // instead of failing the binding.
             if (value == null)
             {
-                return LicenseStatus.NoLicenseFound;
+                return LicenseStatus.UNINITIALIZED;
             }
             LicenseStatus status;
 
@@ -27,15 +27,15 @@ namespace pririvo.GUI.Converter
             }
             catch (Exception e)
             {
-                return LicenseStatus.NoLicenseFound;
+                return LicenseStatus.UNINITIALIZED;
             }
 
-            // The order of these tests sets precedence. RollExpired wins over every SMP flag, then
+            // The order of these tests sets precedence. EXPIRED wins over every SMP flag, then
             // SMP140, SMP130 and SMP120 follow. A status without any of these flags shows as
             // ValidUpgradeRequired.
-            if ((status & LicenseStatus.RollExpired) == LicenseStatus.RollExpired)
+            if ((status & LicenseStatus.EXPIRED) == LicenseStatus.EXPIRED)
             {
-                return LicenseStatus.RollExpired;
+                return LicenseStatus.EXPIRED;
             }
             else if ((status & LicenseStatus.SMP140) == LicenseStatus.SMP140)
             {
