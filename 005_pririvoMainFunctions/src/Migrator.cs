@@ -2224,7 +2224,8 @@ namespace pririvo.MainFunctions
         /// <summary>
         /// Placeholder names are paired by position with V2Variables[0] or V1Variables[0], so this
         /// order must match those tables. The V2 list has CONTACTS and SAVEDGAMES, which V1 lacks,
-        /// so the same name sits at different indices: 27 entries in V2, 25 in V1. Example: prefix
+        /// and skips its entries without a placeholder (downloads, localappdata, searches), so the
+        /// same name sits at different indices: 29 entries in V2, 25 in V1. Example: prefix
         /// "SOURCE_" handles "%PM_VAR_WKFSOURCE_DESKTOP%".
         /// </summary>
         private string ResolveScriptVariablesWellKnownFolder(string script, string prefix, UserProfile userprofile)
@@ -2245,10 +2246,11 @@ namespace pririvo.MainFunctions
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "CONTACTS%", script, userprofile);
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "COOKIES%", script, userprofile);
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "DESKTOP%", script, userprofile);
-                script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "ENTERTAINMENT%", script, userprofile);
+                nCurrentFolderID++; // V2 has no Entertainment folder; index 8 is acs_downloads
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "FAVORITES%", script, userprofile);
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "HISTORY%", script, userprofile);
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "LINKS%", script, userprofile);
+                nCurrentFolderID++; // acs_localappdata has no placeholder
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "LOCALSETTINGS%", script, userprofile);
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "MYMUSIC%", script, userprofile);
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "MYPICTURES%", script, userprofile);
@@ -2259,6 +2261,7 @@ namespace pririvo.MainFunctions
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "PROGRAMS%", script, userprofile);
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "RECENT%", script, userprofile);
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "SAVEDGAMES%", script, userprofile);
+                nCurrentFolderID++; // acs_searches has no placeholder
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "SENDTO%", script, userprofile);
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "STARTMENU%", script, userprofile);
                 script = ResolveScriptVariablesWellKnownFolderSingle(V2ShellFolders.V2Variables[0][nCurrentFolderID++], "%PM_VAR_WKF" + prefix + "STARTUP%", script, userprofile);
