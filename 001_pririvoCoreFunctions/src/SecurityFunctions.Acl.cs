@@ -109,7 +109,9 @@ namespace pririvo.CoreFunctions
 
                 // GENERIC_ALL gilt im Dateisystem als Vollzugriff
                 FileSystemRights eRights = ((uiAccessMask & 0x10000000u) != 0) ? FileSystemRights.FullControl : (FileSystemRights)uiAccessMask;
-                InheritanceFlags eInheritance = bDirectory ? (InheritanceFlags)(uiInheritance & 3u) : InheritanceFlags.None;
+                InheritanceFlags eInheritance = InheritanceFlags.None;
+                if (bDirectory && (uiInheritance & 1u) != 0) eInheritance |= InheritanceFlags.ObjectInherit;     // OBJECT_INHERIT_ACE
+                if (bDirectory && (uiInheritance & 2u) != 0) eInheritance |= InheritanceFlags.ContainerInherit;  // CONTAINER_INHERIT_ACE
 
                 foreach (string sSID in asSIDs)
                 {
