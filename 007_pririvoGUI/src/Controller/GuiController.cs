@@ -85,6 +85,7 @@ namespace pririvo.GUI.Controller
 
 		private static bool UpdateCheckACSDone = false;
 		private static bool UpdateCheckPMDone = false;
+		private static ObservableCollection<Model.AppData> _ACSUpdateApps = null;
 
 		public PMLicensingComponent LicensingComponent
 		{
@@ -1064,9 +1065,9 @@ namespace pririvo.GUI.Controller
 		/// </summary>
 		public void OpenLogFile()
 		{
-			if ( pririvo.CoreFunctions.FileSystemFunctions.FileExists( _generalSettings.LogFilePath ) )
+			if ( pririvo.CoreFunctions.FileSystemFunctions.FileExists( CurrentGeneralSettings.LogFilePath ) )
 			{
-				Process.Start( _generalSettings.LogFilePath );
+				Process.Start( CurrentGeneralSettings.LogFilePath );
 			}
 			else
 			{
@@ -2363,7 +2364,7 @@ namespace pririvo.GUI.Controller
 			catch ( System.Exception e )
 			{
 				Helper.GUIHelperFunctions.MessageBoxWrapper(
-					CommFunc.FormatHelper( Resources.GUIErrors.FileLoadError, sFile, CurrentGeneralSettings.LogFilePath + String.Format( @"\{0}.log", "Profile Migrator" ) ),
+					CommFunc.FormatHelper( Resources.GUIErrors.FileLoadError, sFile, CurrentGeneralSettings.LogFilePath ),
 					Resources.GUIErrors.GeneralErrorDialogHeader,
 					MessageBoxButton.OK,
 					MessageBoxImage.Error );
@@ -2565,7 +2566,7 @@ namespace pririvo.GUI.Controller
             {
                 _ProtectedACSFiles.SaveACSFile(oDE.GUID,oDE.TimeStamp,oDE.Data, ProtectedStorePath);
             }
-			(AppWindow as MainWindow).ChangeDisplayScreen("RibbonCollectorRefresh");
+			AppWindow.Dispatcher.BeginInvoke( new Action( delegate { ( AppWindow as MainWindow ).ChangeDisplayScreen( "RibbonCollectorRefresh" ); } ) );
         }
 
 		public void ExportACS(ACSDefinition oACSDef)
@@ -2650,7 +2651,7 @@ namespace pririvo.GUI.Controller
 			OnlineACSUpdatesDialog dialog = new OnlineACSUpdatesDialog( oWindow, true );
 			// Only runs the online update dialog. The toggle button is hidden after the dialog
 			// only when it was not cancelled. Without a main window nothing else happens.
-			dialog.Init( null );
+			dialog.Init( _ACSUpdateApps );
 			dialog.ShowDialog();
 
 			if ( AppWindow == null )
@@ -2955,14 +2956,14 @@ namespace pririvo.GUI.Controller
 		        {
 					return;
 		        }
-		        bool bShowDownLoadButton = false;
-		        // The download button is offered only to licence types ranked below Evaluation. This
+		        bool bEvalExpired = false;
+		        // The evaluation counts as expired for licence types ranked below Evaluation. This
 		        // relies on the numeric order of PMLicenseTypeEnum.
 		        if ((int)CurrentController.LicensingComponent.HighestLicenseTypeAvailable < (int)PMLicenseTypeEnum.Evaluation)
 		        {
-		            bShowDownLoadButton = true;
+		            bEvalExpired = true;
 		        }
-		        var oUnderlicensedWindow = new UnderlicensedWindow(AppWindow, bMigration, true, bShowDownLoadButton);
+		        var oUnderlicensedWindow = new UnderlicensedWindow(AppWindow, bMigration, CurrentController.LicensingComponent.HighestLicenseTypeAvailable == PMLicenseTypeEnum.EvaluationWithKey, bEvalExpired);
 		        oUnderlicensedWindow.ShowDialog();
 		        return;
 		    }
@@ -3002,7 +3003,8 @@ namespace pririvo.GUI.Controller
 
 		public void StopUpdateTimer()
 		{
-			_UpdateTimer.IsEnabled = false;
+			if ( _UpdateTimer != null )
+				_UpdateTimer.IsEnabled = false;
 		}
 
 		/// <summary>
@@ -3041,7 +3043,10 @@ namespace pririvo.GUI.Controller
 			{
 				// Falls keine Verbindung besteht Update abbrechen // Und im nachtrag auch keine Proxy konfiguriert wurde
 				if ( global::MainFunctions.NetCom.CheckOnlineStatus( pririvo.MainFunctions.NetConstants.sOnlinePMCheck, true, pririvo.MainFunctions.NetConstants.sOnlinePMResponse ) == false )
+				{
+					_UpdateTimer.IsEnabled = true;
 					return;
+				}
 
 				BackgroundWorker oUpdateWorker = new BackgroundWorker();
 
@@ -3089,10 +3094,10 @@ namespace pririvo.GUI.Controller
 
 		private void _UpdateCheck_RunWorkerCompleted( object sender, RunWorkerCompletedEventArgs e )
 		{
-			// On cancel or error the timer stays off. Periodic checks resume only through
-			// StartUpdateTimer.
+			// On cancel or error the timer is re-enabled, so the check is tried again later.
 			if ( ( sender as BackgroundWorker ).CancellationPending || e.Error != null )
 			{
+				_UpdateTimer.IsEnabled = true;
 				return;
 			}
 			Model.BackgroundWorkerResult result = ( e.Result as Model.BackgroundWorkerResult );
@@ -3104,6 +3109,7 @@ namespace pririvo.GUI.Controller
 			switch ( result.Status )
 			{
 				case Enums.BackgroundWorkerResultStatus.Update_NewACSUpdate:
+					_ACSUpdateApps = ( ( result.Value as List<global::MainFunctions.ACSDataExchange> )[ 0 ].Data as Model.AppCollection ).AppData;
 					( AppWindow as MainWindow ).UpdatesToggleButton.Visibility = Visibility.Visible;
 					UpdateCheckACSDone = true;
 					break;
@@ -3303,7 +3309,7 @@ namespace pririvo.GUI.Controller
 				if ( AppWindow == null ) {
 					return;
 		        }
-				( AppWindow as MainWindow ).ChangeDisplayScreen( "RibbonCollectorRefresh" );
+				AppWindow.Dispatcher.BeginInvoke( new Action( delegate { ( AppWindow as MainWindow ).ChangeDisplayScreen( "RibbonCollectorRefresh" ); } ) );
 			}
 		}
 
