@@ -206,6 +206,11 @@ namespace pririvo.GUI
         /// and message boxes can be used here.
         /// </summary>
         private void PMUpdate_Completed(object sender, RunWorkerCompletedEventArgs e) {
+            // After a failed check e.Result would throw, so it is not read; the button is usable again.
+            if (e.Error != null) {
+                this.BtnUpdatePMNow.IsEnabled = true;
+                return;
+            }
             Model.BackgroundWorkerResult oResult = e.Result as Model.BackgroundWorkerResult;
             // A missing result ends the handler without a message.
             if (oResult == null)
