@@ -311,7 +311,6 @@ namespace pririvo.GUI
             }
             catch (OperationCanceledException) 
             {
-                e.Cancel = true;
                 (e.Result as BackgroundWorkerResult).Status = BackgroundWorkerResultStatus.SignIn_CanceledByUser;
                 return;
             }
@@ -594,13 +593,11 @@ namespace pririvo.GUI
             }
             catch (OperationCanceledException)
             {
-                e.Cancel = true;
                 (e.Result as BackgroundWorkerResult).Status = BackgroundWorkerResultStatus.General_CanceledByUser;
                 return;
             }
             catch (TimeoutException)
             {
-                e.Cancel = true;
                 (e.Result as BackgroundWorkerResult).Status = BackgroundWorkerResultStatus.General_TimeOut;
                 return;
             }
@@ -811,6 +808,12 @@ namespace pririvo.GUI
         /// Enter submits the form. CanSignUp is false outside new-user mode, so trying sign-up
         /// first still picks the action matching the current mode.
         /// </summary>
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            Password = PasswordTextBox.Password;
+            PasswordConfirmation = PasswordConfirmationTextBox.Password;
+        }
+
         private void TextBox_KeyDown(object sender, KeyEventArgs e)
         {
             if (e == null)
