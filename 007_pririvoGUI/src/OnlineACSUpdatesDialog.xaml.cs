@@ -249,13 +249,13 @@ namespace pririvo.GUI
                     Close();
                     break;
 
-                case BackgroundWorkerResultStatus.General_Error:
+                case BackgroundWorkerResultStatus.General_CanceledByUser:
                     GUIHelperFunctions.MessageBoxWrapper(
                         GUIResource.NetThreadCanceled, "Profile Migrator", MessageBoxButton.OK,
                         MessageBoxImage.Information);
                     break;
 
-                case BackgroundWorkerResultStatus.General_CanceledByUser:
+                case BackgroundWorkerResultStatus.General_Error:
                     GUIHelperFunctions.MessageBoxWrapper(
                         GUIResource.NetGetACSFilesFailed, "Profile Migrator", MessageBoxButton.OK,
                         MessageBoxImage.Hand);
