@@ -416,7 +416,8 @@ namespace pririvo.GUI
             }
 
             // The cell CheckBox binds OneWay, so the item's UseRDSPath still holds its pre-click
-            // value when it is captured here.
+            // value; it is switched here.
+            itemWrapper.UseRDSPath = !itemWrapper.UseRDSPath;
             SourceItemWrapperListView sourceItemWrapperListView = new SourceItemWrapperListView(itemWrapper, itemWrapper.UseRDSPath);
 
             vbWaitCursorAD.Visibility = Visibility.Visible;
