@@ -242,17 +242,16 @@ namespace pririvo.GUI
 
         #region Constructors
 
-        /// <summary>
-        /// Does not call InitializeComponent, so only the other constructor yields a usable window.
-        /// </summary>
         public UnderlicensedWindow()
         {
+            this.DataContext = this;
+            InitializeComponent();
         }
 
         /// <summary>
         /// owner must not be null, because its Title is read. With an expired evaluation,
-        /// EvaluationKey and EvaluationPeriodValid are both false. With an unexpired one, both are
-        /// true.
+        /// EvaluationKey and EvaluationPeriodValid are both false. With an unexpired one, both follow
+        /// bEvalKey.
         /// </summary>
         public UnderlicensedWindow(Window owner, bool bMigration, bool bEvalKey, bool bEvalExpired)
         {
