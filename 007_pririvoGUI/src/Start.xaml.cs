@@ -1070,6 +1070,8 @@ namespace pririvo.GUI
 
         public void CheckPrerequisitesStatusChanged( object sender, ProgressChangedEventArgs e )
         {
+            lstStartSummary.Items.Refresh();
+            GUIHelperFunctions.UpdateAllSources( this );
         }
 
         public void CheckPrerequisitesCompleted( object sender, RunWorkerCompletedEventArgs e )
