@@ -994,7 +994,7 @@ namespace MainFunctions
             if( oLCL == null )
                 throw new ArgumentNullException( "oResult" );
 
-            oLCL.Add( new ACSDataExchange( new Dictionary<String, String>(), NetComDataType.Serial ) );
+            oLCL.Insert( 0, new ACSDataExchange( new Dictionary<String, String>(), NetComDataType.Serial ) );
 
             if( loKeys.Count == 0 )
             {
@@ -1086,6 +1086,8 @@ namespace MainFunctions
                             LogCategories.General,
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { e.Message } );
+                _waitHandle.Set();
+                return;
             } // catch
 
             System.IO.StreamReader reader = new System.IO.StreamReader( oRespWebRequest.GetResponseStream() );
@@ -1492,7 +1494,7 @@ namespace MainFunctions
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { oWE.Message } );
 
-                _waitHandle.Close();
+                _waitHandle.Set();
                 return;
             }
             catch( SocketException oSE )
@@ -1502,7 +1504,7 @@ namespace MainFunctions
                             () => Resources.Errors.NetCouldNotGetResp,
                             new String[] { oSE.Message } );
 
-                _waitHandle.Close();
+                _waitHandle.Set();
                 return;
             }
 
