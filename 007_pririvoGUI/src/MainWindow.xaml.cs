@@ -22,6 +22,7 @@ namespace pririvo.GUI
             GuiController.CurrentController.AppWindow = this;
             DataContext = this;
             InitializeComponent();
+            OptionsPage.Init(this);
             RestoreWindowPlacement();
             UpdateLicenseArea(false, String.Empty);
         }
@@ -56,6 +57,21 @@ namespace pririvo.GUI
         private Start StartPage
         {
             get { return (Start)tabStart.Content; }
+        }
+
+        private Applications ApplicationsPage
+        {
+            get { return (Applications)tabApplications.Content; }
+        }
+
+        private Editor EditorPage
+        {
+            get { return (Editor)tabEditor.Content; }
+        }
+
+        private Options OptionsPage
+        {
+            get { return (Options)tabOptions.Content; }
         }
 
         #endregion
@@ -173,7 +189,8 @@ namespace pririvo.GUI
                     ChangeFocus(GUIConstants.sChangeFocusDialogLoginRegistration);
                     break;
                 case GUIConstants.sRibbonCollectorRefresh:
-                    // The Applications screen reloads the ACS library here.
+                    ApplicationsPage.Reload();
+                    EditorPage.Reopen(ApplicationsPage.FindUserACS(EditorPage.EditedGUID));
                     break;
             }
             NotifyPropertyChanged("WindowTitleCaption");
@@ -217,6 +234,16 @@ namespace pririvo.GUI
         /// </summary>
         public void UpdateApplications(ConstCommons.Bitness eBitness, string sProgramFiles)
         {
+            ApplicationsPage.UpdateBitness(eBitness, sProgramFiles);
+        }
+
+        /// <summary>
+        /// Opens a definition of the user library in the editor.
+        /// </summary>
+        public void EditACS(ACSDefinition oACSDef)
+        {
+            EditorPage.Open(oACSDef);
+            ChangeFocus(GUIConstants.sChangeFocusDialogEditor);
         }
 
         #endregion
@@ -261,6 +288,7 @@ namespace pririvo.GUI
         {
             ProfilesPage.Reset();
             StartPage.Reset(true);
+            ApplicationsPage.ReloadConfigs();
             NotifyPropertyChanged("CurrentProjectData");
         }
 

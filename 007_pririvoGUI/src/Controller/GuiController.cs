@@ -34,7 +34,7 @@ using pririvo.GUI.Model;
 
 namespace pririvo.GUI.Controller
 {
-	public class GuiController
+	public partial class GuiController
 	{
 		public Window AppWindow
 		{
