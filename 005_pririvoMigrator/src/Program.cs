@@ -1,6 +1,8 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Windows.Forms;
 
+using pririvo.Licensing;
 using pririvo.MainFunctions;
 
 namespace pririvo.MigratorConsole
@@ -39,6 +41,9 @@ namespace pririvo.MigratorConsole
                     Migrator.HandleCancelEvent(e.SpecialKey == ConsoleSpecialKey.ControlBreak ? CtrlType.CTRL_USERBREAK : CtrlType.CTRL_C);
                 };
             }
+
+            // Users migrated in earlier runs keep counting against the licenses, as in the GUI.
+            MigratedUsersCollectionSerializer.DeSerializeObject(Application.StartupPath, Application.StartupPath + @"\MigratedUsers.xml", PMLicensingComponent.Instance.LicenseKeyList);
 
             return Migrator.ProcessCmdLineParamsWrapper();
         }
