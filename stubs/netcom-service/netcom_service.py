@@ -12,9 +12,9 @@ requests, with the bodies NetCom compares:
   get.php?as_guid&as_revision              that .acsx file's text (one revision per GUID: 1)
   get_software_version.php                 <version>,<download URL>
 The account, version and download URL come from data.json beside this file.
-NetCom checks the session only on its own side (an empty cookie store after a failed sign-in),
-and the GUI's automatic update asks list/get/get_software_version before any sign-in, so these
-pages need no cookie here.
+Like a PHP session, every page starts a session (a PHPSESSID cookie) for a request that has none:
+NetCom refuses to go on with an empty cookie store (as after a failed sign-in), and the GUI's
+automatic update asks list/get/get_software_version on one NetCom before any sign-in.
 
 Usage: python3 netcom_service.py ACS_DIR [--port 8765]
 Point NetConstants.sUriPrefix at http://127.0.0.1:PORT/v1_1/ (any path; the page name counts).
@@ -60,6 +60,8 @@ class Handler(BaseHTTPRequestHandler):
         self.send_response(nCode)
         self.send_header("Content-Type", sType + "; charset=utf-8")
         self.send_header("Content-Length", str(len(btBody)))
+        if sCookie is None and "PHPSESSID=" not in (self.headers.get("Cookie") or ""):
+            sCookie = secrets.token_hex(16)
         if sCookie:
             self.send_header("Set-Cookie", "PHPSESSID=" + sCookie + "; Path=/")
         self.end_headers()

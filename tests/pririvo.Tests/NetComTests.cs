@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
-using System.Security.Authentication;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
@@ -80,11 +79,9 @@ namespace pririvo.Tests
                 .Select(o => new ACSAppID(o.GetAttribute("GUID").ToLower(), o["Revision"].InnerText, o["TimeStamp"].InnerText)).ToList();
             Assert.Equal("2026-01-02 03:04:05", Assert.Single(lApps).AppTimeStamp);
 
-            // Unsigned, the first request left an empty cookie store, which NetCom takes for a failed
-            // sign-in; a new NetCom asks.
+            // The same NetCom goes on, as the GUI's update does, with the session the service started.
             List<ACSDataExchange> lFiles = new List<ACSDataExchange>();
-            Assert.Throws<AuthenticationException>(() => oNet.GetACSFiles(new BackgroundWorker(), lApps, lFiles));
-            new NetCom().GetACSFiles(new BackgroundWorker(), lApps, lFiles);
+            oNet.GetACSFiles(new BackgroundWorker(), lApps, lFiles);
             ACSDataExchange oFile = Assert.Single(lFiles);
             Assert.Equal(sGuid.ToLower(), oFile.GUID);
 
