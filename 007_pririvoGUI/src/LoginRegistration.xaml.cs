@@ -804,16 +804,16 @@ namespace pririvo.GUI
             }
         }
 
-        /// <summary>
-        /// Enter submits the form. CanSignUp is false outside new-user mode, so trying sign-up
-        /// first still picks the action matching the current mode.
-        /// </summary>
         private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {
             Password = PasswordTextBox.Password;
             PasswordConfirmation = PasswordConfirmationTextBox.Password;
         }
 
+        /// <summary>
+        /// Enter submits the form. CanSignUp is false outside new-user mode, so trying sign-up
+        /// first still picks the action matching the current mode.
+        /// </summary>
         private void TextBox_KeyDown(object sender, KeyEventArgs e)
         {
             if (e == null)
