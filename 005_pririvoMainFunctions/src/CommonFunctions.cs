@@ -65,12 +65,13 @@ namespace pririvo.MainFunctions
         /// Converts the Data of a binary ACS registry value, hex bytes optionally separated by
         /// commas, blanks or dashes ("01,ff,3a"), into bytes.
         /// </summary>
+        /// <returns>Null without Data (a value made in the editor): WriteConvertedData then has no default.</returns>
         /// <exception cref="FormatException">Thrown for a character that is no hex digit or an odd number of digits.</exception>
         public static byte[] ACSDataStringToByteArray(string sData)
         {
             if (sData == null)
             {
-                throw new ArgumentNullException("sData");
+                return null;
             }
             string sHex = Regex.Replace(sData, @"[\s,\-]", String.Empty);
             if (sHex.Length % 2 != 0)
