@@ -342,7 +342,7 @@ namespace pririvo.MainFunctions
 
                     //do not use copy-on-write data (if existing) because the location of the migrated file will not be the original location anymore
                     eVirtFlag = CoreFunctions.Virtualize.VirtFlags.Virtualize; //reparse the data every time - do not use cached values
-                    // NoVirtualization replaces Target for this object only, because the flag is
+                    // NoVirtualization replaces Virtualize for this object only, because the flag is
                     // reset for every object.
                     if (oCurrentObject.m_bNoVirtualization)
                     {
@@ -644,7 +644,7 @@ namespace pririvo.MainFunctions
 
             #endregion
 
-            // Both is returned when there are no objects or every object returns Both. The first
+            // Different is returned when there are no objects or every object returns Different. The first
             // other result ends the search and is returned.
             ConstCommons.SrcTrgtCompareResult iFound = ConstCommons.SrcTrgtCompareResult.Different;
 
