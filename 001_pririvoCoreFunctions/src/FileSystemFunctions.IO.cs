@@ -226,12 +226,9 @@ namespace pririvo.CoreFunctions
             }
         }
 
-        /// Gibt ein Handle von LockFileOrDir frei; IntPtr.Zero wird übergangen.
+        /// Gibt ein Handle von LockFileOrDir frei.
         public static void UnLockFileOrDir(IntPtr hHandle)
         {
-            if (hHandle == IntPtr.Zero)
-                return;
-
             System.Runtime.InteropServices.GCHandle oHandle = System.Runtime.InteropServices.GCHandle.FromIntPtr(hHandle);
             ((FileStream)oHandle.Target).Close();
             oHandle.Free();

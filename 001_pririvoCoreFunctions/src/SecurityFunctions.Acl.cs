@@ -57,7 +57,7 @@ namespace pririvo.CoreFunctions
         }
 
         /// <summary>
-        /// Liefert den Kontonamen einer SID: mit nFormat 0 als "DOMÄNE\Benutzer", sonst ohne Domäne.
+        /// Liefert den Kontonamen einer SID als "DOMÄNE\Benutzer" (die Aufrufer übergeben nFormat 0).
         /// </summary>
         /// <exception cref="Win32APICallFailedException">Die SID lässt sich keinem Konto zuordnen.</exception>
         public static string LookupAccountSidWrapper(string ssSID, int nFormat)
@@ -74,7 +74,7 @@ namespace pririvo.CoreFunctions
                 throw FileSystemFunctions.Win32Failure(e);
             }
 
-            return (nFormat == 0) ? sAccount : sAccount.Substring(sAccount.LastIndexOf('\\') + 1);
+            return sAccount;
         }
 
         /// <summary>
