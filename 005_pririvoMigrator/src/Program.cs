@@ -2,8 +2,11 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
+using pririvo.CoreFunctions;
+using pririvo.CustomExceptions;
 using pririvo.Licensing;
 using pririvo.MainFunctions;
+using pririvo.Resources;
 
 namespace pririvo.MigratorConsole
 {
@@ -31,6 +34,20 @@ namespace pririvo.MigratorConsole
                     return true;
                 };
                 SetConsoleCtrlHandler(m_oHandler, true);
+
+                // Hive load and profile ACLs need these privileges, as in the GUI's start.
+                try
+                {
+                    SecurityFunctions.SetPrivilege("SeBackupPrivilege", true);
+                    SecurityFunctions.SetPrivilege("SeRestorePrivilege", true);
+                    SecurityFunctions.SetPrivilege("SeSecurityPrivilege", true);
+                    SecurityFunctions.SetPrivilege("SeTakeOwnershipPrivilege", true);
+                }
+                catch (Win32APICallFailedException ex)
+                {
+                    Console.WriteLine(Errors.CouldNotEnablePrivilege, ex.Message);
+                    return CommonFunctions.Category.unknown;
+                }
             }
             else
             {
