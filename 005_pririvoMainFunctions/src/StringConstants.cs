@@ -89,7 +89,7 @@ namespace pririvo.MainFunctions
         public static readonly string  sOnlinePMResponse              = "PMONLINE";
 		public static readonly string  sOnlineStatusCheck 			  = "www.vendor.example";
 		public static readonly string  sUriPrefix					  = System.Configuration.ConfigurationManager.AppSettings["NetUriPrefix"] ?? "https://api.vendor.example/v1_1/";
-        public static readonly string  sOnlinePMCheck                 = "www.vendor-db.example/v1_1/netstat.php";
+        public static readonly string  sOnlinePMCheck                 = System.Configuration.ConfigurationManager.AppSettings["NetOnlinePMCheck"] ?? "www.vendor-db.example/v1_1/netstat.php";
         /// <summary>
         /// Positional placeholders are filled with string.Format; the order of arguments must
         /// follow the numbers shown, and the values are placed into the query string as given.

@@ -4,9 +4,10 @@
 For tests only; it is not the real service. It binds to 127.0.0.1 and answers the pages NetCom
 requests, with the bodies NetCom compares:
   netstat.php                              PMONLINE
-  check_registration_status.php?username   active (the account), notactive (registered here), unknown
+  check_registration_status.php?username   active (the account), else unknown
   check_user.php?username&password         success plus a session cookie, else failed
-  user_registration.php?email&username...  registered, or username_/email_already_exists
+  user_registration.php?email&username...  username_/email_already_exists, else failed: it refuses
+                                           every sign-up, so no evaluation can begin through it
   check_serial.php?serial                  noserial (empty), else unknown: it validates no key
   list.php?FormatVersion                   <AppCollection> built from the .acsx files of ACS_DIR
   get.php?as_guid&as_revision              that .acsx file's text (one revision per GUID: 1)
@@ -18,6 +19,8 @@ automatic update asks list/get/get_software_version on one NetCom before any sig
 
 Usage: python3 netcom_service.py ACS_DIR [--port 8765]
 Point NetConstants.sUriPrefix at http://127.0.0.1:PORT/v1_1/ (any path; the page name counts).
+NetCom's online check (NetConstants.sOnlinePMCheck, setting NetOnlinePMCheck) asks netstat.php on
+port 80: for it, start the stand-in with --port 80 and set it to 127.0.0.1/v1_1/netstat.php.
 """
 import argparse
 import json
@@ -32,7 +35,6 @@ from urllib.parse import parse_qs, urlsplit
 from xml.sax.saxutils import quoteattr
 
 DATA = json.load(open(os.path.join(os.path.dirname(os.path.abspath(__file__)), "data.json")))
-REGISTERED = set()  # user names registered while running: not yet activated
 
 
 def acs_files(sDir):
@@ -76,8 +78,7 @@ class Handler(BaseHTTPRequestHandler):
         if sPage == "netstat.php":
             self.answer("PMONLINE")
         elif sPage == "check_registration_status.php":
-            self.answer("active" if sUser == dAcc["username"] else
-                        "notactive" if sUser in REGISTERED else "unknown")
+            self.answer("active" if sUser == dAcc["username"] else "unknown")
         elif sPage == "check_user.php":
             if sUser == dAcc["username"] and dQ.get("password") == dAcc["password"]:
                 self.answer("success", sCookie=secrets.token_hex(16))
@@ -87,11 +88,9 @@ class Handler(BaseHTTPRequestHandler):
             lRes = []
             if dQ.get("email", "").lower() == dAcc["email"].lower():
                 lRes.append("email_already_exists")
-            if sUser == dAcc["username"] or sUser in REGISTERED:
+            if sUser == dAcc["username"]:
                 lRes.append("username_already_exists")
-            if not lRes:
-                REGISTERED.add(sUser)
-            self.answer(",".join(lRes) or "registered")
+            self.answer(",".join(lRes) or "failed")
         elif sPage == "check_serial.php":
             self.answer("noserial" if not dQ.get("serial") else "unknown")
         elif sPage == "list.php":

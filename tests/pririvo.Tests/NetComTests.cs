@@ -53,8 +53,10 @@ namespace pririvo.Tests
                     using (new TcpClient("127.0.0.1", oPrefix.Port))
                         break;
                 }
-                catch (SocketException) when (i < 100 && !m_oService.HasExited)
+                catch (SocketException)
                 {
+                    if (i >= 100 || m_oService.HasExited)
+                        throw;
                     Thread.Sleep(100);
                 }
             }
@@ -79,7 +81,9 @@ namespace pririvo.Tests
                 .Select(o => new ACSAppID(o.GetAttribute("GUID").ToLower(), o["Revision"].InnerText, o["TimeStamp"].InnerText)).ToList();
             Assert.Equal("2026-01-02 03:04:05", Assert.Single(lApps).AppTimeStamp);
 
-            // The same NetCom goes on, as the GUI's update does, with the session the service started.
+            // The same NetCom goes on, as the GUI's update does, with the session the service started;
+            // a GUID the service lacks gets no entry, and none is stamped with it.
+            lApps.Add(new ACSAppID("{7a1b2c3d-0000-4000-8000-0000000000ff}", "1", "2026-01-01 00:00:00"));
             List<ACSDataExchange> lFiles = new List<ACSDataExchange>();
             oNet.GetACSFiles(new BackgroundWorker(), lApps, lFiles);
             ACSDataExchange oFile = Assert.Single(lFiles);
@@ -96,11 +100,12 @@ namespace pririvo.Tests
         public void SerialRefusedByTheServiceIsReported()
         {
             // An empty key object (no signed key is made): the stand-in knows no serial.
-            PMLicenseKey oKey = (PMLicenseKey)Activator.CreateInstance(typeof(PMLicenseKey), true);
+            // Three keys: each response is closed, or the host's connections run out and a check waits for ever.
+            List<PMLicenseKey> lKeys = Enumerable.Range(0, 3).Select(i => (PMLicenseKey)Activator.CreateInstance(typeof(PMLicenseKey), true)).ToList();
             ACSDataExchange oEarlier = new ACSDataExchange("earlier", NetComDataType.ACSFiles);
             List<ACSDataExchange> lResult = new List<ACSDataExchange> { oEarlier };
-            new NetCom().CheckSerials(new BackgroundWorker(), new List<PMLicenseKey> { oKey }, lResult);
-            Assert.Equal(LicenseStatus.UNKNOWN, oKey.Status);
+            new NetCom().CheckSerials(new BackgroundWorker(), lKeys, lResult);
+            Assert.All(lKeys, o => Assert.Equal(LicenseStatus.UNKNOWN, o.Status));
             Assert.Equal("earlier", oEarlier.Data);
         }
 

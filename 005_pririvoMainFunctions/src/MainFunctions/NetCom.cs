@@ -355,14 +355,20 @@ namespace MainFunctions
                 String oURI = CommonFunctions.CreateURL( _uriAcsRequest,
                     new String[] { oApp.AppGUID, oApp.AppRevision } );
 
+                List<ACSDataExchange> l = oResult as List<ACSDataExchange>;
+                int nCount = l.Count;
+
                 this.RequestNetData( oBGWorker,
                     oURI,
                     oCallBack,
                     oResult );
 
-                List<ACSDataExchange> l = oResult as List<ACSDataExchange>;
-                l[l.Count - 1].TimeStamp = oApp.AppTimeStamp;
-                l[l.Count - 1].GUID = oApp.AppGUID;
+                // Stamp only an entry that this request added
+                if( l.Count > nCount )
+                {
+                    l[l.Count - 1].TimeStamp = oApp.AppTimeStamp;
+                    l[l.Count - 1].GUID = oApp.AppGUID;
+                }
 
             } // END foreach(...)
 
@@ -521,6 +527,8 @@ namespace MainFunctions
                 this._authenticationDone = true;
 
             this._cookieContainer.Add( oWReq.Cookies );
+            reader.Close();
+            oWReq.Close();
 
             List<ACSDataExchange> oLD = state.Data as List<ACSDataExchange>;
             oLD.Add( new ACSDataExchange( ( s == NetConstants.sNetLoginVld ) ? NetComStatus.valid : NetComStatus.failed,
@@ -907,6 +915,8 @@ namespace MainFunctions
 
             System.IO.StreamReader reader = new System.IO.StreamReader( oHTTPResponse.GetResponseStream() );
             string s = reader.ReadToEnd();
+            reader.Close();
+            oHTTPResponse.Close();
             string[] saResponse = s.Split( NetConstants.cSeperator );
 
             List<ACSDataExchange> oLD = oRS.Data as List<ACSDataExchange>;
@@ -1092,6 +1102,8 @@ namespace MainFunctions
 
             System.IO.StreamReader reader = new System.IO.StreamReader( oRespWebRequest.GetResponseStream() );
             string s = reader.ReadToEnd();
+            reader.Close();
+            oRespWebRequest.Close();
 
             List<ACSDataExchange> oLD = oS.Data as List<ACSDataExchange>;
 
