@@ -39,8 +39,10 @@ namespace pririvo.CoreFunctions
             {
                 // ein fehlendes Verzeichnis hat keine Einträge (DeleteDir mit bIgnoreNotFound)
             }
-            catch (Exception e) when (IsAccessError(e))
+            catch (Exception e)
             {
+                if (!IsAccessError(e))
+                    throw;
                 throw Win32Failure(e);
             }
             return nCount;
@@ -69,8 +71,10 @@ namespace pririvo.CoreFunctions
             {
                 Directory.CreateDirectory(ssDir);
             }
-            catch (Exception e) when (IsAccessError(e))
+            catch (Exception e)
             {
+                if (!IsAccessError(e))
+                    throw;
                 throw Win32Failure(e);
             }
         }
@@ -84,8 +88,10 @@ namespace pririvo.CoreFunctions
             {
                 File.Create(ssPath).Close();
             }
-            catch (Exception e) when (IsAccessError(e))
+            catch (Exception e)
             {
+                if (!IsAccessError(e))
+                    throw;
                 throw Win32Failure(e);
             }
         }
@@ -99,8 +105,10 @@ namespace pririvo.CoreFunctions
             {
                 return (uint)File.GetAttributes(ssPath);
             }
-            catch (Exception e) when (IsAccessError(e))
+            catch (Exception e)
             {
+                if (!IsAccessError(e))
+                    throw;
                 throw Win32Failure(e);
             }
         }
@@ -114,8 +122,10 @@ namespace pririvo.CoreFunctions
             {
                 File.SetAttributes(ssPath, (FileAttributes)uiAttribs);
             }
-            catch (Exception e) when (IsAccessError(e))
+            catch (Exception e)
             {
+                if (!IsAccessError(e))
+                    throw;
                 throw Win32Failure(e);
             }
         }
@@ -133,8 +143,10 @@ namespace pririvo.CoreFunctions
             {
                 File.Copy(ssSrc, ssTrgt, bOverwrite);
             }
-            catch (Exception e) when (IsAccessError(e))
+            catch (Exception e)
             {
+                if (!IsAccessError(e))
+                    throw;
                 throw Win32Failure(e);
             }
         }
@@ -167,8 +179,10 @@ namespace pririvo.CoreFunctions
             {
                 File.Delete(ssPath);
             }
-            catch (Exception e) when (IsAccessError(e))
+            catch (Exception e)
             {
+                if (!IsAccessError(e))
+                    throw;
                 throw Win32Failure(e);
             }
         }
@@ -185,8 +199,10 @@ namespace pririvo.CoreFunctions
             {
                 Directory.Delete(ssPath, false);
             }
-            catch (Exception e) when (IsAccessError(e))
+            catch (Exception e)
             {
+                if (!IsAccessError(e))
+                    throw;
                 throw Win32Failure(e);
             }
         }
@@ -204,8 +220,10 @@ namespace pririvo.CoreFunctions
                 else
                     File.Move(ssSrc, ssTrgt);
             }
-            catch (Exception e) when (IsAccessError(e))
+            catch (Exception e)
             {
+                if (!IsAccessError(e))
+                    throw;
                 throw Win32Failure(e);
             }
         }
@@ -220,8 +238,10 @@ namespace pririvo.CoreFunctions
                 FileStream oStream = new FileStream(ssPath, FileMode.Open, FileAccess.Read, FileShare.None);
                 return System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(oStream));
             }
-            catch (Exception e) when (IsAccessError(e))
+            catch (Exception e)
             {
+                if (!IsAccessError(e))
+                    throw;
                 throw Win32Failure(e);
             }
         }
@@ -258,8 +278,10 @@ namespace pririvo.CoreFunctions
                 else
                     File.WriteAllText(ssPath, oData.ToString());
             }
-            catch (Exception e) when (IsAccessError(e))
+            catch (Exception e)
             {
+                if (!IsAccessError(e))
+                    throw;
                 throw Win32Failure(e);
             }
         }

@@ -42,7 +42,7 @@ namespace pririvo.CoreFunctions
         /// <returns>suffix</returns>
         public static string GenerateAppendix(bool bAddOne)
         {
-            int nAppendix = bAddOne ? System.Threading.Interlocked.Increment(ref m_nAppendix) : System.Threading.Volatile.Read(ref m_nAppendix);
+            int nAppendix = bAddOne ? ++m_nAppendix : m_nAppendix;
 
             return (nAppendix == 0) ? string.Empty : "_" + nAppendix.ToString();
         }

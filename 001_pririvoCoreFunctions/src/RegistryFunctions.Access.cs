@@ -56,8 +56,10 @@ namespace pririvo.CoreFunctions
                 else
                     Registry.Users.DeleteSubKey(sKey, false);
             }
-            catch (Exception e) when (FileSystemFunctions.IsAccessError(e))
+            catch (Exception e)
             {
+                if (!FileSystemFunctions.IsAccessError(e))
+                    throw;
                 throw FileSystemFunctions.Win32Failure(e);
             }
         }
@@ -340,8 +342,10 @@ namespace pririvo.CoreFunctions
                     oKey.SetAccessControl(oSecurity);
                 }
             }
-            catch (Exception e) when (FileSystemFunctions.IsAccessError(e))
+            catch (Exception e)
             {
+                if (!FileSystemFunctions.IsAccessError(e))
+                    throw;
                 throw FileSystemFunctions.Win32Failure(e);
             }
         }
@@ -367,8 +371,10 @@ namespace pririvo.CoreFunctions
             {
                 return DeterminationResults.ComputerDoesNotExist;
             }
-            catch (Exception e) when (e is UnauthorizedAccessException || e is System.Security.SecurityException)
+            catch (Exception e)
             {
+                if (!(e is UnauthorizedAccessException || e is System.Security.SecurityException))
+                    throw;
                 return DeterminationResults.NoPermissions;
             }
 
@@ -399,13 +405,15 @@ namespace pririvo.CoreFunctions
                     }
                 }
             }
-            catch (Exception e) when (e is UnauthorizedAccessException || e is System.Security.SecurityException)
-            {
-                return DeterminationResults.NoPermissions;
-            }
             catch (System.IO.IOException)
             {
                 return DeterminationResults.CouldNotReadRegistry;
+            }
+            catch (Exception e)
+            {
+                if (!(e is UnauthorizedAccessException || e is System.Security.SecurityException))
+                    throw;
+                return DeterminationResults.NoPermissions;
             }
             finally
             {
@@ -437,8 +445,10 @@ namespace pririvo.CoreFunctions
             {
                 oKey = (bUserHive ? Registry.Users : Registry.LocalMachine).OpenSubKey(sKey, bWritable);
             }
-            catch (Exception e) when (FileSystemFunctions.IsAccessError(e))
+            catch (Exception e)
             {
+                if (!FileSystemFunctions.IsAccessError(e))
+                    throw;
                 throw FileSystemFunctions.Win32Failure(e);
             }
 
@@ -458,8 +468,10 @@ namespace pririvo.CoreFunctions
             {
                 return (bUserHive ? Registry.Users : Registry.LocalMachine).CreateSubKey(sKey);
             }
-            catch (Exception e) when (FileSystemFunctions.IsAccessError(e))
+            catch (Exception e)
             {
+                if (!FileSystemFunctions.IsAccessError(e))
+                    throw;
                 throw FileSystemFunctions.Win32Failure(e);
             }
         }
@@ -491,8 +503,10 @@ namespace pririvo.CoreFunctions
                 {
                     oKey.SetValue(sValue, oData, eKind);
                 }
-                catch (Exception e) when (FileSystemFunctions.IsAccessError(e))
+                catch (Exception e)
                 {
+                    if (!FileSystemFunctions.IsAccessError(e))
+                        throw;
                     throw FileSystemFunctions.Win32Failure(e);
                 }
             }

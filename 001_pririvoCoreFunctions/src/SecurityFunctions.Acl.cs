@@ -126,8 +126,10 @@ namespace pririvo.CoreFunctions
                 else
                     File.SetAccessControl(sPath, (FileSecurity)oSecurity);
             }
-            catch (Exception e) when (FileSystemFunctions.IsAccessError(e) || e is InvalidOperationException || e is IdentityNotMappedException)
+            catch (Exception e)
             {
+                if (!(FileSystemFunctions.IsAccessError(e) || e is InvalidOperationException || e is IdentityNotMappedException))
+                    throw;
                 throw FileSystemFunctions.Win32Failure(e);
             }
         }
@@ -166,8 +168,10 @@ namespace pririvo.CoreFunctions
                     throw new ArgumentException(eObjectType.ToString(), "eObjectType");
                 }
             }
-            catch (Exception e) when (FileSystemFunctions.IsAccessError(e) && !(e is ArgumentException))
+            catch (Exception e)
             {
+                if (!(FileSystemFunctions.IsAccessError(e) && !(e is ArgumentException)))
+                    throw;
                 throw FileSystemFunctions.Win32Failure(e);
             }
 

@@ -58,8 +58,10 @@ namespace pririvo.Licensing
                     NFRLicense = asFields[4] == "1";
                     RegistrationName = asFields[5];
                 }
-                catch (Exception e) when (e is FormatException || e is OverflowException || e is ArgumentException)
+                catch (Exception e)
                 {
+                    if (!(e is FormatException || e is OverflowException || e is ArgumentException))
+                        throw;
                     throw new InvalidLicenseKeyException(key, e);
                 }
 

@@ -127,8 +127,14 @@ namespace pririvo.Licensing
         ///    publicRSAkey - a string containing the public RSA key (cannot be null or empty)
         /// </summary>
         /// <param name="sLicenseKey">Text representation of the license key. (cannot be null or empty and should be valid)</param>
-        public PMLicenseKey(string sLicenseKey, string sPublicRSAKey, LicenseStatus nLicKeyStatus) : base(sLicenseKey ?? throw new ArgumentNullException("sLicenseKey"), sPublicRSAKey ?? throw new ArgumentNullException("sPublicRSAKey"))
+        public PMLicenseKey(string sLicenseKey, string sPublicRSAKey, LicenseStatus nLicKeyStatus) : base(sLicenseKey, sPublicRSAKey)
         {
+            if (sLicenseKey == null)
+                throw new ArgumentNullException("sLicenseKey");
+
+            if (sPublicRSAKey == null)
+                throw new ArgumentNullException("sPublicRSAKey");
+
 
             // Do we support this Product ID? CheckIf it is valid
             if ((PMLicenseTypes.MapProductIDToLicenceType(ProductID) == PMLicenseTypeEnum.Unsupported) ||

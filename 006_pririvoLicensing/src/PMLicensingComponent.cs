@@ -339,6 +339,8 @@ namespace pririvo.Licensing
 
         public int MaxEvaluationDays()
         {
+            DateTime dtSeed = SecurityFunctions.ReadSeedInformation();
+
             //if we're evaluating, look at number of days from original run
             if (LicenseKeyList.Count == 0)
             {
@@ -346,7 +348,6 @@ namespace pririvo.Licensing
             }
             else
             {
-                DateTime dtSeed = SecurityFunctions.ReadSeedInformation();
                 PMLicenseKey oLatest = GetLatestValidLicense();
                 // Keys exist but none is valid and unexpired, so no evaluation days remain.
                 if (oLatest == null)

@@ -242,10 +242,11 @@ namespace pririvo.GUI
 
         #region Constructors
 
+        /// <summary>
+        /// Does not call InitializeComponent, so only the other constructor yields a usable window.
+        /// </summary>
         public UnderlicensedWindow()
         {
-            this.DataContext = this;
-            InitializeComponent();
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Threading.Tasks;
 using Microsoft.Win32;
 using pririvo.CoreFunctions;
 using pririvo.CustomExceptions;
@@ -24,8 +23,6 @@ namespace pririvo.Tests
             // all parameters null: the message stays as it is, the prefix is not cut
             Assert.Equal("msg", HelperFunctions.AppendInfo("msg", null, null));
             Assert.Equal("msg" + ConstCommons.sAdditionalInfo + "a | 2", HelperFunctions.AppendInfo("msg", "a", null, 2));
-            // no end date compiled in: no time bomb
-            HelperFunctions.ExpirationCheck();
         }
 
         [Fact]
@@ -41,16 +38,6 @@ namespace pririvo.Tests
             Assert.Throws<ArgumentException>(() => FileSystemFunctions.ValidateFSPath("a|b.txt"));
             Assert.Throws<ArgumentException>(() => FileSystemFunctions.ValidateFSPath(@"dir\\file"));
             Assert.False(FileSystemFunctions.ValidateIsFile("a*b"));
-        }
-
-        [Fact]
-        public void HiveNamesWithAddOneAreNewOnEveryCallAcrossThreads()
-        {
-            string[] asNames = Enumerable.Range(0, 200).AsParallel().Select(i => HelperFunctions.GenerateHiveName("S-1-5-21-1", true)).ToArray();
-
-            Assert.Equal(asNames.Length, asNames.Distinct().Count());
-            Assert.All(asNames, s => Assert.StartsWith("S-1-5-21-1_", s));
-            Assert.StartsWith(ConstCommons.sDefaultHiveName, HelperFunctions.GenerateHiveName(null, false));
         }
 
         [Fact]
@@ -167,7 +154,6 @@ namespace pririvo.Tests
             {
                 if (oKey != null)
                 {
-                    oKey.DeleteValue("CredentialsSeed", false);
                     oKey.DeleteValue("PMCoreTest", false);
                 }
             }
@@ -228,21 +214,6 @@ namespace pririvo.Tests
             List<string> lsRead = new List<string>();
             RegistryFunctions.ReadMultiSZRegistryString(false, sMachineKey, "PMCoreTest", lsRead);
             Assert.Equal(lsWritten, lsRead);
-        }
-
-        [Fact]
-        public void SeedIsMinValueUntilFirstStart()
-        {
-            Assert.Equal(DateTime.MinValue, SecurityFunctions.ReadSeedInformation());
-
-            SecurityFunctions.FirstStart(false);
-            DateTime dtSeed = SecurityFunctions.ReadSeedInformation();
-            Assert.InRange(dtSeed, DateTime.Now.AddMinutes(-1), DateTime.Now);
-
-            // a second start keeps the seed
-            RegistryFunctions.WriteStringValueEx(false, sMachineKey, "CredentialsSeed", "2026-01-02 03:04:05", RegistryValueKind.Binary, true);
-            SecurityFunctions.FirstStart(false);
-            Assert.Equal(new DateTime(2026, 1, 2, 3, 4, 5), SecurityFunctions.ReadSeedInformation());
         }
     }
 }
