@@ -31,6 +31,10 @@ namespace pririvo.GUI
         /// </summary>
         private static Mutex _SingleInstanceMutex;
         private static bool _settingsLoaded;
+        /// <summary>
+        /// The path after -ProjectFile; the main window opens it once its pages exist.
+        /// </summary>
+        internal static string StartupProjectFile;
         #region Constructor
         /// <summary>
         /// A static constructor runs once, before any App instance exists. OverrideMetadata throws
@@ -335,7 +339,7 @@ namespace pririvo.GUI
             {
                 if (String.Equals(startupArgs[i], GUIConstants.sParameterProjectFile, StringComparison.OrdinalIgnoreCase))
                 {
-                    oController.LoadProjectFile(startupArgs[i + 1]);
+                    StartupProjectFile = startupArgs[i + 1];
                     break;
                 }
             }

@@ -331,6 +331,12 @@ namespace pririvo.GUI
         {
             SetToolTipStatus(GuiController.CurrentGeneralSettings.ToolTipsEnabled);
             App.CloseSplashScreen();
+            // The project given by -ProjectFile opens as the ribbon's Open does, now that the pages exist.
+            if (App.StartupProjectFile != null && GuiController.CurrentController.LoadProjectFile(App.StartupProjectFile))
+            {
+                RefreshProjectPages();
+                NotifyPropertyChanged("WindowTitleCaption");
+            }
         }
 
         /// <summary>
