@@ -331,7 +331,9 @@ namespace pririvo.GUI
         {
             SetToolTipStatus(GuiController.CurrentGeneralSettings.ToolTipsEnabled);
             App.CloseSplashScreen();
-            // The project given by -ProjectFile opens as the ribbon's Open does, now that the pages exist.
+            // The start-up licence check; then the project given by -ProjectFile opens as the
+            // ribbon's Open does, now that the pages exist.
+            GuiController.CurrentController.ShowWaitScreenIfNecessary(false);
             if (App.StartupProjectFile != null && GuiController.CurrentController.LoadProjectFile(App.StartupProjectFile))
             {
                 RefreshProjectPages();
