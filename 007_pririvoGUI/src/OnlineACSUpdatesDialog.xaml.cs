@@ -118,6 +118,15 @@ namespace pririvo.GUI
                 OnlineUpdate.SignInHeader = false;
                 BtnSelectAll.IsEnabled = true;
                 SelectNone.IsEnabled = true;
+                // Without a list (manual update) the newer ACS are asked from the service, as the
+                // update timer does in "ask" mode.
+                if (oColl == null)
+                {
+                    var bw = new BackgroundWorker();
+                    bw.DoWork += GetACSList;
+                    bw.RunWorkerCompleted += GetACSListCompleted;
+                    bw.RunWorkerAsync();
+                }
             }
         }
 
@@ -204,6 +213,27 @@ namespace pririvo.GUI
 
             // The status becomes Success only if the call returned without throwing.
             result.Status = BackgroundWorkerResultStatus.Success;
+        }
+
+        /// <summary>
+        /// Backgroundworkermethod to get the ACS newer than the local library
+        /// </summary>
+        private void GetACSList(object sender, DoWorkEventArgs e)
+        {
+            var result = new BackgroundWorkerResult();
+            result.Value = new List<ACSDataExchange>();
+            e.Result = result;
+            _controller.StartUpdate(sender as BackgroundWorker, pririvo.MainFunctions.UpdateTypeFlags.ACSData, false, result);
+        }
+
+        /// <summary>
+        /// Shows the list got by GetACSList; after an error or without newer ACS it stays empty
+        /// </summary>
+        private void GetACSListCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (e.Error != null || (e.Result as BackgroundWorkerResult).Status != BackgroundWorkerResultStatus.Update_NewACSUpdate)
+                return;
+            OnlineUpdate.Init((((e.Result as BackgroundWorkerResult).Value as List<ACSDataExchange>)[0].Data as AppCollection).AppData);
         }
 
         /// <summary>

@@ -85,7 +85,6 @@ namespace pririvo.GUI.Controller
 
 		private static bool UpdateCheckACSDone = false;
 		private static bool UpdateCheckPMDone = false;
-		private static ObservableCollection<Model.AppData> _ACSUpdateApps = null;
 
 		public PMLicensingComponent LicensingComponent
 		{
@@ -2651,7 +2650,7 @@ namespace pririvo.GUI.Controller
 			OnlineACSUpdatesDialog dialog = new OnlineACSUpdatesDialog( oWindow, true );
 			// Only runs the online update dialog. The toggle button is hidden after the dialog
 			// only when it was not cancelled. Without a main window nothing else happens.
-			dialog.Init( _ACSUpdateApps );
+			dialog.Init( null );
 			dialog.ShowDialog();
 
 			if ( AppWindow == null )
@@ -3109,7 +3108,6 @@ namespace pririvo.GUI.Controller
 			switch ( result.Status )
 			{
 				case Enums.BackgroundWorkerResultStatus.Update_NewACSUpdate:
-					_ACSUpdateApps = ( ( result.Value as List<global::MainFunctions.ACSDataExchange> )[ 0 ].Data as Model.AppCollection ).AppData;
 					( AppWindow as MainWindow ).UpdatesToggleButton.Visibility = Visibility.Visible;
 					UpdateCheckACSDone = true;
 					break;
