@@ -196,8 +196,9 @@ namespace pririvo.CoreFunctions
         {
             // nicht zulässige Zeichen ...
             if (string.IsNullOrEmpty(sPath) || 
-                !sPath.StartsWith("LDAP://", System.StringComparison.CurrentCultureIgnoreCase) || 
-                sPath.Length == "LDAP://".Length)
+                !(sPath.StartsWith("LDAP://", System.StringComparison.CurrentCultureIgnoreCase) || sPath.StartsWith("LDAPS://", System.StringComparison.CurrentCultureIgnoreCase)) || 
+                sPath.Length == "LDAP://".Length ||
+                (sPath.Length == "LDAPS://".Length && sPath.StartsWith("LDAPS://", System.StringComparison.CurrentCultureIgnoreCase)))
             {
                 throw new System.ArgumentException(sPath);
             }

@@ -38,6 +38,7 @@ namespace pririvo.Tests
             Assert.Throws<ArgumentException>(() => FileSystemFunctions.ValidateFSPath("a|b.txt"));
             Assert.Throws<ArgumentException>(() => FileSystemFunctions.ValidateFSPath(@"dir\\file"));
             Assert.False(FileSystemFunctions.ValidateIsFile("a*b"));
+            FileSystemFunctions.ValidateLDAPPath("LDAPS://OU=Staff,DC=example,DC=com");
         }
 
         [Fact]
