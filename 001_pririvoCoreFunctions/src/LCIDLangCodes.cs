@@ -69,7 +69,7 @@ namespace pririvo.CoreFunctions
 							sDUT, sBRA, sDAN, sSWE, sNOR, sFIN,
 							sKOR, sARA, sHUN, sHEB, sCES},
 			new string[] {"de", "es", "en", "fr", "it", "pl",
-							 "el", "pt", "ru", "tr", "zh", "jp",
+							 "el", "pt", "ru", "tr", "zh", "ja",
 							 "nl", "pt", "da", "sv", "no", "fi",
 							 "ko", "ar", "hu", "he", "cs" }
 		};
