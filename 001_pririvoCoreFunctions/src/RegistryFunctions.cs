@@ -114,8 +114,8 @@ namespace pririvo.CoreFunctions
                 }
 
                 // Copies the four bytes to a new array so the reversal below only affects them;
-                // with nSrcPos 0 the whole original array is reversed instead.
-                if (nSrcPos != 0)
+                // with nSrcPos 0 and exactly four bytes the original array is reversed instead.
+                if (nSrcPos != 0 || aData.Length != 4)
                 {
                     byte[] tmp = new byte[4];
 

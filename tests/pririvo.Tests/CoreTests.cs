@@ -195,6 +195,11 @@ namespace pririvo.Tests
             {
                 Assert.Equal(new byte[] { 9, 0, 0, 0, 0x2A, 9 }, (byte[])oSub.GetValue("Bin"));
             }
+            // converted back (binary -> DWord): the first four of eight bytes, the first one highest
+            RegistryFunctions.WriteValue(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, sKey + @"\Sub", "Blob", RegistryValueKind.Binary);
+            RegistryFunctions.WriteConvertedData(sKey + @"\Sub", "Blob", sKey + @"\Sub", "Dw", RegistryValueKind.Binary, RegistryValueKind.DWord,
+                0, 0, 0, 0, 0, false, 0, 1, null);
+            Assert.Equal("16909060", RegistryFunctions.GetStringValue(sKey + @"\Sub", "Dw", ref eKind));
 
             List<string> lsKeys = new List<string>(), lsValues = new List<string>();
             Assert.Equal(5, RegistryFunctions.GetAllChildsFromKey(sKey, lsKeys, lsValues));
