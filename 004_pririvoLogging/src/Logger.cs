@@ -20,6 +20,7 @@ namespace pririvo.Logging
         /// Created lazily on first registration; null means no observer was ever registered.
         /// </summary>
         private static List<ObserverDelegate> loObservers;
+        private static readonly object oObserversLock = new object();
 
         public static void RegisterObserver(ObserverDelegate oObserver)
         {
@@ -27,12 +28,15 @@ namespace pririvo.Logging
             {
                 throw new ArgumentNullException("oObserver");
             }
-            if (null == Logger.loObservers)
+            lock (Logger.oObserversLock)
             {
-                Logger.loObservers = new List<ObserverDelegate>();
+                if (null == Logger.loObservers)
+                {
+                    Logger.loObservers = new List<ObserverDelegate>();
+                }
+                // The same delegate may be added twice and is then called twice per message.
+                Logger.loObservers.Add(oObserver);
             }
-            // The same delegate may be added twice and is then called twice per message.
-            Logger.loObservers.Add(oObserver);
         }
 
         public static void UnregisterObserver(ObserverDelegate oObserver)
@@ -41,13 +45,16 @@ namespace pririvo.Logging
             {
                 throw new ArgumentNullException("oObserver");
             }
-            if (null == Logger.loObservers)
+            lock (Logger.oObserversLock)
             {
-                return;
+                if (null == Logger.loObservers)
+                {
+                    return;
+                }
+                // Remove drops only the first matching entry, so a delegate registered twice stays
+                // once.
+                Logger.loObservers.Remove(oObserver);
             }
-            // Remove drops only the first matching entry, so a delegate registered twice stays
-            // once.
-            Logger.loObservers.Remove(oObserver);
         }
 
         static public void Log(LogSeverities nSeverity, LogCategories nCategory, GetLogMsg MsgGetter, params string[] asMessageVariables)
@@ -87,14 +94,19 @@ namespace pririvo.Logging
 
             SafeNativeMethods.LogMsg(nSeverity, nCategory, sMethod + sMessage);
 
-            if (null == Logger.loObservers)
+            ObserverDelegate[] aoObservers;
+            lock (Logger.oObserversLock)
             {
-                return;
+                if (null == Logger.loObservers)
+                {
+                    return;
+                }
+                aoObservers = Logger.loObservers.ToArray();
             }
             // Observers are called in registration order on the calling thread. An exception from
             // one stops the rest and escapes from Log, after the native library has already
             // received the message.
-            foreach (ObserverDelegate oDelegate in Logger.loObservers)
+            foreach (ObserverDelegate oDelegate in aoObservers)
             {
                 // Observers get the method prefix and the message separately, while the native
                 // library gets them joined.
