@@ -123,7 +123,11 @@ namespace pririvo.MainFunctions
             // An entry with the same path was found. The search has already taken it out of its
             // list, so the call ends with that entry removed and nothing added in its place.
             if (bAlreadyExists)
+            {
+                m_oInclExcl.GetExcludedObjectsAsString(null, "\r\n", ref sResultOut);
+                this.ExcludedKeys = sResultOut;
                 return;
+            }
             string sNewItemParentPath;
             // Cuts the container or entry path plus one separator off the front of sParent. For
             // example, with a base path of "A\B" and sParent "A\B\C\D", the stored parent is
@@ -178,9 +182,9 @@ namespace pririvo.MainFunctions
                     oInclExclWrapper = new InclExclWrapper(bIsContentSwitch);
                 InclExclEntry oNewItem = new InclExclEntry(sNewItemParentPath, sName, sParent, nNewFileRegTypeNoFlags, bIsContentSwitch, bInclude, bIsRecursive);
                 oInclExclWrapper.AddInclExclEntry(oNewItem);
+                oItemFound.m_oInclExclEntries = oInclExclWrapper;
                 m_oInclExcl.GetExcludedObjectsAsString(null, "\r\n", ref sResultOut);
                 this.ExcludedKeys = sResultOut;
-                oItemFound.m_oInclExclEntries = oInclExclWrapper;
             }
         }
 
