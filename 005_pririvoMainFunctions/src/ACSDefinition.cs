@@ -1103,10 +1103,10 @@ namespace pririvo.MainFunctions
         /// <returns>the hastcode for this object instance</returns>
         public override int GetHashCode()
         {
-            // The hash comes from m_sName, and an empty name falls back to the reference hash.
-            // Renaming an instance changes its hash, so it must not be renamed while it is a key
-            // in a hashed collection.
-            return (String.IsNullOrEmpty(this.m_sName)) ? base.GetHashCode() : m_sName.GetHashCode();
+            // The hash comes from m_sGUID, the same field that Equals compares, and a null GUID
+            // gives 0. Changing the GUID of an instance changes its hash, so it must not be changed
+            // while it is a key in a hashed collection.
+            return (this.m_sGUID == null) ? 0 : m_sGUID.GetHashCode();
         }
 
         #endregion
