@@ -136,8 +136,12 @@ namespace pririvo.MainFunctions
                 return false;
             }
 
-            // Unlike ==, the counts are not compared first. Only the right-hand versions must all
-            // be claimed, each by a distinct left-hand version.
+            // As in ==, the counts must match and every right-hand version must be claimed by a
+            // distinct left-hand version.
+            if (m_lAppliedVersion.Count != oRightObject.m_lAppliedVersion.Count)
+            {
+                return false;
+            }
             System.Collections.BitArray oAppVer = new System.Collections.BitArray(oRightObject.m_lAppliedVersion.Count);
             for (int iLeftCounter = 0; iLeftCounter < this.m_lAppliedVersion.Count; iLeftCounter++)
             {
@@ -162,7 +166,7 @@ namespace pririvo.MainFunctions
 
         public override int GetHashCode()
         {
-            return m_sName.GetHashCode() ^ m_sParent.GetHashCode() ^ m_lAppliedVersion.GetHashCode();
+            return m_sName.ToLower().GetHashCode() ^ m_sParent.ToLower().GetHashCode() ^ m_lAppliedVersion.Count.GetHashCode();
         }
 
 
