@@ -140,7 +140,7 @@ namespace pririvo.MainFunctions
             if (string.IsNullOrEmpty(m_sName))
                 return base.GetHashCode();
 
-            return m_sName.GetHashCode();
+            return m_sName.ToLower().GetHashCode();
         }
 
         /// <summary>
