@@ -37,10 +37,10 @@ namespace pririvo.MainFunctions
 
 		public object Clone()
 		{
-			// A null m_sAppVer throws a NullReferenceException here, although the constructor
+			// A null m_sAppVer is copied as null, since the constructor
 			// accepts null.
 			AppliedVersionData oAppVerData = new AppliedVersionData(
-				(string)this.m_sAppVer.Clone());
+				this.m_sAppVer == null ? null : (string)this.m_sAppVer.Clone());
 
 			return oAppVerData;
 		}
