@@ -126,9 +126,11 @@ namespace pririvo.MainFunctions {
                 default:
                     throw (new System.ArgumentException("ItemType"));
             }
-            // Set even when the walk logged errors, so missing folders are not searched again
-            // until a forced update.
-            _countComplete = true;
+            // For a share, set even when the walk logged errors, so missing folders are not
+            // searched again until a forced update; an OU sets it only after a successful query.
+            if (ItemType == SourceItemType.Share) {
+                _countComplete = true;
+            }
         }
 
         /// <summary>
@@ -136,8 +138,8 @@ namespace pririvo.MainFunctions {
         /// </summary>
         public void UpdateProfiles(Boolean bUpdateUser, Boolean bUseRDSPath, Boolean bForce, List<ADVariableWrapper> loVars) {
             // OU profiles are rebuilt from the user list on every count, while share profiles are
-            // kept and only added to by a new walk.
-            if (ItemType == SourceItemType.OU) {
+            // kept unless a forced update walks the share again.
+            if (ItemType == SourceItemType.OU || bForce) {
                 Profiles.Clear();
             }
 
