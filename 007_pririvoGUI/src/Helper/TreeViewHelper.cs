@@ -255,8 +255,8 @@ namespace pririvo.GUI.Helper
 
 
         /// <summary>
-        /// Unloading removes the handlers. They are added again only when a help property changes,
-        /// so a reloaded element shows no help unless one of its help properties is set again.
+        /// Unloading removes the handlers. They are added again when the element is loaded again
+        /// or when a help property changes.
         /// </summary>
         static private void HandleUnloaded(object sender, RoutedEventArgs e)
         {
@@ -266,6 +266,20 @@ namespace pririvo.GUI.Helper
                 return;
             }
             UnsubscribeEvents(element);
+            element.Loaded -= HandleLoaded;
+            element.Loaded += HandleLoaded;
+        }
+
+        static private void HandleLoaded(object sender, RoutedEventArgs e)
+        {
+            var element = sender as FrameworkElement;
+            if (element == null)
+            {
+                return;
+            }
+            element.Loaded -= HandleLoaded;
+            UnsubscribeEvents(element);
+            SubscribeEvents(element);
         }
 
         static private void HandleVisible(object sender, DependencyPropertyChangedEventArgs e)
