@@ -107,6 +107,10 @@ namespace pririvo.GUI.Model
 			}
 			set
 			{
+				if (value == null)
+				{
+					return;
+				}
 				if (value.IsInternal == true)
 				{
 					// The internal entry stores all version names, ordered by
@@ -176,6 +180,10 @@ namespace pririvo.GUI.Model
 			}
 			set
 			{
+				if (value == null)
+				{
+					return;
+				}
 				if (value.IsInternal == true)
 				{
 					// The internal target entry is stored as an empty name together with
@@ -215,9 +223,9 @@ namespace pririvo.GUI.Model
 		{
 			get
 			{
-				// First throws when no offered value matches the stored bitness.
+				// Returns null when no offered value matches the stored bitness.
 				AppBitnessWrapper bit =
-					TrgtBitnessValues.First(delegate(AppBitnessWrapper o)
+					TrgtBitnessValues.FirstOrDefault(delegate(AppBitnessWrapper o)
 						{
 							return o.Bitness == _ACSConfig.m_eTrgtBitness;
 						});
