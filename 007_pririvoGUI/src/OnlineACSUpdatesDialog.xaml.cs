@@ -248,10 +248,20 @@ namespace pririvo.GUI
                 return;
 
             // Checked before e.Result is read, because reading Result on a worker that threw
-            // raises an exception. After an error the dialog stays open with its buttons
-            // re-enabled.
+            // raises an exception. After an error the message is shown and the dialog stays open
+            // with its buttons re-enabled.
             if (e.Error != null) 
+            {
+                if (e.Error is OperationCanceledException)
+                    GUIHelperFunctions.MessageBoxWrapper(
+                        GUIResource.NetThreadCanceled, "Profile Migrator", MessageBoxButton.OK,
+                        MessageBoxImage.Information);
+                else
+                    GUIHelperFunctions.MessageBoxWrapper(
+                        GUIResource.NetGetACSFilesFailed, "Profile Migrator", MessageBoxButton.OK,
+                        MessageBoxImage.Hand);
                 return;
+            }
 
             var result = e.Result as BackgroundWorkerResult;
             if(result == null)
