@@ -289,9 +289,8 @@ namespace pririvo.GUI
             DataContext = this;
             InitializeComponent();
 
-            // Set while _parentWindow is still null. The setter only reaches the parent-window
-            // calls when the stored value differs.
-            TargetPathNotSet = false;
+            // Raised while _parentWindow is still null. The stored option is kept as loaded.
+            NotifyPropertyChanged("TargetPathNotSet");
             // Reset overrides this, depending on whether a default profile path is stored.
             AutoMode = true;
 
