@@ -210,7 +210,7 @@ namespace pririvo.GUI.Resources
         /// match '\n'.
         /// </summary>
         public const string sPasswordRegEx = "^.{1}.*$";
-        public const string sEMailAddressRegEx = "^[A-Z0-9._%+-]+@[A-Z0-9-]+\\.[A-Z]+$";
+        public const string sEMailAddressRegEx = "^[A-Z0-9._%+-]+@(?:[A-Z0-9-]+\\.)+[A-Z]+$";
         
         public const UInt32 MaxUserInputLen = 64;
 
