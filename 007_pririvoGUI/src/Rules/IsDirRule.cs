@@ -25,6 +25,10 @@ namespace pririvo.GUI.Rules
                 // can be entered.
                 return ValidationResult.ValidResult;
             }
+            catch (System.IO.DirectoryNotFoundException)
+            {
+                return ValidationResult.ValidResult;
+            }
             catch
             {
                 // A null value, an existing file and a malformed path all get the same message.
