@@ -2,6 +2,8 @@ using System.IO;
 using System.Xml.Serialization;
 using pririvo.CoreFunctions;
 using pririvo.GUI.Controller;
+using pririvo.GUI.Resources;
+using pririvo.Logging;
 
 namespace pririvo.GUI
 {
@@ -25,9 +27,10 @@ namespace pririvo.GUI
                 ser.Serialize(writer, GuiController.CurrentGeneralSettings);
                 writer.Close();
             }
-            catch
+            catch (System.Exception e)
             {
-
+                // Written on exit, so a failure is logged rather than thrown.
+                Logger.Log(LogSeverities.Error, LogCategories.General, () => GUIErrors.FileSaveError, filename, e.Message);
             }
         }
 
