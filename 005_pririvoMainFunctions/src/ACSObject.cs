@@ -139,7 +139,7 @@ namespace pririvo.MainFunctions
            }
            else
            {
-               return m_sName.GetHashCode();
+               return m_sName.ToLower().GetHashCode();
            }
         }
         #endregion Operator Overload
