@@ -235,7 +235,7 @@ namespace pririvo.GUI
 			this.InitFields(default_settings);
 
 			// Update bindings
-			Helper.GUIHelperFunctions.UpdateAllSources(this);
+			Helper.GUIHelperFunctions.UpdateAllTargets(this);
 		}
 
 		/// <summary>

@@ -223,7 +223,7 @@ namespace pririvo.GUI
             InitFields(oCopy);
             // InitFields raised no notifications, so the bound controls are brought up to date
             // here.
-            GUIHelperFunctions.UpdateAllSources(this);
+            GUIHelperFunctions.UpdateAllTargets(this);
         }
 
         private void TbLogFilePath_LostFocus(object sender, RoutedEventArgs e)

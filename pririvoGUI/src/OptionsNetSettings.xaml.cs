@@ -251,7 +251,7 @@ namespace pririvo.GUI
 
 			// InitFields raises no change notifications, so bound controls do not pick up the
 			// reset values on their own.
-			GUI.Helper.GUIHelperFunctions.UpdateAllSources(this);
+			GUI.Helper.GUIHelperFunctions.UpdateAllTargets(this);
 		}
     }
 }

@@ -341,7 +341,7 @@ namespace pririvo.GUI
             AutoMode = string.IsNullOrEmpty(DefaultProfile);
             ComputerName = string.Empty;
 
-            GUIHelperFunctions.UpdateAllSources(this);
+            GUIHelperFunctions.UpdateAllTargets(this);
         }
 
         /// <summary>
@@ -471,7 +471,7 @@ namespace pririvo.GUI
                 }
             }
 
-            GUIHelperFunctions.UpdateAllSources(ListViewDefaultProfile);
+            GUIHelperFunctions.UpdateAllTargets(ListViewDefaultProfile);
         }
 
         private void GetStandardWindowsDirectories()
@@ -484,7 +484,7 @@ namespace pririvo.GUI
             {
                 // With no computer name the rows are blanked and nothing is started.
                 SetDefaultProfileParameters(string.Empty, string.Empty, string.Empty, GUIResource.TargetBitness_NoSelectionMade);
-                GUIHelperFunctions.UpdateAllSources(ListViewDefaultProfile);
+                GUIHelperFunctions.UpdateAllTargets(ListViewDefaultProfile);
                 return;
             }
 
@@ -515,7 +515,7 @@ namespace pririvo.GUI
             if (string.IsNullOrEmpty(sComputername))
             {
                 SetDefaultProfileParameters(string.Empty, string.Empty, string.Empty, GUIResource.TargetBitness_NoSelectionMade);
-                GUIHelperFunctions.UpdateAllSources(ListViewDefaultProfile);
+                GUIHelperFunctions.UpdateAllTargets(ListViewDefaultProfile);
                 return;
             }
 
@@ -1066,7 +1066,7 @@ namespace pririvo.GUI
             _parentWindow.NotifyPropertyChanged("CurrentProjectData");
             NotifyPropertyChanged("ADVariables");
 
-            GUIHelperFunctions.UpdateAllSources(ListViewADVariables);
+            GUIHelperFunctions.UpdateAllTargets(ListViewADVariables);
         }
 
         private void BtnSourceShareAdd_Click(object sender, RoutedEventArgs e)

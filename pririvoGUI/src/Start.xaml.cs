@@ -352,7 +352,7 @@ namespace pririvo.GUI
                 if( lstStartSummary != null )
                 {
                     lstStartSummary.Items.Refresh();
-                    GUIHelperFunctions.UpdateAllSources( this );
+                    GUIHelperFunctions.UpdateAllTargets( this );
                 }
                 NotifyPropertyChanged( "TargetSummaryValues" );
             }
@@ -373,7 +373,7 @@ namespace pririvo.GUI
                 _migrationStartTime = DateTime.MinValue;
 
                 // Force total update
-                GUIHelperFunctions.UpdateAllSources( this );
+                GUIHelperFunctions.UpdateAllTargets( this );
             }
         }
 
@@ -899,7 +899,7 @@ namespace pririvo.GUI
             // makes the user confirm before migrating. Declining restores the buttons and hides
             // the wait overlay.
             lstStartSummary.Items.Refresh();
-            GUIHelperFunctions.UpdateAllSources( this );
+            GUIHelperFunctions.UpdateAllTargets( this );
 
             // Check if any sources/applications are in state warning or error
             if( ( TargetSummaryValues.Count( o => o.Status == SummaryStatus.Ok ) < TargetSummaryValues.Count ) && GUIHelperFunctions.MessageBoxWrapper( GUIResource.StartSummaryContainsErrors, "Profile Migrator", MessageBoxButton.YesNo, MessageBoxImage.Warning ) == MessageBoxResult.No )
@@ -963,7 +963,7 @@ namespace pririvo.GUI
             if( e.ProgressPercentage == -1 )
             {
                 lstStartSummary.Items.Refresh();
-                GUIHelperFunctions.UpdateAllSources( this );
+                GUIHelperFunctions.UpdateAllTargets( this );
             }
             else
             {
@@ -1071,7 +1071,7 @@ namespace pririvo.GUI
         public void CheckPrerequisitesStatusChanged( object sender, ProgressChangedEventArgs e )
         {
             lstStartSummary.Items.Refresh();
-            GUIHelperFunctions.UpdateAllSources( this );
+            GUIHelperFunctions.UpdateAllTargets( this );
         }
 
         public void CheckPrerequisitesCompleted( object sender, RunWorkerCompletedEventArgs e )
@@ -1084,7 +1084,7 @@ namespace pririvo.GUI
             // The check delegates set the entry statuses on the worker thread. The list is
             // refreshed here, on the UI thread, once all of them have run.
             lstStartSummary.Items.Refresh();
-            GUIHelperFunctions.UpdateAllSources( this );
+            GUIHelperFunctions.UpdateAllTargets( this );
         }
 
         private void CMIGoTo_Click( object sender, RoutedEventArgs e )

@@ -92,18 +92,18 @@ namespace pririvo.GUI.Helper
 
         #endregion
 
-        #region UpdateBindingSources
+        #region UpdateBindingTargets
 
-        public static void UpdateAllSources(Control w)
+        public static void UpdateAllTargets(Control w)
         {
-            GUIHelperFunctions.UpdateBindingSources(w);
+            GUIHelperFunctions.UpdateBindingTargets(w);
         }
 
         /// <summary>
-        /// Despite the name, this pulls fresh values from the sources into the targets, recursing
+        /// Pulls fresh values from the binding sources into the targets, recursing
         /// through the whole visual tree below obj.
         /// </summary>
-        public static void UpdateBindingSources(DependencyObject obj)
+        public static void UpdateBindingTargets(DependencyObject obj)
         {
             // Get the data bound DependencyProperties using EnumerateDependencyProperties
             global::System.Collections.IEnumerable dps = EnumerateDependencyProperties(obj);
@@ -125,7 +125,7 @@ namespace pririvo.GUI.Helper
             for (Int32 i = 0; i < childrenCount; i++)
             {
                 DependencyObject childObject = VisualTreeHelper.GetChild(obj, i);
-                GUIHelperFunctions.UpdateBindingSources(childObject);
+                GUIHelperFunctions.UpdateBindingTargets(childObject);
             }
         }
 
