@@ -1,6 +1,6 @@
 using pririvo.CoreFunctions;
 using Microsoft.Win32;
-using recpRes = pririvo.Resources.Information;
+using pririvo.Resources;
 using pririvo.Logging;
 using System;
 using static pririvo.CoreFunctions.Virtualize;
@@ -52,7 +52,7 @@ namespace pririvo.MainFunctions
             if (oSrcVersionData == null)
             {
                 // DEBUG - version name not found
-                Logger.Log(LogSeverities.Info, LogCategories.Migration, () => recpRes.ACSVerNameNotFound, rMigConfig.SrcVerNames[0], m_sName, this.m_oParentRef.m_sName, this.m_oParentRef.m_sProductVendor, this.m_oParentRef.m_sGUID);
+                Logger.Log(LogSeverities.Info, LogCategories.Migration, () => Information.ACSVerNameNotFound, rMigConfig.SrcVerNames[0], m_sName, this.m_oParentRef.m_sName, this.m_oParentRef.m_sProductVendor, this.m_oParentRef.m_sGUID);
                 // Without version data for the target profile there is nothing to write, so the
                 // value is only logged and skipped.
                 return;
@@ -74,7 +74,7 @@ namespace pririvo.MainFunctions
                 }
                 else
                 {
-                    Logger.Log(LogSeverities.Info, LogCategories.Migration, () => recpRes.ACSVerNameNotFound, rMigConfig.SrcVerNames[0], m_sName, this.m_oParentRef.m_sName, this.m_oParentRef.m_sProductVendor, this.m_oParentRef.m_sGUID);
+                    Logger.Log(LogSeverities.Info, LogCategories.Migration, () => Information.ACSVerNameNotFound, rMigConfig.SrcVerNames[0], m_sName, this.m_oParentRef.m_sName, this.m_oParentRef.m_sProductVendor, this.m_oParentRef.m_sGUID);
                 }
 
                 // Neither copy nor conversion is possible without source-profile data, so the
@@ -114,7 +114,7 @@ namespace pririvo.MainFunctions
                     }
 
                     // The log names only the source parent path, not the value name.
-                    Logger.Log(LogSeverities.Info, LogCategories.Migration, () => recpRes.MigrationSrcObjectNotFound, sSourceParent);
+                    Logger.Log(LogSeverities.Info, LogCategories.Migration, () => Information.MigrationSrcObjectNotFound, sSourceParent);
                     return;
                 }
                 #endregion
