@@ -619,11 +619,10 @@ namespace pririvo.GUI.Controller
 					// file nodes and the other way round.
 					if ( (int)( node.Flags & FileRegTypes.FileSystem ) == ( (int)( ver.ObjectType & FileRegTypes.FileSystem ) ) )
 					{
-							List<AppliedVersionData> dumftemp = ver.m_lAppliedVersion;
                             // Only version data that already applies to the requested version can
                             // collide. The same path used under another version is a separate
                             // entry.
-                            if (dumftemp.Exists(oStoredAppliedVer =>
+                            if (ver.m_lAppliedVersion.Exists(oStoredAppliedVer =>
                                        (oStoredAppliedVer.m_sAppVer.Equals(sVersion, StringComparison.CurrentCultureIgnoreCase))))
                             {
 							// check if the exact same object already exists
