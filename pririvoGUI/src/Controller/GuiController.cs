@@ -387,7 +387,7 @@ namespace pririvo.GUI.Controller
 				//Set default values for log file settings
 				oSettings.LogFilePath = GetDefaultLogFilePath();
 				oSettings.LogLevel = LogSeverities.Info;
-				oSettings.LogSize = 10;
+				oSettings.LogSize = Resources.GUIConstants.nDefaultLogsize;
 			}
 			if ( ( eResetOption == Enums.ResetOptions.Update ) || (eResetOption == Enums.ResetOptions.All) )
 			{
@@ -1000,14 +1000,14 @@ namespace pririvo.GUI.Controller
 		public static string GetExeDir()
 		{
 			// First I needed the location of the file(s)
-			// I found an ApplicationMemory of this location
-			Assembly App = Assembly.GetExecutingAssembly();
+			// The executing assembly knows this location
+			Assembly oAssembly = Assembly.GetExecutingAssembly();
 			string s = "";
 			try
 			{
 				// Everything before the last backslash of the assembly path. An empty string is
 				// returned when this fails.
-				s = App.Location.Substring( 0, App.Location.LastIndexOf( "\\" ) );
+				s = oAssembly.Location.Substring( 0, oAssembly.Location.LastIndexOf( "\\" ) );
 			}
 			catch { }
 
@@ -1017,16 +1017,16 @@ namespace pririvo.GUI.Controller
 
 		public int StartAppMonitor( ref string sFileName )
 		{
-			string AMCallString = "";
+			string sAppMonArgs = "";
 			sFileName = string.Empty;
 
 			string dir = GuiController.GetExeDir();
-			string AM = dir + "\\PMAppMon.exe";
-			if ( pririvo.CoreFunctions.FileSystemFunctions.FileExists( AM ) )
+			string sAppMonPath = dir + "\\" + Resources.GUIConstants.sPMAppMonExe;
+			if ( pririvo.CoreFunctions.FileSystemFunctions.FileExists( sAppMonPath ) )
 			{
 				sFileName = GetTempFileName( ".acsx" );
-				AMCallString = "-acsfile \"" + sFileName + "\"";
-				Process proc = Process.Start( AM, AMCallString );
+				sAppMonArgs = "-acsfile \"" + sFileName + "\"";
+				Process proc = Process.Start( sAppMonPath, sAppMonArgs );
 
 				if ( proc != null )
 				{
@@ -1037,7 +1037,7 @@ namespace pririvo.GUI.Controller
 				}
 			}
 			Helper.GUIHelperFunctions.MessageBoxWrapper(
-				CommFunc.FormatHelper( Resources.GUIResource.AppMonStartFailed, AM ), Resources.GUIResource.ApplicationName, MessageBoxButton.OK );
+				CommFunc.FormatHelper( Resources.GUIResource.AppMonStartFailed, sAppMonPath ), Resources.GUIResource.ApplicationName, MessageBoxButton.OK );
 			return -1;
 		}
 
