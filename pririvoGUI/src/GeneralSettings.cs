@@ -22,7 +22,7 @@ namespace pririvo.GUI
         private String _userPassword        = String.Empty;
         private String _logFilePath         = String.Empty;
         private LogSeverities _logLevel     = LogSeverities.Error;
-        private UInt32 _logSize             = 10;
+        private UInt32 _logSize             = GUIConstants.nDefaultLogsize;
         private bool _confirmRemoveEntries  = true;
         private bool _confirmRemoveACS      = true;
         private bool _toolTipsEnabled       = true;
@@ -123,7 +123,7 @@ namespace pririvo.GUI
                     _logSize = value;
                     // Size is kept in megabytes, so the default 10 becomes 10 * 1048576 = 10485760
                     // bytes. The UInt32 product holds values only up to 4095.
-                    Logger.SetMaxLogFileSize(value*1048576);
+                    Logger.SetMaxLogFileSize(value*GUIConstants.nMegaByte);
             }
         }
 
