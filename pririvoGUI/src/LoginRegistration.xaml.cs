@@ -895,7 +895,7 @@ namespace pririvo.GUI
 
             // Counts raw characters, leading and trailing spaces included, so 64 characters pass
             // and 65 fail.
-            if (sUserName.Length > 64)
+            if (sUserName.Length > GUIConstants.MaxUserInputLen)
                 return false;
 
             // Equivalent to one or more of space, word character, dot or hyphen. \w also matches
@@ -911,7 +911,7 @@ namespace pririvo.GUI
             if ((sPassword == null) || (sPassword.Trim() == String.Empty))
                 return false;
 
-            if (sPassword.Length > 64)
+            if (sPassword.Length > GUIConstants.MaxUserInputLen)
                 return false;
 
             // "." does not match a line feed. Beyond the checks above, this rejects only a
@@ -936,7 +936,7 @@ namespace pririvo.GUI
             if ((sEMailAddress == null) || (sEMailAddress.Trim() == String.Empty))
                 return false;
 
-            if (sEMailAddress.Length > 64)
+            if (sEMailAddress.Length > GUIConstants.MaxUserInputLen)
                 return false;
 
             if (Regex.IsMatch(sEMailAddress, @"^[A-Z0-9._%+-]+@[A-Z0-9-]+\.[A-Z]+$", RegexOptions.IgnoreCase) == true)
@@ -951,7 +951,7 @@ namespace pririvo.GUI
                 return false;
 
             // MaxLength = 64
-            if (firstName.Length > 64)
+            if (firstName.Length > GUIConstants.MaxUserInputLen)
                 return false;
 
             return true;
@@ -962,7 +962,7 @@ namespace pririvo.GUI
             if ((lastName == null) || (lastName.Trim() == String.Empty))
                 return false;
 
-            if (lastName.Length > 64)
+            if (lastName.Length > GUIConstants.MaxUserInputLen)
                 return false;
 
             return true;
