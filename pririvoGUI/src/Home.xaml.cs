@@ -282,7 +282,7 @@ namespace pririvo.GUI
 
         #endregion
 
-        #region Repeater Implementation
+        #region INotifyPropertyChanged Members
         
         public event PropertyChangedEventHandler PropertyChanged;
         public void NotifyPropertyChanged(String info)

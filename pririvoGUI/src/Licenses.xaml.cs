@@ -484,7 +484,7 @@ namespace pririvo.GUI
 
         #endregion
 
-        #region IDataError Members
+        #region IDataErrorInfo Members
 
         public string Error
         {
