@@ -855,7 +855,6 @@ namespace pririvo.GUI
             // A repeat run starts only after the user confirms.
             if( _controller.MigrationExecutedBefore )
             {
-                // [i_190926_01]
                 if( GUIHelperFunctions.MessageBoxWrapper( GUIResource.StartMigrationExecutedBefore, "Profile Migrator", MessageBoxButton.YesNo, MessageBoxImage.Question ) == MessageBoxResult.No )
                 {
                     return;
@@ -864,7 +863,7 @@ namespace pririvo.GUI
 
             if( (int)GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable <= 3 )
             {
-                // [i_190926_02] Issue a continue/stop dialog box
+                // Issue a continue/stop dialog box
                 GuiController.CurrentController.ShowWaitScreenIfNecessary( true );
                 // When the dialog cancels, nothing has started and no button state has changed
                 // yet.
@@ -973,8 +972,8 @@ namespace pririvo.GUI
                 }
                 else
                 {
-                    // When migrating truly massive amounts of profiles, this could cause bloating of the execution stack (Could take days) [i_190925_01]
-                    // Thus: [b_190926_01] For unlicensed versions, users are required to select a "continue/stop" dialog.
+                    // When migrating truly massive amounts of profiles, this could cause bloating of the execution stack (Could take days)
+                    // Thus: For unlicensed versions, users are required to select a "continue/stop" dialog.
                     if( (int)GuiController.CurrentController.LicensingComponent.HighestLicenseTypeAvailable > 3 )
                     {
                         // one profile has been migrated => show current statistics to user and abort for a few seconds
