@@ -409,7 +409,6 @@ namespace pririvo.MainFunctions
             
             // We need the user's hive in most cases now - lets try to load it.
 
-            // [REQ:ACS-PROFILEANALYSIS-011]
             try
             {
                 // The hive has to be loaded before GetOwnerSID, GetWindowsDir and the other
@@ -452,7 +451,6 @@ namespace pririvo.MainFunctions
                 // flag used to throw exception (in the end) when a path could not be determined
                 bool bErrorOccured = false;
 
-                // [REQ:ACS-PROFILEANALYSIS-012]
                 try
                 {
                     // Dictionary.Add throws on a duplicate key. The dictionary was freshly created
@@ -477,7 +475,6 @@ namespace pririvo.MainFunctions
                     }
                 }
 
-                // [REQ:ACS-PROFILEANALYSIS-012]
                 try
                 {
                     this.m_dVirtDirs.Add( "Program Files", GetProgramFilesDir( ) );
@@ -500,7 +497,6 @@ namespace pririvo.MainFunctions
                     }
                 }
 
-                // [REQ:ACS-PROFILEANALYSIS-012]
                 try
                 {
                     this.m_dVirtDirs.Add( "User Profiles", GetUserProfilesDir( ) );
@@ -641,7 +637,6 @@ namespace pririvo.MainFunctions
                 }
             }
 
-            // [REQ:ACS-PROFILEANALYSIS-004]
             if ( nCounter >= 2 )
             { // at least 2 V2 indices found, we should have a V2 profile
                 return ConstProfiles.ProfileVersion.V2;
@@ -1408,7 +1403,6 @@ namespace pririvo.MainFunctions
                 sDevar = sDevar + @"\";
             }
 
-            // [REQ:ACS-PROFILEANALYSIS-003]
             // check whether path hasn't been devirtualized yet
             if ( m_sPath != string.Empty && sDevar.ToLower( m_CurrentCulture ).StartsWith( m_sPath.ToLower( m_CurrentCulture ) ) )
             {
@@ -1683,7 +1677,6 @@ namespace pririvo.MainFunctions
 
             ConstProfiles.ProfileLanguage eLang = this.m_eLanguage;
 
-            // [REQ:ACS-PROFILEANALYSIS-002]
             // switch paths for comparison based upon the profile version
             if ( this.m_eVersion == ConstProfiles.ProfileVersion.V1 )
             {
@@ -1717,7 +1710,6 @@ namespace pririvo.MainFunctions
             string sPartEval = string.Empty;
             string sRest = string.Empty;
 
-            // [REQ:ACS-PROFILEANALYSIS-001]
             // Search for all elements forming a path
             string[] saResSplit = sResult.Split( @"\".ToCharArray() );
 
@@ -1966,7 +1958,8 @@ namespace pririvo.MainFunctions
         /// determine the SID of the owning user of the profile.
         /// </summary>
         /// <returns>The SID of the profile owner.</returns>
-        /// <exception cref="OwnerNotDeterminedException">[REQ:ACS-PROFILEANALYSIS-018]</exception>
+        /// <exception cref="OwnerNotDeterminedException">The hive is a mandatory (.man) hive, or the
+        /// candidate SIDs cannot be narrowed down to exactly one owner.</exception>
         private string GetOwnerSID()
         {
             string sHiveName = GetHiveName();
@@ -2081,11 +2074,11 @@ namespace pririvo.MainFunctions
             }
 
             // filter Protected Storage Key
-            List<string> lsPotPrStor = new List<string>();
-            RegistryFunctions.GetAllChildsFromKey( m_sRegRoot + @"\Software\Microsoft\Protected Storage System Provider", lsPotPrStor, null );
+            List<string> lsProtectedStorageSids = new List<string>();
+            RegistryFunctions.GetAllChildsFromKey( m_sRegRoot + @"\Software\Microsoft\Protected Storage System Provider", lsProtectedStorageSids, null );
 
             bool bIsUserSID = false;
-            foreach ( string sCurrentProtStorKey in new List<string>( lsPotPrStor ) )
+            foreach ( string sCurrentProtStorKey in new List<string>( lsProtectedStorageSids ) )
             {
                 // The second IsUserSID call sits inside a try. If the first call throws
                 // Win32APICallFailedException, the method leaves here without reaching that try.
@@ -2097,17 +2090,17 @@ namespace pririvo.MainFunctions
                     }
                     catch ( Win32APICallFailedException )
                     {
-                        lsPotPrStor.Remove( sCurrentProtStorKey );
+                        lsProtectedStorageSids.Remove( sCurrentProtStorKey );
                     }
 
                     if ( !bIsUserSID )
                     {
-                        lsPotPrStor.Remove( sCurrentProtStorKey );
+                        lsProtectedStorageSids.Remove( sCurrentProtStorKey );
                     }
                 }
             }
 
-            if ( lsPotPrStor.Count == 0 )
+            if ( lsProtectedStorageSids.Count == 0 )
             { // nothing more to work with
                 throw new OwnerNotDeterminedException( Errors.ProfileOwnerDetectionFailed.FormatHelper( m_sPath ) );
             }
@@ -2115,7 +2108,7 @@ namespace pririvo.MainFunctions
             // validate against Protected Storage Key
             for ( int nSID = 0; nSID < loPotSIDS.Count; nSID++ )
             {
-                if ( !lsPotPrStor.Contains( loPotSIDS[ nSID ] ) )
+                if ( !lsProtectedStorageSids.Contains( loPotSIDS[ nSID ] ) )
                 {
                     loPotSIDS.Remove( loPotSIDS[ nSID-- ] );
                 }
@@ -2542,35 +2535,35 @@ namespace pririvo.MainFunctions
                 {
                     uint nLang = loIndexList[nItem];
 
-                    string CDIR_ItemVar = V1ShellFolders.Names[nFolderRow][nLang];
+                    string sFolderName = V1ShellFolders.Names[nFolderRow][nLang];
 
-                    string CDIR_ItemFrontPath = ConvertNumericPath( VarPath, nLang );
+                    string sFolderPath = ConvertNumericPath( VarPath, nLang );
 
                     // The complete path to the folder
-                    string sCompletePath = m_sPath + @"\" + CDIR_ItemFrontPath;
+                    string sCompletePath = m_sPath + @"\" + sFolderPath;
 
                     if ( FileSystemFunctions.DirExists( sCompletePath ) )
                     {
-                        uint TargetLang = 0;
+                        uint nMatchCount = 0;
                         List<uint> loMatches = new List<uint>();
                         for ( int nItem2 = 0; nItem2 < loIndexList.Count; nItem2++ )
                         {
                             uint nLangInt = loIndexList[nItem2];
-                            string NCDIR_ItemVar = V1ShellFolders.Names[nFolderRow][nLangInt];
-                            if (NCDIR_ItemVar == CDIR_ItemVar)
+                            string sOtherFolderName = V1ShellFolders.Names[nFolderRow][nLangInt];
+                            if (sOtherFolderName == sFolderName)
                             {
-                                string NCDIR_ItemFrontPath = ConvertNumericPath( VarPath, nLangInt );
+                                string sOtherFolderPath = ConvertNumericPath( VarPath, nLangInt );
                                 // Several languages can share a folder name. All of them stay
                                 // candidates, and the next rows have to tell them apart.
-                                if ( NCDIR_ItemFrontPath == CDIR_ItemFrontPath )
+                                if ( sOtherFolderPath == sFolderPath )
                                 {
-                                    TargetLang++;
+                                    nMatchCount++;
                                     loMatches.Add( nLangInt );
                                 }
                             }
                         }
 
-                        if ( TargetLang == 1 )
+                        if ( nMatchCount == 1 )
                         {
                             GetLanguage( ref nLang, ref eLang );
                             break;
