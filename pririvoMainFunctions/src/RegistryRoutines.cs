@@ -230,7 +230,7 @@ namespace pririvo.MainFunctions
 
             #region smarter Copy-Func
             RegistryValueKind nSrcKind = RegistryValueKind.Unknown;
-            try // GetStringValue kann einen IODataError werfen (z.B. wenn "Microsoft\Speech" als REG_BINARY verwendet wird)
+            try // GetStringValue kann eine InvalidDataException werfen (z.B. wenn "Microsoft\Speech" als REG_BINARY verwendet wird)
             {
                 string sStringFromRegistry = RegistryFunctions.GetStringValue(sSrcKey, sSrcVal, ref nSrcKind);
                 // Empty data is written as it is without rewriting, which keeps empty values and
@@ -365,35 +365,29 @@ namespace pririvo.MainFunctions
                     s = sOrig;
                 }
             }
-            string s2 = s;
             // Trimming and re-adding the backslash means "C:\Windows" and "C:\Windows\" both
             // become "c:\windows\", so a folder such as "c:\windowsapps" is not matched.
             string sSrcDirWindows = (rSrc.m_dVirtDirs["Windows"].TrimEnd(new char[] { '\\' }) + '\\').ToLower();
-            s = s2.Replace(sSrcDirWindows, (rTrgt.m_dVirtDirs["Windows"].TrimEnd(new char[] { '\\' }) + '\\').ToLower());
-            string s3 = s;
+            s = s.Replace(sSrcDirWindows, (rTrgt.m_dVirtDirs["Windows"].TrimEnd(new char[] { '\\' }) + '\\').ToLower());
             string sSrcDirUserProfile = (rSrc.m_dVirtDirs["User Profiles"].TrimEnd(new char[] { '\\' }) + '\\').ToLower();
-            s = s3.Replace(sSrcDirUserProfile, (rTrgt.m_dVirtDirs["User Profiles"].TrimEnd(new char[] { '\\' }) + '\\').ToLower());
+            s = s.Replace(sSrcDirUserProfile, (rTrgt.m_dVirtDirs["User Profiles"].TrimEnd(new char[] { '\\' }) + '\\').ToLower());
             // On a 64-bit target, both Program Files and Program Files (x86) are mapped to the
             // target's Program Files; otherwise both are mapped to the target's "(x86)" folder.
             if (rTrgt.m_eBitness == ConstCommons.Bitness.x64 || rMigConfig.m_eTrgtBitness == ConstCommons.Bitness.x64)
             {
-                string s4 = s;
                 string sSrcDirPF = (rSrc.m_dVirtDirs["Program Files"].TrimEnd(new char[] { '\\' }) + '\\').ToLower();
-                s = s4.Replace(sSrcDirPF, (rTrgt.m_dVirtDirs["Program Files"].TrimEnd(new char[] { '\\' }) + '\\').ToLower());
-                string s5 = s;
+                s = s.Replace(sSrcDirPF, (rTrgt.m_dVirtDirs["Program Files"].TrimEnd(new char[] { '\\' }) + '\\').ToLower());
                 string sSrcDirPF86 = (rSrc.m_dVirtDirs["Program Files"].TrimEnd(new char[] { '\\' }) + " (x86)\\").ToLower();
                 // Example: with a source folder of "C:\Program Files", this step turns "c:\program
                 // files (x86)\a" into the target's "program files\a".
-                s = s5.Replace(sSrcDirPF86, (rTrgt.m_dVirtDirs["Program Files"].TrimEnd(new char[] { '\\' }) + '\\').ToLower());
+                s = s.Replace(sSrcDirPF86, (rTrgt.m_dVirtDirs["Program Files"].TrimEnd(new char[] { '\\' }) + '\\').ToLower());
             }
             else
             {
-                string s6 = s;
                 string sSrcDirPF = (rSrc.m_dVirtDirs["Program Files"].TrimEnd(new char[] { '\\' }) + '\\').ToLower();
-                s = s6.Replace(sSrcDirPF, (rTrgt.m_dVirtDirs["Program Files"].TrimEnd(new char[] { '\\' }) + " (x86)\\").ToLower());
-                string s7 = s;
+                s = s.Replace(sSrcDirPF, (rTrgt.m_dVirtDirs["Program Files"].TrimEnd(new char[] { '\\' }) + " (x86)\\").ToLower());
                 string sSrcDirPF86 = (rSrc.m_dVirtDirs["Program Files"].TrimEnd(new char[] { '\\' }) + " (x86)\\").ToLower();
-                s = s7.Replace(sSrcDirPF86, (rTrgt.m_dVirtDirs["Program Files"].TrimEnd(new char[] { '\\' }) + " (x86)\\").ToLower());
+                s = s.Replace(sSrcDirPF86, (rTrgt.m_dVirtDirs["Program Files"].TrimEnd(new char[] { '\\' }) + " (x86)\\").ToLower());
             }
             // When nothing was replaced the input is returned with its original case instead of
             // the lower-cased copy.
