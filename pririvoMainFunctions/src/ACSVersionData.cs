@@ -62,7 +62,7 @@ namespace pririvo.MainFunctions
                 return (object)oLeftObject == null;
             }
 
-            if((ACSVersionData)oLeftObject == null)
+            if((object)oLeftObject == null)
             {
                 return false;
             }
