@@ -30,7 +30,7 @@ namespace pririvo.MainFunctions
         /// </summary>
         public override void Migrate(UserProfile rSource, UserProfile rTarget, ACSMigrationConfig rMigConfig, VirtFlags eVirtualize)
         {
-            #region uninspected
+            #region argument checks
 
             if (rSource == null)
             {
