@@ -2035,7 +2035,7 @@ namespace pririvo.MainFunctions
                     // locked.
                     lock (_repSuccededLock)
                     {
-                        StatsSucceeded.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.AppendCustomInfo(oMigItem.oTargetProfile.m_sPath, " Renamed existing target profile to: ", sTargetPathRenamed));
+                        StatsSucceeded.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.AppendCustomInfo(oMigItem.oTargetProfile.m_sPath, ConstCommons.sMsgTrgtRenamed, sTargetPathRenamed));
                     }
 
                 }
@@ -2043,7 +2043,7 @@ namespace pririvo.MainFunctions
                 {
                     lock (_repSuccededLock)
                     {
-                        StatsSucceeded.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.AppendInfo(oMigItem.oTargetProfile.m_sPath, " Replaced existing target profile."));
+                        StatsSucceeded.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.AppendInfo(oMigItem.oTargetProfile.m_sPath, ConstCommons.sMsgTrgtReplaced));
                     }
                 }
             }
@@ -2053,7 +2053,7 @@ namespace pririvo.MainFunctions
                 {
                     lock (_repSuccededLock)
                     {
-                        StatsSucceeded.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.AppendInfo(oMigItem.oTargetProfile.m_sPath, " Existing source profile was renamed."));
+                        StatsSucceeded.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.AppendInfo(oMigItem.oTargetProfile.m_sPath, ConstCommons.sMsgSrcRenamed));
                     }
 
                 }
@@ -2061,7 +2061,7 @@ namespace pririvo.MainFunctions
                 {
                     lock (_repSuccededLock)
                     {
-                        StatsSucceeded.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.AppendInfo(oMigItem.oTargetProfile.m_sPath, " Existing source profile was renamed and deleted after migration."));
+                        StatsSucceeded.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.AppendInfo(oMigItem.oTargetProfile.m_sPath, ConstCommons.sMsgSrcReplaced));
                     }
                 }
             }
