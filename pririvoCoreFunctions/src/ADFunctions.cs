@@ -209,51 +209,51 @@ namespace pririvo.CoreFunctions
         /// <returns>Länge des aktuellen Speicherblocks</returns>
         public static int UPGetEncodedStrLength(int DataLength)
         {
-            int klazz;
-            int what4;
-            int skip;
-            int strl4blks;
-            int bundle;
+            int nResult;
+            int nLength;
+            int nCharBytes;
+            int nCharsRounded;
+            int nBlockByte;
             
             // DataLength is the encoded byte count including the three-byte terminator that
-            // UPGetEncodedString appends, so skip is the bytes of real characters.
-            skip = DataLength - 3;
+            // UPGetEncodedString appends, so nCharBytes is the bytes of real characters.
+            nCharBytes = DataLength - 3;
             // Rejects more than 256 encoded characters; negative means fewer than the three
             // terminator bytes.
-            if ((skip < 0) || (skip / 3 > 256))
+            if ((nCharBytes < 0) || (nCharBytes / 3 > 256))
             {
                 throw new ArgumentException("DataLength");
             }
 
             // Each character takes 3 encoded bytes; the length value counts 2 per character plus
-            // 2, e.g. DataLength 15 gives skip 12, 4 chars, result 10.
-            what4 = skip / 3 * 2 + 2;
+            // 2, e.g. DataLength 15 gives nCharBytes 12, 4 chars, result 10.
+            nLength = nCharBytes / 3 * 2 + 2;
 
             // Values up to 126 fit in a single length byte and are returned as is.
-            if (what4 <= 126)
+            if (nLength <= 126)
             {
-                return what4;
+                return nLength;
             }
             
             // Sets bit 0x80 and clears bit 0x40 of the low byte to mark a two-byte length.
-            what4 = (what4 | 0x80) & 0xbf;
-            strl4blks = skip / 3;
+            nLength = (nLength | 0x80) & 0xbf;
+            nCharsRounded = nCharBytes / 3;
 
             // Rounds the character count up to a multiple of 32, e.g. 70 becomes 96.
-            while ((strl4blks % 32) != 0)
+            while ((nCharsRounded % 32) != 0)
             {
-                strl4blks++;
+                nCharsRounded++;
             }
 
             // Number of 32-character blocks minus one, tagged with 0xC0, goes in the high byte: 96
             // chars gives 2|0xC0 = 0xC2.
-            bundle = (strl4blks / 32) - 1;
-            bundle = bundle | 0xc0;
+            nBlockByte = (nCharsRounded / 32) - 1;
+            nBlockByte = nBlockByte | 0xc0;
 
-            klazz = bundle;
-            klazz = klazz << 0x8;
-            klazz = klazz | what4;
-            return klazz;
+            nResult = nBlockByte;
+            nResult = nResult << 0x8;
+            nResult = nResult | nLength;
+            return nResult;
         }
 
         /// <summary>
@@ -267,10 +267,10 @@ namespace pririvo.CoreFunctions
         public static string UPGetDecodedString(int DataStart, byte[] Data)
         {
             int block;
-            byte alfa;
+            byte nHighNibble;
             int pos;
-            byte bravo;
-            byte charlie;
+            byte nLowNibble;
+            byte nChar;
             System.Text.StringBuilder oStrBuilder = null;
 
             if (Data == null)
@@ -290,8 +290,8 @@ namespace pririvo.CoreFunctions
                 return string.Empty;
             }
 
-            byte delta;
-            byte echo;
+            byte nLowTag;
+            byte nHighTag;
 
             int hex3d00 = 0x3d00;
             int hexf = 0xf;
@@ -299,7 +299,7 @@ namespace pririvo.CoreFunctions
             int hex3f0 = 0x3f0;
 
             oStrBuilder = new System.Text.StringBuilder();
-            charlie = 0;
+            nChar = 0;
             block = 0;
             pos = DataStart;
 
@@ -313,32 +313,32 @@ namespace pririvo.CoreFunctions
                 block = block << 8;
                 block = block | Data[pos + 2];
 
-                // delta and echo are the 6-bit tags that say whether the following nibble needs 9
-                // added.
-                delta = (byte)((block & hexfc000) >> 14);
-                echo = (byte)((block & hex3f0) >> 4);
+                // nLowTag and nHighTag are the 6-bit tags that say whether the following nibble
+                // needs 9 added.
+                nLowTag = (byte)((block & hexfc000) >> 14);
+                nHighTag = (byte)((block & hex3f0) >> 4);
 
                 // The mask 0x3d00 keeps bits 10 to 13 apart from bit 11 after the shift; its
                 // result forms the low nibble of the character.
-                bravo = (byte)((block & hex3d00) >> 10);
-                bravo = (byte)((delta == 0x1A) ? (bravo + 9) : bravo);
+                nLowNibble = (byte)((block & hex3d00) >> 10);
+                nLowNibble = (byte)((nLowTag == 0x1A) ? (nLowNibble + 9) : nLowNibble);
 
                 // The lowest 4 bits carry the high nibble of the character, shifted up after the
                 // tag correction.
-                alfa = (byte)(block & hexf);
-                alfa = (byte)((echo == 0x1A) ? (alfa + 9) : alfa);
-                alfa = (byte)(alfa << 4);
+                nHighNibble = (byte)(block & hexf);
+                nHighNibble = (byte)((nHighTag == 0x1A) ? (nHighNibble + 9) : nHighNibble);
+                nHighNibble = (byte)(nHighNibble << 4);
 
-                charlie = (byte)(bravo | alfa);
+                nChar = (byte)(nLowNibble | nHighNibble);
 
                 // A decoded zero byte is the terminator and is not appended; decoding stops there.
-                if (charlie != 0)
+                if (nChar != 0)
                 {
-                    oStrBuilder.Append(System.Convert.ToChar(charlie));
+                    oStrBuilder.Append(System.Convert.ToChar(nChar));
                 }
 
                 pos = pos + 3;
-            } while ((charlie != 0) && ((pos < (Data.Length - 2)) && true));
+            } while ((nChar != 0) && ((pos < (Data.Length - 2)) && true));
 
             return oStrBuilder.ToString();
         }
@@ -350,14 +350,13 @@ namespace pririvo.CoreFunctions
         /// <returns>ArrayList mit den Bytewerten der kodierten Sequenz</returns>
         public static System.Collections.ArrayList UPGetEncodedString(string TextData)
         {
-            byte delta;
-            byte echo;
+            byte nByte;
+            byte nChar;
             System.Collections.ArrayList oArrayList = null;
 
-            char[] foxtrot;
-            byte golf;
-            byte hotel;
-            int india;
+            byte nHighNibble;
+            byte nLowNibble;
+            int i;
 
             char[] charArrTextData = null;
 
@@ -366,60 +365,59 @@ namespace pririvo.CoreFunctions
                 throw new ArgumentNullException("TextData");
             }
 
-            int charlie;
-            int alfa;
+            int nGroup;
+            int nByteIndex;
 
-            byte bravo = 14;
-            byte hex3c = 26;
-            byte hex30 = 11;
-            byte hex0e = 14;
-            int hex0e7030 = 14909616;
+            byte nGroupPrefix = 14;
+            byte nTagAboveNine = 26;
+            byte nHighDigitTag = 11;
+            byte nLowDigitTag = 14;
+            int nTerminatorGroup = 14909616;
 
             oArrayList = new System.Collections.ArrayList();
             charArrTextData = TextData.ToCharArray();
-            foxtrot = charArrTextData;
 
-            for (india = 0; india < foxtrot.Length; india++)
+            for (i = 0; i < charArrTextData.Length; i++)
             {
                 // Only the low 8 bits of each char are kept, so characters above U+00FF are
                 // truncated to that byte.
-                echo = (byte)foxtrot[india];
+                nChar = (byte)charArrTextData[i];
 
-                hotel = (byte)(echo & 0xf);
-                golf = (byte)((echo & 0xf0) >> 4);
+                nLowNibble = (byte)(nChar & 0xf);
+                nHighNibble = (byte)((nChar & 0xf0) >> 4);
 
-                charlie = bravo;
-                charlie = charlie << 6;
+                nGroup = nGroupPrefix;
+                nGroup = nGroup << 6;
                 // A nibble up to 9 gets tag 14, otherwise tag 26 and the nibble minus 9; the
                 // decoder adds the 9 back when it sees tag 26 (0x1A).
-                charlie = charlie | ((hotel <= 0x9) ? hex0e : hex3c);
+                nGroup = nGroup | ((nLowNibble <= 0x9) ? nLowDigitTag : nTagAboveNine);
 
-                charlie = charlie << 4;
-                charlie = charlie | ((hotel <= 0x9) ? hotel : (hotel - 9));
-                charlie = charlie << 6;
+                nGroup = nGroup << 4;
+                nGroup = nGroup | ((nLowNibble <= 0x9) ? nLowNibble : (nLowNibble - 9));
+                nGroup = nGroup << 6;
 
                 // The high nibble uses tag 11 instead of 14 for digit values; both tags decode the
                 // same since only 0x1A is tested.
-                charlie = charlie | ((golf <= 0x9) ? hex30 : hex3c);
+                nGroup = nGroup | ((nHighNibble <= 0x9) ? nHighDigitTag : nTagAboveNine);
 
-                charlie = charlie << 4;
-                charlie = charlie | ((golf <= 0x9) ? golf : (golf - 9));
+                nGroup = nGroup << 4;
+                nGroup = nGroup | ((nHighNibble <= 0x9) ? nHighNibble : (nHighNibble - 9));
 
                 // Emits the 24-bit group most significant byte first, matching the decoder's read
                 // order.
-                for (alfa = 2; (alfa >= 0); alfa--)
+                for (nByteIndex = 2; (nByteIndex >= 0); nByteIndex--)
                 {
-                    delta = (byte)(charlie >> (alfa * 8));
-                    oArrayList.Add((byte)delta);
+                    nByte = (byte)(nGroup >> (nByteIndex * 8));
+                    oArrayList.Add(nByte);
                 }
             }
 
             // Appends a fixed three-byte group that the decoder reads as a zero character, ending
             // the string.
-            for (alfa = 2; (alfa >= 0); alfa--)
+            for (nByteIndex = 2; (nByteIndex >= 0); nByteIndex--)
             {
-                delta = (byte)(hex0e7030 >> (alfa * 8));
-                oArrayList.Add((byte)delta);
+                nByte = (byte)(nTerminatorGroup >> (nByteIndex * 8));
+                oArrayList.Add(nByte);
             }
 
             return oArrayList;
