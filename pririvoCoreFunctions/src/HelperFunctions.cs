@@ -106,17 +106,11 @@ namespace pririvo.CoreFunctions
         /// <returns>registry key where hive is mounted</returns>
         public static string GenerateHiveName(string ssSID, bool bAddOne)
         {
-            string fResult = null;
             // A null or empty SID falls back to the fixed default name. Every caller without a SID
             // therefore gets the same base name, and only the appendix can tell them apart.
             string fSID = String.IsNullOrEmpty(ssSID) ? ConstCommons.sDefaultHiveName : ssSID;
             
-            fResult = fSID;
-            fResult += GenerateAppendix(bAddOne);
-            
-            string result = fResult;
-            
-            return result;
+            return fSID + GenerateAppendix(bAddOne);
         }
 
         /// <summary>
@@ -140,8 +134,7 @@ namespace pririvo.CoreFunctions
                 fRetval = ConstCommons.sFormatError + sFormat;
             }
 
-            string tRetval = fRetval;
-            return tRetval;
+            return fRetval;
         }
 
         /// <summary>
@@ -154,7 +147,6 @@ namespace pririvo.CoreFunctions
         public static string AppendCustomInfo(string sMessage, string sInfoPrefix, params object[] sParams)
         {
             string fRetval = null;
-            object sMessageParams = null;
 
             if (sMessage == null)
                 throw new ArgumentNullException("sMessage");
@@ -170,13 +162,12 @@ namespace pririvo.CoreFunctions
             {
                 fRetval += sInfoPrefix;
 
-                foreach (object sMessageParams_loopVariable in sParams)
+                foreach (object oParam in sParams)
                 {
-                    sMessageParams = sMessageParams_loopVariable;
-                    if (sMessageParams != null)
+                    if (oParam != null)
                     {
                         // Null parameters are skipped, so they add no empty slot.
-                        fRetval += sMessageParams.ToString() + " | ";
+                        fRetval += oParam.ToString() + " | ";
                     }
                 }
 
@@ -185,8 +176,7 @@ namespace pririvo.CoreFunctions
                 fRetval = fRetval.EndsWith(" | ") ? fRetval.Substring(0, fRetval.Length - 3) : sMessage;
             }
 
-            string tRetval = fRetval;
-            return tRetval;
+            return fRetval;
         }
 
         /// <summary>
@@ -197,9 +187,7 @@ namespace pririvo.CoreFunctions
         /// <returns>sMessage with appended sParams</returns>
         public static string AppendInfo(string sMessage, params object[] sParams)
         {
-            string fRetval = HelperFunctions.AppendCustomInfo(sMessage, ConstCommons.sAdditionalInfo, sParams);
-
-            return fRetval;
+            return HelperFunctions.AppendCustomInfo(sMessage, ConstCommons.sAdditionalInfo, sParams);
         }
 
         /// <summary>
@@ -208,12 +196,9 @@ namespace pririvo.CoreFunctions
         /// <returns>new GUID</returns>
         public static string CreateGUID()
         {
-            string fRetval;
-
             Guid fGUID = Guid.NewGuid();
-            fRetval = fGUID.ToString();
 
-            return fRetval;
+            return fGUID.ToString();
         }
 
         /// <summary> 
@@ -572,8 +557,7 @@ namespace pririvo.CoreFunctions
 			
 			// iSum is at most 255, so the low byte of the little-endian bytes holds the whole
 			// value. This is the inverse of GetBitsInByte.
-			byte bResult = BitConverter.GetBytes(iSum)[0];
-			return bResult;
+			return BitConverter.GetBytes(iSum)[0];
         }
     }
 }
