@@ -318,8 +318,8 @@ namespace pririvo.CoreFunctions
                 nLowTag = (byte)((block & hexfc000) >> 14);
                 nHighTag = (byte)((block & hex3f0) >> 4);
 
-                // The mask 0x3d00 keeps bits 10 to 13 apart from bit 11 after the shift; its
-                // result forms the low nibble of the character.
+                // The mask 0x3d00 keeps bits 10 to 13 (its bit 8 is shifted out); the result
+                // forms the low nibble of the character.
                 nLowNibble = (byte)((block & hex3d00) >> 10);
                 nLowNibble = (byte)((nLowTag == 0x1A) ? (nLowNibble + 9) : nLowNibble);
 
