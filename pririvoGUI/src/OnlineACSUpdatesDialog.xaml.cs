@@ -248,22 +248,12 @@ namespace pririvo.GUI
                 return;
 
             // Checked before e.Result is read, because reading Result on a worker that threw
-            // raises an exception. After an error the message is shown and the dialog stays open
-            // with its buttons re-enabled.
-            if (e.Error != null) 
+            // raises an exception. The error becomes the status that SendGetACSData gave it, so
+            // its message is shown below and the dialog stays open with its buttons re-enabled.
+            var result = (e.Error == null) ? e.Result as BackgroundWorkerResult : new BackgroundWorkerResult
             {
-                if (e.Error is OperationCanceledException)
-                    GUIHelperFunctions.MessageBoxWrapper(
-                        GUIResource.NetThreadCanceled, "Profile Migrator", MessageBoxButton.OK,
-                        MessageBoxImage.Information);
-                else
-                    GUIHelperFunctions.MessageBoxWrapper(
-                        GUIResource.NetGetACSFilesFailed, "Profile Migrator", MessageBoxButton.OK,
-                        MessageBoxImage.Hand);
-                return;
-            }
-
-            var result = e.Result as BackgroundWorkerResult;
+                Status = (e.Error is OperationCanceledException) ? BackgroundWorkerResultStatus.General_CanceledByUser : BackgroundWorkerResultStatus.General_Error
+            };
             if(result == null)
             {
                 throw new ArgumentNullException("e.Result");
