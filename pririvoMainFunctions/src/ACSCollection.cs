@@ -1883,13 +1883,7 @@ namespace pririvo.MainFunctions
                 throw new ArgumentNullException("oACSDef");
             }
 
-            // The count checked here is this collection's, not the argument's. On an empty
-            // collection the passed definition is not written, and the file holds only the root
-            // element.
-            if (this.m_loACSDefinitions.Count > 0)
-            {
-                this.AddAppSetToRootNode(oRootNode, oACSDef);
-            }
+            this.AddAppSetToRootNode(oRootNode, oACSDef);
         }
 
         /// <summary>

@@ -229,7 +229,7 @@ namespace pririvo.MainFunctions
                 throw new ArgumentNullException("sName");
 
             // check if a target entry for this source version exists
-            if (m_lVersionData.Exists(oVersionData => oVersionData.m_sParent.ToLower() == sParentPath.ToLower()))
+            if (m_lVersionData.Exists(oVersionData => oVersionData.m_sParent.ToLower() == sParentPath.ToLower() && oVersionData.m_sName.ToLower() == sName.ToLower()))
             {
                 return ConstCommons.SrcTrgtCompareResult.Identical;
             }

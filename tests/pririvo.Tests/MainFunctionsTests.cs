@@ -89,6 +89,8 @@ namespace pririvo.Tests
             Assert.Empty(oCollection.ValidateDefinition());
             Assert.Equal(4, oDef.m_lACSObjects.Count);
             Assert.True(oDef.ContainsVersion("app 1"));
+            Assert.Equal(ConstCommons.SrcTrgtCompareResult.Identical, oDef.DoesObjectExist(@"Software\App", "Size", false, FileRegTypes.RegistryValue));
+            Assert.Equal(ConstCommons.SrcTrgtCompareResult.Different, oDef.DoesObjectExist(@"Software\App", "Other", false, FileRegTypes.RegistryValue));
 
             string sSaved = Path.Combine(m_sDir, "saved.acsx");
             oCollection.SaveACSFile(sSaved);
@@ -106,6 +108,10 @@ namespace pririvo.Tests
             ACSRegistryValueVersionData oValue = Version<ACSRegistryValueVersionData>(oReloaded, "Value");
             Assert.Equal(CreationFlags.CreateAlways, oValue.m_nCreationFlag);
             Assert.Equal(RegValueType.ACSRegDword, oValue.m_nValueType);
+
+            // A definition saved through a collection that holds none is written all the same.
+            new ACSCollection().SaveACSFile(oReloaded, m_sDir);
+            Assert.Equal(4, new ACSCollection().LoadACSFile(Path.Combine(m_sDir, oReloaded.m_sGUID + ".acsx")).m_lACSObjects.Count);
 
             // Errors: an unknown object type and a condition outside the syntax.
             Assert.Throws<InvalidDataException>(() => new ACSCollection().LoadACSFile(WriteAcs("type.acsx", @"DirExists("":acs_appdata:\App"")", "Shortcut")));
