@@ -1928,6 +1928,11 @@ namespace pririvo.MainFunctions
                         sRest = sRest.Remove( sRest.ToLower(m_CurrentCulture).LastIndexOf( sCurrentName.ToLower(m_CurrentCulture) ) );
                         sRest = sRest.TrimEnd( @"\".ToCharArray() );
                     }
+                    // no level left to step back: the next pass keeps the rest literally
+                    else if ( !bSolved )
+                    {
+                        bFrontPathRemoved = true;
+                    }
                 } while ( !bSolved );
 
                 if ( sRestPathIdent != string.Empty )
@@ -2506,6 +2511,8 @@ namespace pririvo.MainFunctions
             // Special case 'UPM profile detected'
             if (m_sPath.EndsWith(@"\" + "UPM_Profile"))
             {
+                m_eProfile = ConstProfiles.Profile.UPM;
+                m_eNativeLanguage = GetUPMNativeLanguage();
                 return ConstProfiles.ProfileLanguage.UPM;
             }
 
@@ -2610,7 +2617,7 @@ namespace pririvo.MainFunctions
                 // also save native language of this profile
                 m_eNativeLanguage = GetUPMNativeLanguage();
             }
-            else
+            else if ( eLang != ConstProfiles.ProfileLanguage.LanguageUnknown )
             { // regular profile, just generate culture               
                 m_CurrentCulture = GetProfileCulture( eLang );
             }

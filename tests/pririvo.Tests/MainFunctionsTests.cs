@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
+using System.Threading.Tasks;
 using Microsoft.Win32;
 using pririvo.CoreFunctions;
 using pririvo.MainFunctions;
@@ -249,6 +251,40 @@ namespace pririvo.Tests
             UserProfile oProfile = (UserProfile)FormatterServices.GetUninitializedObject(typeof(UserProfile));
             typeof(UserProfile).GetProperty("m_sRegRoot").SetValue(oProfile, sRegRootKey);
             return oProfile;
+        }
+
+        // A profile at a folder, as the constructors set it up before they analyse it.
+        private static UserProfile ProfileAt(string sPath)
+        {
+            UserProfile oProfile = (UserProfile)FormatterServices.GetUninitializedObject(typeof(UserProfile));
+            typeof(UserProfile).GetMethod("Init", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oProfile, null);
+            oProfile.m_sPath = sPath;
+            return oProfile;
+        }
+
+        [Fact]
+        public async Task ProfileLanguageAndVariablizedPaths()
+        {
+            // a V1 profile whose folder names belong to no known language
+            Directory.CreateDirectory(Path.Combine(m_sDir, "v1", "Dokumente"));
+            Assert.Equal(ConstProfiles.ProfileLanguage.LanguageUnknown, ProfileAt(m_sDir + @"\v1").GetProfileLanguage());
+
+            // a UPM profile: its native language comes from UPMSettings.ini beside UPM_Profile
+            Directory.CreateDirectory(Path.Combine(m_sDir, "upm", "UPM_Profile", "Desktop"));
+            File.WriteAllText(Path.Combine(m_sDir, "upm", "UPMSettings.ini"), "[Windows information]\r\nOSLanguage=de\r\n");
+            UserProfile oUpm = ProfileAt(m_sDir + @"\upm\UPM_Profile");
+            Assert.Equal(ConstProfiles.ProfileLanguage.UPM, oUpm.GetProfileLanguage());
+            Assert.Equal(ConstProfiles.Profile.UPM, oUpm.m_eProfile);
+            Assert.Equal(ConstProfiles.ProfileLanguage.German, oUpm.m_eNativeLanguage);
+
+            // V2: a folder that only begins known folders stays as it is
+            UserProfile oV2 = ProfileAt(m_sDir + @"\v2");
+            oV2.m_eVersion = ConstProfiles.ProfileVersion.V2;
+            oV2.m_eLanguage = ConstProfiles.ProfileLanguage.LanguageIndependent;
+            Assert.Equal(m_sDir + @"\v2\:acs_appdata:\App", oV2.GetVariablizedPath(m_sDir + @"\v2\AppData\Roaming\App", false));
+            Task<string> oAppData = Task.Run(() => oV2.GetVariablizedPath(m_sDir + @"\v2\AppData\", false));
+            Assert.Same(oAppData, await Task.WhenAny(oAppData, Task.Delay(10000)));
+            Assert.Equal(m_sDir + @"\v2\AppData", await oAppData);
         }
 
         [Fact]
