@@ -162,7 +162,8 @@ namespace pririvo.MainFunctions
             TargetVirtDirs = new Dictionary<string, string>();
             StatsSucceeded = new Hashtable();
             StatsWarnings = new Hashtable();
-            StatsFailed = new Hashtable();
+            // written by the parallel workers
+            StatsFailed = Hashtable.Synchronized(new Hashtable());
             SourceBitness = Bitness.uninitialized;
             TargetBitness = Bitness.uninitialized;
             ConflictHandling = ConflictHandling.Skip;
@@ -1852,6 +1853,8 @@ namespace pririvo.MainFunctions
                                 Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.MigScriptFailed; }, "pre", PreScript, preProcess.ExitCode.ToString());
                                 StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.MigScriptFailed, "pre", PreScript, preProcess.ExitCode.ToString()));
                                 SetErrorLevel(CommonFunctions.Category.migrationScriptPreFailed);
+                                // a source renamed in CreateProfilePair goes back to its path
+                                if (!string.IsNullOrEmpty(oMigItem.oSourceProfile.m_sOriginalPath)) MigrateSingleProfileRevertMigration(oMigItem, sTargetPathRenamed);
                                 return;
                             }
                         }
@@ -1862,6 +1865,7 @@ namespace pririvo.MainFunctions
                     Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.MigScriptFailed; }, "pre", PreScript, ex.Message);
                     StatsFailed.Add(oMigItem.oSourceProfile.m_sPath, HelperFunctions.FormatHelper(Errors.MigScriptFailed, "pre", PreScript, ex.Message));
                     SetErrorLevel(CommonFunctions.Category.migrationScriptPreFailed);
+                    if (!string.IsNullOrEmpty(oMigItem.oSourceProfile.m_sOriginalPath)) MigrateSingleProfileRevertMigration(oMigItem, sTargetPathRenamed);
                     return;
                 }
             }
@@ -2363,7 +2367,13 @@ namespace pririvo.MainFunctions
         {
             //this decreases the thread counter
             _NumOfSimultaneousThreads.Release();
-            ProfileMigrationItem oMigIt = e.Result as ProfileMigrationItem;
+            // A worker that threw has no result: e.Result would rethrow, and oEvent would stay unset.
+            ProfileMigrationItem oMigIt = e.Error == null ? e.Result as ProfileMigrationItem : null;
+            if (e.Error != null)
+            {
+                Logger.Log(LogSeverities.Error, LogCategories.General, delegate() { return Errors.ExceptionCaught; }, e.Error.TargetSite.ToString(), e.Error.Message);
+                SetErrorLevel(CommonFunctions.Category.migrationFailed);
+            }
             if (oMigIt != null)
             {
                 oMigIt.oSourceProfile.CleanUp();

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Win32;
 using pririvo.CoreFunctions;
@@ -285,6 +287,37 @@ namespace pririvo.Tests
             Task<string> oAppData = Task.Run(() => oV2.GetVariablizedPath(m_sDir + @"\v2\AppData\", false));
             Assert.Same(oAppData, await Task.WhenAny(oAppData, Task.Delay(10000)));
             Assert.Equal(m_sDir + @"\v2\AppData", await oAppData);
+        }
+
+        [Fact]
+        public void FailedProfileMigrationRestoresSourceAndReleasesItsWorker()
+        {
+            // Source and target were one folder, so CreateProfilePair moved the source aside; then
+            // the pre-script fails.
+            Directory.CreateDirectory(Path.Combine(m_sDir, "jdoe-Renamed", "Desktop"));
+            ProfileMigrationItem oItem = new ProfileMigrationItem();
+            oItem.oSourceProfile = ProfileAt(m_sDir + @"\jdoe-Renamed");
+            oItem.oSourceProfile.m_sOriginalPath = m_sDir + @"\jdoe";
+            oItem.oTargetProfile = ProfileAt(m_sDir + @"\jdoe");
+            Migrator oMigrator = Migrator.Instance;
+            oMigrator.PreScript = "false";
+            try
+            {
+                typeof(Migrator).GetMethod("MigrateSingleProfile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(oMigrator, new object[] { oItem });
+            }
+            finally
+            {
+                oMigrator.PreScript = null;
+            }
+            Assert.True(Directory.Exists(Path.Combine(m_sDir, "jdoe", "Desktop")));
+
+            // A worker that threw has no result; its slot and its wait handle are released all the same.
+            ((Semaphore)typeof(Migrator).GetField("_NumOfSimultaneousThreads", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).WaitOne();
+            ManualResetEvent oEvent = new ManualResetEvent(false);
+            Exception oError = Record.Exception(() => Directory.Delete(Path.Combine(m_sDir, "missing")));
+            oMigrator.MigrationThreadEnded(oMigrator, new RunWorkerCompletedEventArgs(null, oError, false), oEvent);
+            Assert.True(oEvent.WaitOne(0));
+            Assert.Equal(CommonFunctions.Category.migrationFailed, oMigrator.ErrorLevel);
         }
 
         [Fact]
