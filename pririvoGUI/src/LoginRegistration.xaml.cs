@@ -939,7 +939,7 @@ namespace pririvo.GUI
             if (sEMailAddress.Length > GUIConstants.MaxUserInputLen)
                 return false;
 
-            if (Regex.IsMatch(sEMailAddress, @"^[A-Z0-9._%+-]+@[A-Z0-9-]+\.[A-Z]+$", RegexOptions.IgnoreCase) == true)
+            if (Regex.IsMatch(sEMailAddress, @"^[A-Z0-9._%+-]+@[A-Z0-9.-]+\.[A-Z]+$", RegexOptions.IgnoreCase) == true)
                 return true;
             else
                 return false;

@@ -2021,7 +2021,6 @@ namespace pririvo.GUI.Controller
 				string parents = String.Empty;
 				while ( temp.Count > 0 )
 				{
-					parents = ( parents + '\\' + temp[ 0 ] ).Trim( '\\' );
 					Model.EditorTreeNode oChild = null;
 					foreach ( Model.EditorTreeNode node in oParent.Children )
 					{
@@ -2041,6 +2040,7 @@ namespace pririvo.GUI.Controller
 						oParent = oChild;
 					}
 
+					parents = ( parents + '\\' + temp[ 0 ] ).Trim( '\\' );
 					temp.RemoveAt( 0 );
 				}
 			}
